@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses all AiControll behaviour unchanged.
+/// </summary>
+public class IllusionControll : AiControll {
+
+}

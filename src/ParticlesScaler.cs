@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ParticlesScaler : MonoBehaviour
+{
+	public float scaleSize;
+
+	private void Start()
+	{
+	}
+}

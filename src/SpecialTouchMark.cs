@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class SpecialTouchMark : MonoBehaviour
+{
+    public float angle;
+    Transform selfTransform;
+
+    private float speedRotate = -60;
+    public float angleTo;
+    private int i = 0;
+    public float rotateAngle = 180;
+
+    void Awake()
+    {
+        selfTransform = transform;
+
+        NewAngleTo();
+    }
+
+    /// <summary>
+    /// Sways back and forth by rotateAngle, flipping direction near each end, at 60 degrees per
+    /// fixed step.
+    /// </summary>
+    void OnGUI()
+    {
+        selfTransform.Rotate(new Vector3(0, 0, speedRotate * Time.fixedDeltaTime));
+        angle += speedRotate * Time.fixedDeltaTime;
+        if (Mathf.Abs(angle - angleTo) < 10)
+        {
+            NewAngleTo();
+        }
+    }
+
+    private void NewAngleTo()
+    {
+        angle = angleTo;
+        // Each target alternates between +rotateAngle and -rotateAngle from the current angle.
+        angleTo = angle + (i == 0 ? rotateAngle : -1f * rotateAngle);
+        speedRotate *= -1f;
+        i = (i + 1) % 2;
+    }
+
+    public void SetTex(Texture2D tex)
+    {
+        renderer.material.SetTexture("_MainTex",tex);
+    }   
+}
