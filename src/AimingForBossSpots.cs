@@ -56,8 +56,8 @@ public class AimingForBossSpots : MonoBehaviour {
 
             plane = GUIPlaneController.Create(new Rect(pos.x, Screen.height - pos.y, size.x, size.y), aniTex[0], true);
             plane.Z = UICamera.distanseUI + 200;
-            UIAnimation.WidthFromTo(plane, size.x * scaleSize, size.x, timeToScale, UIAnimation.GUIType.Flash);
-            UIAnimation.HeightFromTo(plane, size.y * scaleSize, size.y, timeToScale, UIAnimation.GUIType.Flash);
+            UIAnimation.WidthFromTo(plane, size.x * scaleSize, size.x, timeToScale, UIAnimation.GUIType.Normal);
+            UIAnimation.HeightFromTo(plane, size.y * scaleSize, size.y, timeToScale, UIAnimation.GUIType.Normal);
             if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.High)
             {
                 plane.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
@@ -67,8 +67,8 @@ public class AimingForBossSpots : MonoBehaviour {
 
             plane2 = GUIPlaneController.Create(new Rect(pos.x, Screen.height - pos.y, size.x, size.y), aniTex[1], true);
             plane2.Z = UICamera.distanseUI + 200;
-            UIAnimation.WidthFromTo(plane2, size.x * scaleSize, size.x, timeToScale, UIAnimation.GUIType.Flash);
-            UIAnimation.HeightFromTo(plane2, size.y * scaleSize, size.y, timeToScale, UIAnimation.GUIType.Flash);
+            UIAnimation.WidthFromTo(plane2, size.x * scaleSize, size.x, timeToScale, UIAnimation.GUIType.Normal);
+            UIAnimation.HeightFromTo(plane2, size.y * scaleSize, size.y, timeToScale, UIAnimation.GUIType.Normal);
             if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.High)
             {
                 plane2.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);

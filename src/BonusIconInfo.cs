@@ -97,7 +97,7 @@ public class BonusIconInfo
 			this.ani2 = UIAnimation.AlphaFromTo(this.icon, 0f, 1f, 0.5f, delay);
 			// The icon shrinks from 4x to normal over half a second; the start callback makes the
 			// texts visible and onEnd runs when it finishes.
-			this.ani = UIAnimation.SizeFromTo(this.icon, new Vector2(this.startIconW * 4f, this.startIconH * 4f), new Vector2(this.startIconW, this.startIconH), 0.5f, delay, UIAnimation.GUIType.TRANSFORM, delegate
+			this.ani = UIAnimation.SizeFromTo(this.icon, new Vector2(this.startIconW * 4f, this.startIconH * 4f), new Vector2(this.startIconW, this.startIconH), 0.5f, delay, UIAnimation.GUIType.Normal, delegate
 			{
 				this.Visible = true;
 			}, onEnd);

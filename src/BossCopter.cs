@@ -72,7 +72,7 @@ public class BossCopter : BossParent
 		this.actType = BossCopter.ActionType.None;
 		this.moveState = BossCopter.MoveState.None;
 		this.switchRenderer.material = this.selfMaterial;
-		if (this.bossAppearance == Boss.BossAppearance.onStart)
+		if (this.bossAppearance == BossAppearance.JustSpawn)
 		{
 			// While it acts as the opening boss, the copter only hops and drops paratroopers. Each
 			// drop counts down countOfCycles until the exit in JumpIn.
@@ -252,7 +252,7 @@ public class BossCopter : BossParent
 					// An opening boss that has used up its parachute cycles leaves the fight at
 					// the top of this jump: its UI is cleared and the object is destroyed instead
 					// of going on.
-					if (this.bossAppearance == Boss.BossAppearance.onStart && this.countOfCycles <= 0)
+					if (this.bossAppearance == BossAppearance.JustSpawn && this.countOfCycles <= 0)
 					{
 						UIAnimation.DoCall(this, delegate
 						{	
@@ -644,7 +644,7 @@ public class BossCopter : BossParent
 		int num = this.parashutsCount + (int)UnityEngine.Random.Range((float)this.parashutsCount * -0.5f, (float)this.parashutsCount * 0.5f);
 		component.SetCount(num);
 		component.BeginDrop();
-		if (this.bossAppearance == Boss.BossAppearance.onStart)
+		if (this.bossAppearance == BossAppearance.JustSpawn)
 		{
 			this.countOfCycles--;
 		}

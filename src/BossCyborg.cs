@@ -169,7 +169,7 @@ public class BossCyborg : BossParent {
 			
 		actType = act;
 		// A Mission boss with no cycles left takes off and is destroyed instead of landing.
-		if (this.bossAppearance == BossAppearance.Normal || (this.bossAppearance == BossAppearance.Mission && countOfCycles>0)) {
+		if (this.bossAppearance == BossAppearance.Normal || (this.bossAppearance == BossAppearance.JustSpawn && countOfCycles>0)) {
 			// Timeline as fractions of the jump clip. With aniTime 2 and jumpDelay 1: jets fire at
 			// 0.66 s, the clip freezes at 1.3 s, the boss moves to the landing point at 2.3 s, it
 			// lands at 2.6 s, intro and rage start at 2.8 s, and the action starts at 3 s.
@@ -876,7 +876,7 @@ public class BossCyborg : BossParent {
 
 	void CancelSpawn () {
 		this.CancelInvoke ("SpawnJeday");
-		if (this.bossAppearance == BossAppearance.Mission) {
+		if (this.bossAppearance == BossAppearance.JustSpawn) {
 			// Each summon uses up one Mission cycle. At zero, the next jump leaves the field.
 			countOfCycles--;
 		}

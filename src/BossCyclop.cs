@@ -270,7 +270,7 @@ public class BossCyclop : BossParent, IDamage, IChannelDamageDealer{
 		actType = act;
 		// && binds tighter than ||, so a Normal boss always lands. A Temporary one lands only
 		// while cycles remain; otherwise it takes off and is destroyed mid-jump.
-		if (bossAppearance == BossAppearance.Normal || bossAppearance == BossAppearance.Temporary && countOfCycles > 0){
+		if (bossAppearance == BossAppearance.Normal || bossAppearance == BossAppearance.JustSpawn && countOfCycles > 0){
 			UIAnimation.DoCall(this, () => {
 				moveState = MoveState.Jumping;
 				Debug.Log ("jump start");
@@ -798,7 +798,7 @@ public class BossCyclop : BossParent, IDamage, IChannelDamageDealer{
 			UIAnimation.DoCall(this, () => {
 				// A Temporary boss spends one cycle per summon. At zero it jumps to an off-level
 				// point with no action, and JumpIn then destroys it.
-				if (bossAppearance == BossAppearance.Temporary){
+				if (bossAppearance == BossAppearance.JustSpawn){
 					countOfCycles--;
 					if (countOfCycles > 0){
 						ActionEnd();

@@ -337,7 +337,7 @@ public class BossParent : AiControll
                 GUIMain.SetUnPause();
                 LevelUIController.instanse.ActivateButtons();
                 // Weak devices remove the overlay at once instead of running a fade.
-                if (TextureSelector.CurrentDeviceType == TextureSelector.CustomDeviceType.Bad)
+                if ((TextureSelector.CustomDeviceType)TextureSelector.CurrentDeviceType == TextureSelector.CustomDeviceType.Bad)
                 {
                     back.Remove();
                 }

@@ -111,7 +111,7 @@ public class DestroyOneUnitBySpecial : AttackTask
 	/// </summary>
 	public override void HandleTaskEvent (object obj)
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			object[] targs = (object[])obj;
 			string s = targs[0].ToString();

@@ -32,7 +32,7 @@ public class ElectrowallLightning : LightningView, IDamage, IChannelDamageDealer
     // Damage is per second, taken a frame at a time, e.g. 20 damage over a 0.05 s frame removes 1
     // life.
     taker.Life -= XTime.DeltaTime * this.Damage;
-    taker.TakeChannelDamage((IDamage) this);
+    taker.TakeChannelDamage((IChannelDamageDealer) this);
   }
 
   public void StopChannelDamage(IChannelDamageTaker taker, float channelTime)
@@ -111,7 +111,7 @@ public class ElectrowallLightning : LightningView, IDamage, IChannelDamageDealer
       return;
     AchievmentMain.SendEvent(AchievmentMain.AchievementID.GrandShocker, (object) 1);
     StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKill, (object) this.special.specialName);
-    StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKillUnit, (object) this.special.specialName, (object) id);
+    StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKillUnit, new object[] { this.special.specialName, id });
     Object.Destroy((Object) this.gameObject);
   }
 }

@@ -42,14 +42,14 @@ public class EnergyDontFall : DefenseTask
 		if(tesla.energy<needEnergy)
 		{
 			
-			if(completed==CompleteType.InProcess)
+			if(completed==Stage.WaitForComplete)
 				StarMain.PlayFailed(iconMessage);
 			Failed();
 		}
 	}
 	public override void Check ()
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			if(tesla.energy>=needEnergy)
 			{

@@ -36,7 +36,7 @@ public class EnergyMoreThan : DefenseTask
 	}
 	public override void Check ()
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			if(tesla.energy>=energyNeed)
 			{

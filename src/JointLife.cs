@@ -57,7 +57,7 @@ public class JointLife : MonoBehaviour, IActivable
 		Position = position;
 		// Fading runs on iPad only. It starts at 20% of time and spans the remaining 80%, so a
 		// time of 5 fades alpha from 1 to 0 between 1 s and 5 s.
-		if (TextureSelector.CurrentDeviceType == DeviceType.IPAD)
+		if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.iPad)
 		{
 			Invoke("BeginPhase", time * 0.2f);
 		}

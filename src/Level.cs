@@ -1446,7 +1446,7 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			gameObject.transform.parent = parentUnits.transform;
 			num++;
 		}
-		StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKillUnit, "LevelGenerate", 0);
+		StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKillUnit, new object[] { "LevelGenerate", 0 });
 		// maxCountOfMonsters counts only foot units; the progress bar and needMonsters are based
 		// on it.
 		maxCountOfMonsters = countOfMonsters;
@@ -1635,7 +1635,7 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			LoadingScreenTW.instanse.RunToValue(0.4f + (float)count / (float)all * 0.5f);
 			yield return new WaitForEndOfFrame();
 		}
-		StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKillUnit, "LevelGenerate", 0);
+		StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKillUnit, new object[] { "LevelGenerate", 0 });
 		maxCountOfMonsters = countOfMonsters;
 		Debug.Log("MaxCount = " + maxCountOfMonsters + " curLevel = " + curLevel.Count);
 		RecalcFreqs();
@@ -2389,18 +2389,18 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		text3D.MainColor = Color.yellow;
 		text3D.Transform3D.parent = txtHolder.Transform3D;
 		text3D.Z = txtHolder.Z - 1f;
-		UIAnimation.AlphaFromTo(text3D, 0f, 1f, 0.7f, 0f, UIAnimation.GUIType.GUI3D, delegate
+		UIAnimation.AlphaFromTo(text3D, 0f, 1f, 0.7f, 0f, UIAnimation.GUIType.Normal, delegate
 		{
 		}, delegate
 		{
 		});
-		UIAnimation.SizeTo(txtHolder, new Vector2(3f, 3f), 0.7f, 0f, UIAnimation.GUIType.GUI3D, delegate
+		UIAnimation.SizeTo(txtHolder, new Vector2(3f, 3f), 0.7f, 0f, UIAnimation.GUIType.Normal, delegate
 		{
 		}, delegate
 		{
 			txtHolder.Remove();
 		});
-		UIAnimation.ScreenPositionTo(txtHolder, new Vector2(txtHolder.GetCurrentRect.x, txtHolder.GetCurrentRect.y - 70f), 0.7f, UIAnimation.GUIType.GUI3D);
+		UIAnimation.ScreenPositionTo(txtHolder, new Vector2(txtHolder.GetCurrentRect.x, txtHolder.GetCurrentRect.y - 70f), 0.7f, UIAnimation.GUIType.Normal);
 		ParticleSystem particleSystem = (ParticleSystem)UnityEngine.Object.Instantiate(coinsGold, position, coinsGold.transform.rotation);
 		// Picks one of the first two coin sounds; coinSounds needs at least two.
 		int num = UnityEngine.Random.Range(0, 2);

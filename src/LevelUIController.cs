@@ -252,7 +252,7 @@ public class LevelUIController : MenuParentNew, ITextureLoadable, ILocalized
 	/// </summary>
 	void Skull(int idx)
 	{
-		if(StatsLogic.GetLevelType == StatsLogic.LevelType.MainCampaign && !SpecialsMenu3d.instanse.IsCreated && Level.instance.gameMode == Level.GameMode.Norm)
+		if(StatsLogic.GetLevelType == StatsLogic.LevelType.Normal && !SpecialsMenu3d.instanse.IsCreated && Level.instance.gameMode == Level.GameMode.Story)
 		{
 			if(!skullPressed)
 			{
@@ -597,7 +597,7 @@ public class LevelUIController : MenuParentNew, ITextureLoadable, ILocalized
 	public void ShowLevelIntro(int num)
 	{
 		string resultText;
-		if(Level.instance.gameMode == Level.GameMode.Norm)resultText = Localization.GetCommonString("level") + " " + num.ToString();
+		if(Level.instance.gameMode == Level.GameMode.Story)resultText = Localization.GetCommonString("level") + " " + num.ToString();
 		else resultText = survivalString;
 
 		ShowTextAnimatied(resultText);

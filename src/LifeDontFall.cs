@@ -32,7 +32,7 @@ public class LifeDontFall : DefenseTask {
 		if(tesla.life<needLife)
 		{
 			
-			if(completed==CompleteType.InProcess)
+			if(completed==Stage.WaitForComplete)
 				StarMain.PlayFailed(iconMessage);
 			Failed();
 		}
@@ -50,7 +50,7 @@ public class LifeDontFall : DefenseTask {
 	}
 	public override void Check ()
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			if(tesla.life>=needLife)
 			{

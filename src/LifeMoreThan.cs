@@ -42,7 +42,7 @@ public class LifeMoreThan : DefenseTask
 	/// </summary>
 	public override void Check ()
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			if(tesla.life>=needLife)
 			{

@@ -14,7 +14,7 @@ public class LifeMoreThanBegin : DefenseTask {
 	}
 	public override void Check ()
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			// Strictly greater, so ending with exactly startLife fails.
 			if(tesla.life>startLife)

@@ -266,7 +266,7 @@ public class MainMenuTW : MenuParentNew,ITextureLoadable, ILocalized
             }
             // The panel slides in from one screen height above. glassLoad stays false until it
             // lands, and Update keeps the centre buttons following it until then.
-            UIAnimation.ScreenPositionFromTo(glass, new Vector2(glass.ScreenPosition.x, glass.ScreenPosition.y - Screen.height), glass.ScreenPosition, aniTime, latency,UIAnimation.GUIType.vertical, () =>{}, () =>{ glassLoad = true;});
+            UIAnimation.ScreenPositionFromTo(glass, new Vector2(glass.ScreenPosition.x, glass.ScreenPosition.y - Screen.height), glass.ScreenPosition, aniTime, latency,UIAnimation.GUIType.Normal, () =>{}, () =>{ glassLoad = true;});
 
             // These flags let Update track positions during the slide-in. AnimationsEnd sets
             // leftLoad and rightLoad, and the glass callback sets glassLoad.
@@ -384,8 +384,8 @@ public class MainMenuTW : MenuParentNew,ITextureLoadable, ILocalized
             // The side panels start after the glass slide plus a delay of 2 × latency. Only the
             // right panel's callback calls AnimationsEnd, so the buttons are enabled when both
             // panels finish.
-            UIAnimation.ScreenPositionFromTo(glassLeft, new Vector2(glassLeft.ScreenPosition.x - glassLeft.Width, glassLeft.ScreenPosition.y), glassLeft.ScreenPosition, aniTime * 0.6f, latency * 2 + aniTime, UIAnimation.GUIType.horizontal);
-            UIAnimation.ScreenPositionFromTo(glassRight, new Vector2(glassRight.ScreenPosition.x + glassRight.Width, glassRight.ScreenPosition.y), glassRight.ScreenPosition, aniTime * 0.6f, latency * 2 + aniTime,UIAnimation.GUIType.horizontal,()=>{},AnimationsEnd);
+            UIAnimation.ScreenPositionFromTo(glassLeft, new Vector2(glassLeft.ScreenPosition.x - glassLeft.Width, glassLeft.ScreenPosition.y), glassLeft.ScreenPosition, aniTime * 0.6f, latency * 2 + aniTime, UIAnimation.GUIType.Normal);
+            UIAnimation.ScreenPositionFromTo(glassRight, new Vector2(glassRight.ScreenPosition.x + glassRight.Width, glassRight.ScreenPosition.y), glassRight.ScreenPosition, aniTime * 0.6f, latency * 2 + aniTime,UIAnimation.GUIType.Normal,()=>{},AnimationsEnd);
 
 
 
@@ -515,8 +515,8 @@ public class MainMenuTW : MenuParentNew,ITextureLoadable, ILocalized
             UIAnimation.AlphaFromTo(facebookButton, 0, 1, aniTime);
 
             // The social button grows in from twice its size.
-            UIAnimation.WidthFromTo(facebookButton, facebookButton.GetCurrentRect.width * 2, facebookButton.GetCurrentRect.width, aniTime, UIAnimation.GUIType.vertical);
-            UIAnimation.HeightFromTo(facebookButton, facebookButton.GetCurrentRect.height * 2, facebookButton.GetCurrentRect.height, aniTime, UIAnimation.GUIType.vertical);
+            UIAnimation.WidthFromTo(facebookButton, facebookButton.GetCurrentRect.width * 2, facebookButton.GetCurrentRect.width, aniTime, UIAnimation.GUIType.Normal);
+            UIAnimation.HeightFromTo(facebookButton, facebookButton.GetCurrentRect.height * 2, facebookButton.GetCurrentRect.height, aniTime, UIAnimation.GUIType.Normal);
         }
 
 
@@ -624,9 +624,9 @@ public class MainMenuTW : MenuParentNew,ITextureLoadable, ILocalized
         DisabledButtons();
         // Clearing these flags makes Update move the buttons along with the outgoing panels.
         glassLoad = leftLoad = rightLoad = false;
-        UIAnimation.ScreenPositionTo(glassLeft, new Vector2(glassLeft.ScreenPosition.x - glassLeft.Width, glassLeft.ScreenPosition.y), aniTime * 0.25f,UIAnimation.GUIType.lineOutQuad);
-        UIAnimation.ScreenPositionTo(glassRight, new Vector2(glassRight.ScreenPosition.x + glassRight.Width, glassRight.ScreenPosition.y), aniTime * 0.25f, UIAnimation.GUIType.lineOutQuad); 
-        UIAnimation.ScreenPositionTo(glass, new Vector2(glass.ScreenPosition.x, glass.ScreenPosition.y - Screen.height), aniTime * 0.25f, aniTime * 0.1f + latency, UIAnimation.GUIType.lineOutQuad, () => { }, endFunc);
+        UIAnimation.ScreenPositionTo(glassLeft, new Vector2(glassLeft.ScreenPosition.x - glassLeft.Width, glassLeft.ScreenPosition.y), aniTime * 0.25f,UIAnimation.GUIType.Slowing);
+        UIAnimation.ScreenPositionTo(glassRight, new Vector2(glassRight.ScreenPosition.x + glassRight.Width, glassRight.ScreenPosition.y), aniTime * 0.25f, UIAnimation.GUIType.Slowing); 
+        UIAnimation.ScreenPositionTo(glass, new Vector2(glass.ScreenPosition.x, glass.ScreenPosition.y - Screen.height), aniTime * 0.25f, aniTime * 0.1f + latency, UIAnimation.GUIType.Slowing, () => { }, endFunc);
         DustControl.ShowQuick();
         SoundTW.CreateSound(audioClips[0], false, audioClips[0].length + 0.5f);
     }

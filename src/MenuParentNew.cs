@@ -13,7 +13,7 @@ public class MenuParentNew : MonoBehaviour,IAcceleratableController
         get
         {
             // Only Russian gets fontRussian. Every other language falls back to fontEnglish.
-            return ((Language)Localization.GetLanguage == Language.Russian) ? fontRussian : fontEnglish;
+            return (Localization.GetLanguage == Localization.Languages.Russian) ? fontRussian : fontEnglish;
         }
     }
     public Font fontRussian;
@@ -25,7 +25,7 @@ public class MenuParentNew : MonoBehaviour,IAcceleratableController
         {
             // Screen width is checked first, then language. Any non-Russian language uses the
             // English sizes.
-            return TextureSelector.IsWideScreen ? ((Language)Localization.GetLanguage == Language.Russian) ? fontSizeWideScreenRussian : fontSizeWideScreenEnglish : ((Language)Localization.GetLanguage == Language.Russian) ? fontSizeRussian : fontSizeEnglish;
+            return TextureSelector.IsWideScreen ? (Localization.GetLanguage == Localization.Languages.Russian) ? fontSizeWideScreenRussian : fontSizeWideScreenEnglish : (Localization.GetLanguage == Localization.Languages.Russian) ? fontSizeRussian : fontSizeEnglish;
         }
     }
     public int fontSizeEnglish;

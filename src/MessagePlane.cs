@@ -328,7 +328,7 @@ public class MessagePlane
 
         // Slides left by 95% of its width and then calls RemoveSelf from the completion callback.
         // Both branches of the wide-screen check use 0.95.
-        UIAnimation.ScreenPositionTo(plane, new Vector2(plane.ScreenPosition.x - plane.Width * (TextureSelector.IsWideScreen ? 0.95f: 0.95f), plane.ScreenPosition.y), t, 0, UIAnimation.GUIType.GUI, ()=>{ }, RemoveSelf);
+        UIAnimation.ScreenPositionTo(plane, new Vector2(plane.ScreenPosition.x - plane.Width * (TextureSelector.IsWideScreen ? 0.95f: 0.95f), plane.ScreenPosition.y), t, 0, UIAnimation.GUIType.Normal, ()=>{ }, RemoveSelf);
 	}
 
     /// <summary>

@@ -274,7 +274,7 @@ public class MissionsMenuTW : MenuParentNew, ITextureLoadable, ILocalized
                         // the previous one, and a sound plays as each one starts.
                         UIAnimation.ScreenPositionFromTo(missionsPlane[i],
                                                     new Vector2(missionsPlane[i].ScreenPosition.x - missionsPlane[i].Width * 2, missionsPlane[i].ScreenPosition.y),
-                                                    missionsPlane[i].ScreenPosition, 1, i * 0.5f, UIAnimation.GUIType.GUI);
+                                                    missionsPlane[i].ScreenPosition, 1, i * 0.5f, UIAnimation.GUIType.Normal);
                         UIAnimation.DoCall(this, () =>
                         {
                             SoundTW.CreateSound(audioClips[0], false, audioClips[0].length);

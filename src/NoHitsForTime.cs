@@ -30,7 +30,7 @@ public class NoHitsForTime : DefenseTask,IProgressAble {
 		// ValueMax.
 		time-=Time.deltaTime;
 		MessagePlaneMain.UpdateProgressMain(this);
-		if(time<=0&&completed==CompleteType.InProcess)
+		if(time<=0&&completed==Stage.WaitForComplete)
 		{
 			Complete();
 			StarMain.PlayComplete(iconMessage);
@@ -39,7 +39,7 @@ public class NoHitsForTime : DefenseTask,IProgressAble {
 	}
 	public override void HandleTaskEvent (object obj)
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			Failed();
 			StarMain.PlayFailed(iconMessage);

@@ -94,7 +94,7 @@ public class PillBoxUIController : UIControllerParent
 
             // Only iPhone blinks the build icon, and it uses the standard material for the alpha
             // fade.
-            if (TextureSelector.CurrentDeviceType == DeviceType.Iphone)
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.iPhone)
             {
                 build.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
@@ -154,7 +154,7 @@ public class PillBoxUIController : UIControllerParent
 
     public void SetBuild()
     {
-        if (TextureSelector.CurrentDeviceType == DeviceType.Iphone)
+        if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.iPhone)
         {
             AnimationGo();
         }

@@ -220,7 +220,7 @@ public class PopoutTeslarScoreTW : MenuParentNew, ITextureLoadable, ILocalized
             // Score is tried first, so the premium-currency offer only appears when buying for
             // Score does not return Yes.
             BuyAble.BuyResult scoreResult = Content.IsBuyAble(BuyAble.Moneta.Score);
-            if (scoreResult == BuyAble.BuyResult.Yes)
+            if (scoreResult == BuyAble.BuyResult.AllowToBuy)
             {
                 string question = string.Empty;
                 if (Content is Upgrade)
@@ -264,7 +264,7 @@ public class PopoutTeslarScoreTW : MenuParentNew, ITextureLoadable, ILocalized
                 return;
             }
             BuyAble.BuyResult teslarResult = Content.IsBuyAble(BuyAble.Moneta.Teslar);
-            if (teslarResult == BuyAble.BuyResult.Yes)
+            if (teslarResult == BuyAble.BuyResult.AllowToBuy)
             {
                 string question = string.Empty;
                 if (Content is Upgrade)
@@ -451,8 +451,8 @@ public class PopoutTeslarScoreTW : MenuParentNew, ITextureLoadable, ILocalized
 
             // The panel grows in from zero size over half a second. The width and height read here
             // are the final values captured before the animation starts.
-            UIAnimation.WidthFromTo(backPop, 0.0f, backPop.Width, 0.5f, UIAnimation.GUIType.Controller);
-            UIAnimation.HeightFromTo(backPop, 0.0f, backPop.Height, 0.5f, UIAnimation.GUIType.Controller);
+            UIAnimation.WidthFromTo(backPop, 0.0f, backPop.Width, 0.5f, UIAnimation.GUIType.Normal);
+            UIAnimation.HeightFromTo(backPop, 0.0f, backPop.Height, 0.5f, UIAnimation.GUIType.Normal);
 
             guiStyle = new GUIStyle();
             guiStyle.normal.textColor = Color.white;
@@ -541,7 +541,7 @@ public class PopoutTeslarScoreTW : MenuParentNew, ITextureLoadable, ILocalized
         if (score)
         {
             result = content.IsBuyAble(BuyAble.Moneta.Score);
-            if (result == BuyAble.BuyResult.Yes)
+            if (result == BuyAble.BuyResult.AllowToBuy)
             {
                 Content.BuyThis(BuyAble.Moneta.Score);
                 // When closeAfterBuy is false, the popup stays open after a successful purchase.
@@ -552,7 +552,7 @@ public class PopoutTeslarScoreTW : MenuParentNew, ITextureLoadable, ILocalized
         else
         {
             result = content.IsBuyAble(BuyAble.Moneta.Teslar);
-            if (result == BuyAble.BuyResult.Yes)
+            if (result == BuyAble.BuyResult.AllowToBuy)
             {
                 Content.BuyThis(BuyAble.Moneta.Teslar);
                 if (closeAfterBuy)

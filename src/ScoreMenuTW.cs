@@ -234,7 +234,7 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 				victory.Z = top.Z - 10;
 				victory.Mat = UICamera.GetMaterialByType (UICamera.MaterialType.Standrard);
 				UIAnimation.AlphaFromTo (victory, 0, 1, victoryTime, victoryTime);
-				UIAnimation.ScreenPositionTo (victory, new Vector2 (Screen.width * 0.5f, victory.ScreenPosition.y), victoryTime, victoryTime, UIAnimation.GUIType.Gui, () => {}, () => {});
+				UIAnimation.ScreenPositionTo (victory, new Vector2 (Screen.width * 0.5f, victory.ScreenPosition.y), victoryTime, victoryTime, UIAnimation.GUIType.Normal, () => {}, () => {});
 
 
 				float backInfoWidth = backInfoTex.width * TextureSelector.ScaleTextureSize.x * TextureSelector.WidthPercent;
@@ -276,11 +276,11 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 
 				UIAnimation.ScreenPositionTo (infoLeft, new Vector2 (backInfoWidth * -.55f, 
 				                                                     infoLeft.ScreenPosition.y), infoTime, infoTime,
-				                              UIAnimation.GUIType.Screen, () => {}, () => {});
+				                              UIAnimation.GUIType.Normal, () => {}, () => {});
 				
 				UIAnimation.ScreenPositionTo (infoRight, new Vector2 (Screen.width - backInfoWidth * -.55f, 
 				                                                      infoRight.ScreenPosition.y), infoTime, infoTime, 
-				                              UIAnimation.GUIType.Screen, () => {}, () => {});
+				                              UIAnimation.GUIType.Normal, () => {}, () => {});
 
 				starsBack = new GUIPlaneController[3];
 				float starsBackWidth = starsTex [3].width * TextureSelector.ScaleTextureSize.x, 
@@ -396,10 +396,10 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 
 					if (conditions [i]) {
 						UIAnimation.AlphaFromTo (stars [i], 0, 1, starAniTime, delays [i] + starMissionShowTime);
-						UIAnimation.ScreenPositionTo (stars [i], starsBack [i].ScreenPosition, starAniTime, starAniTime + delays [i] + starMissionShowTime, UIAnimation.GUIType.Screen, () => {}, () => {});
+						UIAnimation.ScreenPositionTo (stars [i], starsBack [i].ScreenPosition, starAniTime, starAniTime + delays [i] + starMissionShowTime, UIAnimation.GUIType.Normal, () => {}, () => {});
 						UIAnimation.SizeTo (stars [i], new Vector2 (stars [i].Width * 1.25f, 
 						                                            stars [i].Height * 1.25f), starAniTime, 
-						                    starAniTime + delays [i] + starMissionShowTime, UIAnimation.GUIType.Gui);
+						                    starAniTime + delays [i] + starMissionShowTime, UIAnimation.GUIType.Normal);
 
 						// The star first shrinks from starScale times its size to normal size
 						// while fading in. After starAniTime it grows by 25% while it moves onto
@@ -413,7 +413,7 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 						UIAnimation.SizeTo (starsBack [i], new Vector2 (starsBack [i].Width * .75f, 
 						                                                starsBack [i].Height * .75f),
 						                    starAniTime, 
-						                    starAniTime + delays [i] + starMissionShowTime, UIAnimation.GUIType.Gui);
+						                    starAniTime + delays [i] + starMissionShowTime, UIAnimation.GUIType.Normal);
 					}
 				}
 
@@ -448,13 +448,13 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 					}, starAniTime + delays [2] + starMissionShowTime);
 				}
 
-				int cur = (byte)CurrentLanguage == (byte)Localization.Languages.Ru ? 
+				int cur = (byte)CurrentLanguage == (byte)Localization.Languages.Russian ? 
 					russianFontMissionBigSize : englishFontMissionBigSize;
 
-				int smallFontSize = (byte)CurrentLanguage == (byte)Localization.Languages.Ru ? 
+				int smallFontSize = (byte)CurrentLanguage == (byte)Localization.Languages.Russian ? 
 					russianFontMissionSmallSize : englishFontMissionSmallSize;
 
-				Font font = (byte)CurrentLanguage == (byte)Localization.Languages.Ru ? 
+				Font font = (byte)CurrentLanguage == (byte)Localization.Languages.Russian ? 
 					russianFontMission : englishFontMission;
 
 
@@ -488,7 +488,7 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 					
 					UIAnimation.ScreenPositionTo (tempText [i], new Vector2 (Screen.width * .5f,
 					                                                             missionBigTextOffsetBack), 
-					                              starMissionShowTime, delays [i], () => {}, () => {});
+					                              starMissionShowTime, delays [i], UIAnimation.GUIType.Normal, () => {}, () => {});
 					
 					UIAnimation.ScreenPositionFromTo (tempText [i], 
 					                                  new Vector2 (Screen.width * .5f,
@@ -499,39 +499,39 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 					                                  : new Vector2 (Screen.width * .5f,
 					              Screen.height),
 					                                  starMissionShowTime, 
-					                                  delays [i] + starMissionShowTime * 2 + missionTextDelay, UIAnimation.GUIType.Gui);
+					                                  delays [i] + starMissionShowTime * 2 + missionTextDelay, UIAnimation.GUIType.Normal);
 
 					if (conditions [i]) {
 						UIAnimation.SizeTo (tempText [i], new Vector2 (1.5f, 1.5f), starAniTime, 
 						                    delays [i] + 
-						                    starMissionShowTime + starAniTime, UIAnimation.GUIType.Gui);
+						                    starMissionShowTime + starAniTime, UIAnimation.GUIType.Normal);
 					} else {
 						// The failure shake is five alternating turns of ±angleMissionRotate, each
 						// lasting starMissionShowTime / 15 (about 0.017 s).
 						UIAnimation.RotateTo (tempText [i], -angleMissionRotate,
 						                      starMissionShowTime / 15, delays [i] +
 						                      starMissionShowTime,
-						                      UIAnimation.GUIType.Gui);
+						                      UIAnimation.GUIType.Normal, () => {}, () => {});
 						
 						UIAnimation.RotateTo (tempText [i], angleMissionRotate,
 						                      starMissionShowTime / 15, delays [i] +
 						                      starMissionShowTime + starMissionShowTime / 15,
-						                      UIAnimation.GUIType.Gui);
+						                      UIAnimation.GUIType.Normal, () => {}, () => {});
 						
 						UIAnimation.RotateTo (tempText [i], -angleMissionRotate,
 						                      starMissionShowTime / 15, delays [i] +
 						                      starMissionShowTime + starMissionShowTime / 15 * 2,
-						                      UIAnimation.GUIType.Gui);
+						                      UIAnimation.GUIType.Normal, () => {}, () => {});
 						
 						UIAnimation.RotateTo (tempText [i], angleMissionRotate,
 						                      starMissionShowTime / 15, delays [i] +
 						                      starMissionShowTime + starMissionShowTime / 15 * 3,
-						                      UIAnimation.GUIType.Gui);
+						                      UIAnimation.GUIType.Normal, () => {}, () => {});
 						
 						UIAnimation.RotateTo (tempText [i], -angleMissionRotate,
 						                      starMissionShowTime / 15, delays [i] +
 						                      starMissionShowTime + starMissionShowTime / 15 * 4,
-						                      UIAnimation.GUIType.Gui);
+						                      UIAnimation.GUIType.Normal, () => {}, () => {});
 					}
 					
 					missionsSmall [i] = Text3D.CreateText (new Rect (starsBack [i].GetCurrentRect.x, 
@@ -564,10 +564,10 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 					bonusesText = new Text3D[bonuses.Length];
 					tempBonusText = new GUIPlaneController[bonuses.Length];
 					
-					int cur2 = (byte)CurrentLanguage == (byte)Localization.Languages.Ru ? 
+					int cur2 = (byte)CurrentLanguage == (byte)Localization.Languages.Russian ? 
 						russianFontBonusSize : englishFontBonusSize;
 					
-					Font font2 = (byte)CurrentLanguage == (byte)Localization.Languages.Ru ? 
+					Font font2 = (byte)CurrentLanguage == (byte)Localization.Languages.Russian ? 
 						russianFontBonus : englishFontBonus;
 					
 					float bonusBigTextOffsetBack = Screen.height * .65f;
@@ -647,7 +647,7 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 						                                                                delayAfterBonuses * .5f));
 						UIAnimation.SizeTo (tempBonusText [i], new Vector2 (bonusTextScale, bonusTextScale), bonusTextShow, 
 						                    bonusSpawnDelay + bonusTextShow + i * (bonusTime + 
-						                                                           delayAfterBonuses * .5f), UIAnimation.GUIType.Gui);
+						                                                           delayAfterBonuses * .5f), UIAnimation.GUIType.Normal);
 					}
 
 					// There are always at least two badges, so the first two highlights are
@@ -1246,12 +1246,12 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 		UIAnimation.ScreenPositionTo (infoLeft, 
 		                              new Vector2 (Screen.width * .5f - (infoBackWidthEmptySpace + width * .5f), 
 		                                           infoLeft.ScreenPosition.y), 
-		                              .5f, 0, UIAnimation.GUIType.Screen, () => {}, StartShow);
+		                              .5f, 0, UIAnimation.GUIType.Normal, () => {}, StartShow);
 
 		UIAnimation.ScreenPositionTo (infoRight, 
 		                              new Vector2 (Screen.width * .5f + (infoBackWidthEmptySpace + width * .5f), 
 		                                           infoLeft.ScreenPosition.y), 
-		                              .5f, UIAnimation.GUIType.Screen);
+		                              .5f, UIAnimation.GUIType.Normal);
 	}
 
 	void CreateStarsConnect (Vector3 pos)
@@ -1609,7 +1609,7 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 
 	public void LoadFlawless ()
 	{
-		if ((byte)Localization.GetLanguage == (byte)Localization.Languages.Ru) {
+		if ((byte)Localization.GetLanguage == (byte)Localization.Languages.Russian) {
 			flawlessVictoryPrefab = (GameObject)Resources.Load ("Characters/FlawlessVictoryRu");
 			victoryPrefab = (GameObject)Resources.Load ("Characters/VictoryRu");
 		} else {
@@ -1630,7 +1630,7 @@ public class ScoreMenuTW : MenuParentNew, ITextureLoadable, ILocalized, setSetti
 	/// </summary>
 	public void CreateFlawless ()
 	{
-		spawnPosVictory = (byte)TextureSelector.CurrentDeviceType == (byte)TextureSelector.DeviceType.Iphone ? 
+		spawnPosVictory = (byte)TextureSelector.CurrentDeviceType == (byte)TextureSelector.DeviceType.iPhone ? 
 			TeslaScript.instance.TeslaGlowEffect.transform.position : victoryPrefab.transform.position;
 
 		if (!TeslaScript.instance.IsWasHitted) {

@@ -37,7 +37,7 @@ public class SpecialKill: AttackTask {
 		if(obj.ToString()==special.specialName)
 		{
 			times++;
-			if(times>=timesNeed&&completed==CompleteType.InProcess)
+			if(times>=timesNeed&&completed==Stage.WaitForComplete)
 			{
 				Complete();
 				StarMain.PlayComplete(iconMessage);
@@ -51,7 +51,7 @@ public class SpecialKill: AttackTask {
 	}
 	public override void Check ()
 	{
-		if(completed==CompleteType.InProcess)
+		if(completed==Stage.WaitForComplete)
 		{
 			if(times>=timesNeed)
 			{

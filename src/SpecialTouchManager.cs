@@ -480,7 +480,7 @@ public class SpecialTouchManager : MenuParentNew, ITextureLoadable
         if (!isReady)
         {
             outline.Visible = true;
-            UIAnimation.RotateFromTo(outline, 0, 90, 0.25f, 0, UIAnimation.GUIType.InGUIMenu, () => { }, () => { });
+            UIAnimation.RotateFromTo(outline, 0, 90, 0.25f, 0, UIAnimation.GUIType.Normal, () => { }, () => { });
             UIAnimation.AlphaFromTo(outline, 0, 1, 0.25f, 0, () => { }, () => { activateButton.Enabled = true; gear.Visible = true; buttonView.Tex2d = activateButtonTex[1]; });
             playOnGoReady();
             isReady = true;

@@ -217,7 +217,7 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
         // Old tasks must be unregistered before the new ones are built, since each constructor
         // registers itself under its name.
         ClearTasks();
-        if (StatsLogic.GetLevelType == StatsLogic.LevelTypes.BASIC)
+        if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
         {
             attackTask = AttackTask.GetRandomTask();
             defenseTask = DefenseTask.GetRandomTask();
@@ -244,7 +244,7 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
         // replay.
         if (attackTask != null)
         {
-            if (StatsLogic.GetLevelType == StatsLogic.LevelTypes.BASIC)
+            if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
             {
                 if (attackTask.Name == "Boss")
                     attackTask = AttackTask.GetRandomTask();
@@ -256,7 +256,7 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
          }
         else
         {
-            if (StatsLogic.GetLevelType == StatsLogic.LevelTypes.BASIC)
+            if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
                 attackTask = AttackTask.GetRandomTask();
             else
                 attackTask = new StarTask("Boss");
@@ -265,7 +265,7 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
             
         if (defenseTask != null)
         {
-            if (StatsLogic.GetLevelType == StatsLogic.LevelTypes.BASIC)
+            if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
             {
                 if (defenseTask.Name == "Boss")
                     defenseTask = DefenseTask.GetRandomTask();
@@ -277,7 +277,7 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
         }
         else
         {
-            if (StatsLogic.GetLevelType == StatsLogic.LevelTypes.BASIC)
+            if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
                 defenseTask = DefenseTask.GetRandomTask();
             else
                 defenseTask = new StarTask("Boss");

@@ -177,9 +177,9 @@ public class StatsLogic : MonoBehaviour, setSettingsInterFace
         levelProgress = result;
 
         // Send achievements
-        AchievmentMain.SendEvent(AchievmentMain.AchievementID.Veteran, Level.instance.levelNumber, result == StatsLogic.Result.WIN ? true : false);
-        AchievmentMain.SendEvent(AchievmentMain.AchievementID.Unstoppable, Level.instance.levelNumber, result == StatsLogic.Result.WIN ? true : false);
-        AchievmentMain.SendEvent(AchievmentMain.AchievementID.Unachievable, Level.instance.levelNumber, result == StatsLogic.Result.WIN ? true : false);
+        AchievmentMain.SendEvent(AchievmentMain.AchievementID.Veteran, new object[] { Level.instance.levelNumber, result == StatsLogic.Result.WIN ? true : false });
+        AchievmentMain.SendEvent(AchievmentMain.AchievementID.Unstoppable, new object[] { Level.instance.levelNumber, result == StatsLogic.Result.WIN ? true : false });
+        AchievmentMain.SendEvent(AchievmentMain.AchievementID.Unachievable, new object[] { Level.instance.levelNumber, result == StatsLogic.Result.WIN ? true : false });
         
         switch (levelProgress)
         {
@@ -439,7 +439,7 @@ public class StatsLogic : MonoBehaviour, setSettingsInterFace
         UpgradeLogic.instance.CallAll();
         SkinMenu.DoUpgradesForCurrentSkin();
         TeslaScript.instance.Reset();
-        if(Level.instance.gameMode == Level.GameMode.CAMPAIGN)
+        if(Level.instance.gameMode == Level.GameMode.Story)
             StarMain.instance.ResetTasks();
         else
             StarMain.instance.ClearTasks();
@@ -467,7 +467,7 @@ public class StatsLogic : MonoBehaviour, setSettingsInterFace
                 Level.instance.difficulty = (Level.Difficulty)(byte)(Level.instance.difficulty + 1);
                 SetSettingsForLevel(1);
                     
-                if (Level.instance.gameMode == Level.GameMode.CAMPAIGN)
+                if (Level.instance.gameMode == Level.GameMode.Story)
                 {
                     // Save difficulty level!
                     Prefs.SetInt("difficulty", (byte) Level.instance.difficulty);
@@ -476,7 +476,7 @@ public class StatsLogic : MonoBehaviour, setSettingsInterFace
             }
             else
             {
-                if (Level.instance.gameMode == Level.GameMode.CAMPAIGN)
+                if (Level.instance.gameMode == Level.GameMode.Story)
                 {
                     // So if CAMPAIGN, we go to WIN station.
                     Prefs.SetInt("playerLevel", LevelsCount);

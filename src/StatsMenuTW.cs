@@ -98,7 +98,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 	}
 	public void CreateFlawless()
 	{
-		spawnPosVictory= TextureSelector.CurrentDeviceType==GraphicsInformer.DeviceType.tablet?TeslaScript.instance.TeslaGlowEffect.transform.position:victoryPrefab.transform.position;
+		spawnPosVictory= TextureSelector.CurrentDeviceType==TextureSelector.DeviceType.Tablet?TeslaScript.instance.TeslaGlowEffect.transform.position:victoryPrefab.transform.position;
 		if(!TeslaScript.instance.IsWasHitted)
 		{
 			Instantiate(flawlessVictoryPrefab,spawnPosVictory,flawlessVictoryPrefab.transform.rotation);
@@ -231,7 +231,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 			background.Transform3D.parent = transform;
 			background.Z=UICamera.distanseUI+backDistanse;	
 			background.Mat=UICamera.GetMaterialByType(UICamera.MaterialType.TextureOnly);
-			if(TextureSelector.CurrentDeviceType==GraphicsInformer.DeviceType.tablet)
+			if(TextureSelector.CurrentDeviceType==TextureSelector.DeviceType.Tablet)
 			{
 				background.Mat=UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
 			}
@@ -290,7 +290,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 				float iconLerp=popoutBack.ScreenPosition.x+popoutBack.Width*0.55f;
 				// The popout slides in from the left. StartShow runs when the slide ends, so the
 				// kill tallies begin only once the panel is in place.
-				UIAnimation.ScreenPositionFromTo(popoutBack, new Vector2(popoutBack.ScreenPosition.x-popoutBack.Width/TextureSelector.WidthPercent,popoutBack.ScreenPosition.y), popoutBack.ScreenPosition,0.5f,0,UIAnimation.GUIType.AddPosition,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},StartShow);
+				UIAnimation.ScreenPositionFromTo(popoutBack, new Vector2(popoutBack.ScreenPosition.x-popoutBack.Width/TextureSelector.WidthPercent,popoutBack.ScreenPosition.y), popoutBack.ScreenPosition,0.5f,0,UIAnimation.GUIType.Normal,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},StartShow);
 
 				rightPlanes=new GUIPlaneController[4];
 				float width=rowTex.width*TextureSelector.ScaleTextureSize.x;
@@ -304,7 +304,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 				rightPlanes[0] = GUIPlaneController.Create(new Rect(iconLerp+width*0.48f,popoutBack.ScreenPosition.y-popoutBack.Height*0.5f+height*0.5f*ratio,width,height*ratio),rowTex);rightPlanes[0].Transform3D.parent = transform;rightPlanes[0].Z=UICamera.distanseUI+buttonDistanse;
 				// The right planes slide in from the right, staggered by delay: 0.5, 1, then
 				// iconsScale (1.5), then 2 seconds.
-				rightPlanesAni[0]=UIAnimation.ScreenPositionFromTo(rightPlanes[0],new Vector2(rightPlanes[0].ScreenPosition.x+rightPlanes[0].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[0].ScreenPosition.y), rightPlanes[0].ScreenPosition,0.5f,0.5f,UIAnimation.GUIType.AddPosition,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
+				rightPlanesAni[0]=UIAnimation.ScreenPositionFromTo(rightPlanes[0],new Vector2(rightPlanes[0].ScreenPosition.x+rightPlanes[0].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[0].ScreenPosition.y), rightPlanes[0].ScreenPosition,0.5f,0.5f,UIAnimation.GUIType.Normal,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
 				missionsText[0]=Text3D.CreateText(GetRightPlaneRect(rightPlanes[0].GetCurrentRect),winDescription,LocalFont,TextureSelector.CurrentFontStyle,CurrentDeviceScreenFontSize);
 				missionsText[0].Transform3D.parent=rightPlanes[0].Transform3D;
 				missionsText[0].Anchor=TextAnchor.MiddleLeft;
@@ -312,7 +312,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 				// Each mission row sits below the previous one at 0.97 of a row height, so
 				// neighbouring rows overlap slightly.
 				rightPlanes[1] = GUIPlaneController.Create(new Rect(iconLerp+width*0.48f,rightPlanes[0].ScreenPosition.y+height*ratio*0.97f,width,height*ratio),rowTex);rightPlanes[1].Transform3D.parent = transform;rightPlanes[1].Z=UICamera.distanseUI+buttonDistanse;
-				rightPlanesAni[1]=UIAnimation.ScreenPositionFromTo(rightPlanes[1],new Vector2(rightPlanes[1].ScreenPosition.x+rightPlanes[1].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[1].ScreenPosition.y), rightPlanes[1].ScreenPosition,0.5f,1,UIAnimation.GUIType.AddPosition,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
+				rightPlanesAni[1]=UIAnimation.ScreenPositionFromTo(rightPlanes[1],new Vector2(rightPlanes[1].ScreenPosition.x+rightPlanes[1].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[1].ScreenPosition.y), rightPlanes[1].ScreenPosition,0.5f,1,UIAnimation.GUIType.Normal,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
 				// If a task is absent, its completed flag and description keep their earlier
 				// values. On a first showing that means false and null.
 				if(StarMain.instance.attackTask!=null)
@@ -326,7 +326,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 				missionsText[1].MainColor=new Color(1,1,1,attackTask?1:transparency);
 
 				rightPlanes[2] = GUIPlaneController.Create(new Rect(iconLerp+width*0.48f,rightPlanes[1].ScreenPosition.y+height*ratio*0.97f,width,height*ratio),rowTex);rightPlanes[2].Transform3D.parent = transform;rightPlanes[2].Z=UICamera.distanseUI+buttonDistanse;
-				rightPlanesAni[2]=UIAnimation.ScreenPositionFromTo(rightPlanes[2],new Vector2(rightPlanes[2].ScreenPosition.x+rightPlanes[2].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[2].ScreenPosition.y), rightPlanes[2].ScreenPosition,0.5f,iconsScale,UIAnimation.GUIType.AddPosition,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
+				rightPlanesAni[2]=UIAnimation.ScreenPositionFromTo(rightPlanes[2],new Vector2(rightPlanes[2].ScreenPosition.x+rightPlanes[2].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[2].ScreenPosition.y), rightPlanes[2].ScreenPosition,0.5f,iconsScale,UIAnimation.GUIType.Normal,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
 				if(StarMain.instance.defenseTask!=null)
 				{
 					defenseTask=StarMain.instance.defenseTask.Completed==StarTask.Stage.Complete?true:false;
@@ -339,7 +339,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 				missionsText[2].MainColor=new Color(1,1,1,defenseTask?1:transparency);
 
 				rightPlanes[3] = GUIPlaneController.Create(new Rect(iconLerp+width*0.48f,popoutBack.ScreenPosition.y+popoutBack.Height*0.5f-height*0.5f,width,height),rowTex);rightPlanes[3].Transform3D.parent = transform;rightPlanes[3].Z=UICamera.distanseUI+buttonDistanse;
-				rightPlanesAni[3]=UIAnimation.ScreenPositionFromTo(rightPlanes[3],new Vector2(rightPlanes[3].ScreenPosition.x+rightPlanes[3].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[3].ScreenPosition.y), rightPlanes[3].ScreenPosition,0.5f,2,UIAnimation.GUIType.AddPosition,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
+				rightPlanesAni[3]=UIAnimation.ScreenPositionFromTo(rightPlanes[3],new Vector2(rightPlanes[3].ScreenPosition.x+rightPlanes[3].Width*1.25f/TextureSelector.WidthPercent,rightPlanes[3].ScreenPosition.y), rightPlanes[3].ScreenPosition,0.5f,2,UIAnimation.GUIType.Normal,()=>{SoundTW.CreateSound(audioClips[3],false,audioClips[3].length);},()=>{});
 
 				comboCount=0;
 				// First pass counts the combo types with a non-zero count, so the array below is
@@ -501,7 +501,7 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 			// On defeat, restart and feed are hidden. In Survival mode the background tap and next
 			// button are also off, so only the main menu remains.
 			loaded=false;
-			if(TextureSelector.CurrentDeviceType==GraphicsInformer.DeviceType.tablet)
+			if(TextureSelector.CurrentDeviceType==TextureSelector.DeviceType.Tablet)
 			{
 				UIAnimation.AlphaFromTo(background,0,1,1);
 			}

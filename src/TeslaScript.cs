@@ -454,7 +454,7 @@ public class TeslaScript : LifeParent, ILife, IDamageTaker, IChannelDamageTaker,
 	public void Reset()
 	{
 		ClearRound();
-		if (Level.instance.gameMode == LevelGameMode.TUTORIAL)
+		if (Level.instance.gameMode == Level.GameMode.Story)
 		{
 			energy = Prefs.GetFloat("teslaEnergy");
 			Life = Prefs.GetFloat("teslaLife");
@@ -592,7 +592,7 @@ public class TeslaScript : LifeParent, ILife, IDamageTaker, IChannelDamageTaker,
 			SoundTW.CreateSound(audioClip, false, audioClip.length);
 		}, explosionDelaySimple, (float)simpleExplosions * explosionDelaySimple);
 		UIAnimation.DoCall(this, Explosion, (float)simpleExplosions * explosionDelaySimple + explosionBigDelay);
-		if (StatsLogic.GetLevelType == StatsLogic.LevelType.NORMAL)
+		if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
 		{
 			SpecialsMenu3d.instanse.DisableButtons();
 			Invoke("LoadStats", 5f);
@@ -603,7 +603,7 @@ public class TeslaScript : LifeParent, ILife, IDamageTaker, IChannelDamageTaker,
 	public void LoadStats()
 	{
 		SpecialsMenu3d.instanse.ActivateButtons();
-		if (Level.instance.gameMode == LevelGameMode.TUTORIAL)
+		if (Level.instance.gameMode == Level.GameMode.Story)
 		{
 			StatsLogic.instance.LoadStatsMenu(StatsLogic.Result.LOSE);
 		}

@@ -133,7 +133,7 @@ public class Testing : MonoBehaviour {
                 boss.gameObject.SetActive(true);
                 boss.setSettings(boss.SettingsName);
                 LevelUIController.instanse.SetVisible(true);
-                boss.SetBossAppearance(BossParent.BossAppearance.Normal);
+                boss.SetBossAppearance(BossParent.BossAppearance.Normal, 0, true);
             }
             if (GUI.Button(new Rect(0, 280 * Screen.height / 768f, 100 * Screen.width / 1024f, 30 * Screen.height / 768f), "MultiLighting test")) {
                 TeslaScript.instance.enabled = true;

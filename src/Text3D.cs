@@ -76,7 +76,7 @@ public class Text3D : MonoBehaviour, IUITransform, IUIDrawAble
 
     public static Text3D CreateText(Rect rect, string text, Font font, FontStyle fontStyle, int fontSize)
     {
-        Text3D result = ((GameObject)GameObject.Instantiate(UICamera.prefabsUIelements[UICamera.UIElement.Text].gameObject)).GetComponent<Text3D>();
+        Text3D result = ((GameObject)GameObject.Instantiate(UICamera.prefabsUIelements[UICamera.UIElement.UIText].gameObject)).GetComponent<Text3D>();
         result.mesh.font = font;
         result.mesh.renderer.material = font.material;
         result.mesh.fontStyle = fontStyle;

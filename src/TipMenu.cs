@@ -254,9 +254,9 @@ public class TipMenu : MenuParentNew, ITextureLoadable, ILocalized {
 			UIAnimation.AlphaFromTo(check, 0.0f, 1.0f, timeToShow);
 			
 			UIAnimation.WidthFromTo(background, w * scale, w, timeToShow, 
-										UIAnimation.GUIType.Absolute);
+										UIAnimation.GUIType.Normal);
 			UIAnimation.HeightFromTo(background, h * scale, h, timeToShow,
-										UIAnimation.GUIType.Absolute);
+										UIAnimation.GUIType.Normal);
 			
 			create = true;
 			enabled = true;
@@ -302,7 +302,7 @@ public class TipMenu : MenuParentNew, ITextureLoadable, ILocalized {
 			arrow.transform.parent = transform;
 			arrow.Z = background.Z - 10f;
 			
-			arrowAnimation = UIAnimation.ScreenPositionFromTo(arrow, from, to, arrowTime, 0, UIAnimation.GUIType.Relative,
+			arrowAnimation = UIAnimation.ScreenPositionFromTo(arrow, from, to, arrowTime, 0, UIAnimation.GUIType.Normal,
 							 () => {
 							 },
 							 () => {
@@ -372,7 +372,7 @@ public class TipMenu : MenuParentNew, ITextureLoadable, ILocalized {
 		if(create && arrow != null){
 			ThreadAnimationMain.RemoveIAnimation(arrowAnimation);
 			if(fromTo){
-				arrowAnimation = UIAnimation.ScreenPositionFromTo(arrow, fromArrow, toArrow, arrowTime, 0, UIAnimation.GUIType.Relative,
+				arrowAnimation = UIAnimation.ScreenPositionFromTo(arrow, fromArrow, toArrow, arrowTime, 0, UIAnimation.GUIType.Normal,
 				 () => {
 				 },
 				 () => {
@@ -380,7 +380,7 @@ public class TipMenu : MenuParentNew, ITextureLoadable, ILocalized {
 				 });
 			}
 			else{
-				arrowAnimation = UIAnimation.ScreenPositionFromTo(arrow, toArrow, fromArrow, arrowTime, 0, UIAnimation.GUIType.Relative,
+				arrowAnimation = UIAnimation.ScreenPositionFromTo(arrow, toArrow, fromArrow, arrowTime, 0, UIAnimation.GUIType.Normal,
 				 () => {
 				 },
 				 () => {

@@ -184,7 +184,7 @@ public class TransitionMenuTW2 : MenuParentNew, ITextureLoadable, ILocalized, se
 			// Turret slots are hidden only when both hold: the player level is below the
 			// configured access level and the difficulty is Easy. At any other difficulty they
 			// always show.
-			if(Prefs.GetInt("playerLevel") < turretBuyLevelAccess && (Difficulty)Prefs.GetInt("difficulty") == Difficulty.Easy)
+			if(Prefs.GetInt("playerLevel") < turretBuyLevelAccess && (Level.Difficulty)Prefs.GetInt("difficulty") == Level.Difficulty.NORMAL)
 				showTurrets	= false;
 			else
 				showTurrets	= true;
@@ -1048,7 +1048,7 @@ public class TransitionMenuTW2 : MenuParentNew, ITextureLoadable, ILocalized, se
 			new Vector2(width * buttonRepairsScale, height * buttonRepairsScale), 
 			buy ? Vector2.zero : new Vector2(width, height), 
 			buttonRepairsScaleTime, buttonRepairsScaleTime, 
-			UIAnimation.GUIType.UI,
+			UIAnimation.GUIType.Normal,
 			delegate()
 			{
 			}, 

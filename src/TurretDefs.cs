@@ -15,7 +15,7 @@ public class TurretDefs : DefenseTask {
 		if((int)obj==-1)
 		{
 			
-			if(completed==CompleteType.InProcess)
+			if(completed==Stage.WaitForComplete)
 				StarMain.PlayFailed(iconMessage);
 			Failed();
 		}

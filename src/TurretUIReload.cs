@@ -153,7 +153,7 @@ public class TurretUIReload : UIControllerParent
                     reload.Visible = false;
                     // The button grows to twice its start size and fades in to draw the player's
                     // attention.
-                    UIAnimation.SizeFromTo(reloadBut, startSize, startSize * 2.0f, aniTime, 0, UIAnimation.GUIType.Buttom, () => { }, () => { });
+                    UIAnimation.SizeFromTo(reloadBut, startSize, startSize * 2.0f, aniTime, 0, UIAnimation.GUIType.Normal, () => { }, () => { });
                     UIAnimation.AlphaFromTo(reloadBut, 0, 1, aniTime * 0.5f);
 
 
@@ -200,7 +200,7 @@ public class TurretUIReload : UIControllerParent
     {
         // Each pulse grows the button from startSize rather than from its current size, so pulses
         // do not stack up.
-        UIAnimation.SizeFromTo(reloadBut, startSize, startSize * 1.25f, aniTime * 0.5f, 0, UIAnimation.GUIType.Buttom, () => { }, () => { });
+        UIAnimation.SizeFromTo(reloadBut, startSize, startSize * 1.25f, aniTime * 0.5f, 0, UIAnimation.GUIType.Normal, () => { }, () => { });
 
         Invoke("PulseWait", pulseWaitTime);
     }

@@ -615,7 +615,7 @@ public class TurretUpgradeMenuTW : MenuParentNew, ITextureLoadable, ILocalized
                 tub.Description = buyUpgradesString;
                 // Score is tried first. If the player cannot pay in score, the popout offers the
                 // other currency and, on success, can rebuild the menu through Create.
-                if (tub.IsBuyAble(BuyAble.Moneta.Score) == BuyAble.BuyAbleType.Success)
+                if (tub.IsBuyAble(BuyAble.Moneta.Score) == BuyAble.BuyResult.AllowToBuy)
                 {
                     tub.BuyThis(BuyAble.Moneta.Score);
                     // The buttons are turned back on right away because no popout took over after
@@ -643,7 +643,7 @@ public class TurretUpgradeMenuTW : MenuParentNew, ITextureLoadable, ILocalized
             currentTurret,
             CreateUpgradeController);
             tb.Description = turretBuyString;
-            if (tb.IsBuyAble(BuyAble.Moneta.Score) == BuyAble.BuyAbleType.Success)
+            if (tb.IsBuyAble(BuyAble.Moneta.Score) == BuyAble.BuyResult.AllowToBuy)
             {
                 tb.BuyThis(BuyAble.Moneta.Score);
             }

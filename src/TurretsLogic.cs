@@ -79,7 +79,7 @@ public class TurretsLogic : MonoBehaviour,ITextureLoadable,ITeslaDeadEffectable,
 				
 				// && binds tighter than ||, so this reads Epic, or Survival on survivalLevel 0.
 				// Only those cases take the per-level life key.
-				if (Level.instance.gameMode==Level.GameMode.Epic || Level.instance.gameMode==Level.GameMode.Survival && Prefs.GetInt("survivalLevel")==0) {
+				if (Level.instance.gameMode==Level.GameMode.Story || Level.instance.gameMode==Level.GameMode.Survival && Prefs.GetInt("survivalLevel")==0) {
 					slots[i].cannonScript.life=Prefs.GetFloat ("cannonSlot"+(i+1)+"LevelLife");
 				} else {
 					slots[i].cannonScript.life=Prefs.GetFloat("cannonSlot" + (i + 1) + "LevelSurvivalLife");

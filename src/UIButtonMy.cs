@@ -138,7 +138,7 @@ public class UIButtonMy : GUIPlaneController, IUITransform, IClickAble
 	/// </summary>
 	public static UIButtonMy Create (Rect createRect, Texture2D bg, Action<int> func, bool force)
 	{
-		MonoBehaviour newButton = ((GameObject)GameObject.Instantiate(UICamera.prefabsUIelements[UICamera.UIElement.BUTTON].gameObject)).GetComponent<MonoBehaviour>();
+		MonoBehaviour newButton = ((GameObject)GameObject.Instantiate(UICamera.prefabsUIelements[UICamera.UIElement.Button].gameObject)).GetComponent<MonoBehaviour>();
 		((IClickAble)newButton).areaClick = new Area(UICamera.CenterRectToTopLeftRect(createRect), 0);
 		((IClickAble)newButton).OnClick += func;	
 		

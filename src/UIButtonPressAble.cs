@@ -70,7 +70,7 @@ public class UIButtonPressAble : UIButtonMy,
 
 	public static UIButtonPressAble Create (Rect createRect, Texture2D normalTex, System.Action<int> func, Texture2D pressedTex, System.Action<int> onPress, System.Action<int> onRelease, bool force)
 	{
-		MonoBehaviour newButton = ((GameObject)GameObject.Instantiate(UICamera.prefabsUIelements[UICamera.UIElement.BUTTON_PRESS_ABLE].gameObject)).GetComponent<MonoBehaviour>();
+		MonoBehaviour newButton = ((GameObject)GameObject.Instantiate(UICamera.prefabsUIelements[UICamera.UIElement.ButtonPress].gameObject)).GetComponent<MonoBehaviour>();
 		// Converts the centre-based createRect to a top-left rect for the click area.
 		Rect poss = new Rect(createRect.x - createRect.width * 0.5f, createRect.y - createRect.height * 0.5f,createRect.width, createRect.height);
 		((IClickAble)newButton).areaClick = new Area(poss, 0);

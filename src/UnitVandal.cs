@@ -176,11 +176,11 @@ public class UnitVandal : AiControll
 					WeaponLightning weaponLightning = (WeaponLightning)dealer;
 					// The death push grows with the lightning upgrade level; e.g. ForcePower 10,
 					// level 3, forcePowerLevelAdd 2 gives 16.
-					this.forceExplosionPower = this.ForcePower + weaponLightning.GetUpgradeLevel * this.forcePowerLevelAdd;
+					this.forceExplosionPower = ForcePower + weaponLightning.GetUpgradeLevel * this.forcePowerLevelAdd;
 				}
 				else
 				{
-					this.forceExplosionPower = this.ForcePower;
+					this.forceExplosionPower = ForcePower;
 				}
 				this.DieAnimation();
 				return;

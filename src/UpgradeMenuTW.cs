@@ -485,7 +485,7 @@ public class UpgradeMenuTW : MenuParentNew, ITextureLoadable, ILocalized
         // Buying with score goes straight through only when affordable and not already
         // researching; otherwise, unless a yes/no dialog is open, the premium popout takes over
         // with this screen's buttons disabled until ActivateButtons is called back.
-        if (currentTypeGrades[selected].IsBuyAble(BuyAble.Moneta.Score) == BuyAble.BuyResult.Buyable)
+        if (currentTypeGrades[selected].IsBuyAble(BuyAble.Moneta.Score) == BuyAble.BuyResult.AllowToBuy)
         {
             if (!currentTypeGrades[selected].IsResearching)
             {
@@ -518,9 +518,9 @@ public class UpgradeMenuTW : MenuParentNew, ITextureLoadable, ILocalized
         // final callback.
         allowSelect = swipe.Enable = false;
         SoundTW.CreateSound(audioClips[1], false, audioClips[1].length);
-        UIAnimation.SizeTo(upgradeButtons[selected], new Vector2(wStart * scaleIcon, hStart * scaleIcon), scaleTime * 0.5f, 0.0f, UIAnimation.GUIType.TouchUp, () => { }, () =>
+        UIAnimation.SizeTo(upgradeButtons[selected], new Vector2(wStart * scaleIcon, hStart * scaleIcon), scaleTime * 0.5f, 0.0f, UIAnimation.GUIType.Normal, () => { }, () =>
         {
-            UIAnimation.SizeTo(upgradeButtons[selected], new Vector2(wStart, hStart), scaleTime, scaleTime * 0.5f, UIAnimation.GUIType.Both, () => { }, () =>
+            UIAnimation.SizeTo(upgradeButtons[selected], new Vector2(wStart, hStart), scaleTime, scaleTime * 0.5f, UIAnimation.GUIType.Normal, () => { }, () =>
                 {
                     allowSelect = swipe.Enable = true;
                     UpdateInfo();

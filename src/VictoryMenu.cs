@@ -81,7 +81,7 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
             UIAnimation.AlphaFromTo(background, 0f, 1f, 1f, () => { }, () => {
                 // The target x is the current x plus the banner's width. With a 400-wide banner
                 // created at x = -200, it ends at x = 200.
-                UIAnimation.ScreenPositionTo(victory, new Vector2(victory.GetCurrentRect.x + victory.GetCurrentRect.width, victory.GetCurrentRect.y), 0.5f, 0f, UIAnimation.GUIType.BackOut,()=> { }, CreateInfo );
+                UIAnimation.ScreenPositionTo(victory, new Vector2(victory.GetCurrentRect.x + victory.GetCurrentRect.width, victory.GetCurrentRect.y), 0.5f, 0f, UIAnimation.GUIType.Damper,()=> { }, CreateInfo );
                 SoundTW.CreateSound(audioClips[0], false, audioClips[0].length);
             });
 
@@ -125,7 +125,7 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
             planeBack.Z = background.Z - 1;
             // Only the OpenGL device type gets the standard material and the alpha fades below; on
             // the others, items just pop in and are scaled.
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 planeBack.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
 
@@ -133,7 +133,7 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
             stars.Transform3D.parent = transform;
             stars.Z = planeBack.Z - 2;
             stars.Visible = false;
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 stars.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
 
@@ -141,7 +141,7 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
             score.Transform3D.parent = transform;
             score.Z = planeBack.Z - 2;
             score.Visible = false;
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 score.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
 
@@ -149,7 +149,7 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
             teslar.Transform3D.parent = transform;
             teslar.Z = planeBack.Z - 2;
             teslar.Visible = false;
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 teslar.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
 
@@ -178,21 +178,21 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
             rounds[0] = GUIPlaneController.Create(new Rect(stars.GetCurrentRect.x, stars.GetCurrentRect.y + planeBack.Height * 0.02f, wid, hei), roundTex, true);
             rounds[0].Transform3D.parent = transform;
             rounds[0].Z = planeBack.Z - 1;
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 rounds[0].Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
 
             rounds[1] = GUIPlaneController.Create(new Rect(score.GetCurrentRect.x, score.GetCurrentRect.y + planeBack.Height * 0.01f, wid, hei), roundTex, true);
             rounds[1].Transform3D.parent = transform;
             rounds[1].Z = planeBack.Z - 1;
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 rounds[1].Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
 
             rounds[2] = GUIPlaneController.Create(new Rect(teslar.GetCurrentRect.x, teslar.GetCurrentRect.y - planeBack.Height * 0.01f, wid, hei), roundTex, true);
             rounds[2].Transform3D.parent = transform;
             rounds[2].Z = planeBack.Z - 1;
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 rounds[2].Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
             }
 
@@ -204,20 +204,20 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
             }
 
 
-            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                 UIAnimation.AlphaFromTo(planeBack, 0, 1, aniTimePlane);
             }
             // Each item grows in from an enlarged size: 1.5x for the panel and 2x for the icons,
             // with a BackOut overshoot. Width and height are animated as separate calls, and only
             // the width call carries the callback that goes on to the next step.
-            UIAnimation.WidthFromTo(planeBack, planeBack.GetCurrentRect.width * scaleKoef, planeBack.GetCurrentRect.width, aniTimePlane, 0f, UIAnimation.GUIType.BackOut, () => { }, () => {
+            UIAnimation.WidthFromTo(planeBack, planeBack.GetCurrentRect.width * scaleKoef, planeBack.GetCurrentRect.width, aniTimePlane, 0f, UIAnimation.GUIType.Damper, () => { }, () => {
                 stars.Visible = true;
                 rounds[0].Visible = true;
-                if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+                if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                     UIAnimation.AlphaFromTo(stars, 0, 1, aniTimeItems);
                     UIAnimation.AlphaFromTo(rounds[0], 0, 1, aniTimeItems);
                 }
-                UIAnimation.WidthFromTo(stars, stars.GetCurrentRect.width * scaleItems, stars.GetCurrentRect.width, aniTimeItems, 0f, UIAnimation.GUIType.BackOut, () => { }, () => {
+                UIAnimation.WidthFromTo(stars, stars.GetCurrentRect.width * scaleItems, stars.GetCurrentRect.width, aniTimeItems, 0f, UIAnimation.GUIType.Damper, () => { }, () => {
                     starsText.Visible = true;
                     SoundTW.CreateSound(audioClips[1], false, audioClips[1].length);
                     UIAnimation.AlphaFromTo(starsText, 0, 1, aniTimeItems, () => { }, () => {
@@ -228,11 +228,11 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
                         UIAnimation.DoCall(this, () => {
                             score.Visible = true;
                             rounds[1].Visible = true;
-                            if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+                            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                                 UIAnimation.AlphaFromTo(score, 0, 1, aniTimeItems);
                                 UIAnimation.AlphaFromTo(rounds[1], 0, 1, aniTimeItems);
                             }
-                            UIAnimation.WidthFromTo(score, score.GetCurrentRect.width * scaleItems, score.GetCurrentRect.width, aniTimeItems, 0f, UIAnimation.GUIType.BackOut, () => { }, () => {
+                            UIAnimation.WidthFromTo(score, score.GetCurrentRect.width * scaleItems, score.GetCurrentRect.width, aniTimeItems, 0f, UIAnimation.GUIType.Damper, () => { }, () => {
                                 scoreText.Visible = true;
                                 SoundTW.CreateSound(audioClips[1], false, audioClips[1].length);
                                 UIAnimation.AlphaFromTo(scoreText, 0, 1, aniTimeItems, () => { }, () => {
@@ -240,11 +240,11 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
                                     UIAnimation.DoCall(this,()=> {
                                         teslar.Visible = true;
                                         rounds[2].Visible = true;
-                                        if (TextureSelector.CurrentDeviceType == DeviceType.OpenGL) {
+                                        if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.OpenGL) {
                                             UIAnimation.AlphaFromTo(teslar, 0, 1, aniTimeItems);
                                             UIAnimation.AlphaFromTo(rounds[2], 0, 1, aniTimeItems);
                                         }
-                                        UIAnimation.WidthFromTo(teslar, teslar.GetCurrentRect.width * scaleItems, teslar.GetCurrentRect.width, aniTimeItems, 0f, UIAnimation.GUIType.BackOut, () => { }, () => {
+                                        UIAnimation.WidthFromTo(teslar, teslar.GetCurrentRect.width * scaleItems, teslar.GetCurrentRect.width, aniTimeItems, 0f, UIAnimation.GUIType.Damper, () => { }, () => {
                                             SoundTW.CreateSound(audioClips[1], false, audioClips[1].length);
                                             teslarsText.Visible = true;
                                             UIAnimation.AlphaFromTo(teslarsText, 0, 1, aniTimeItems, () => { }, () => {
@@ -255,18 +255,18 @@ public class VictoryMenu : MenuParentNew, ITextureLoadable, ILocalized {
                                                 SoundTW.CreateSound(audioClips[2], false, audioClips[2].length);
                                             });
                                         });
-                                        UIAnimation.HeightFromTo(teslar, teslar.GetCurrentRect.height * scaleItems, teslar.GetCurrentRect.height, aniTimeItems, UIAnimation.GUIType.BackOut);
+                                        UIAnimation.HeightFromTo(teslar, teslar.GetCurrentRect.height * scaleItems, teslar.GetCurrentRect.height, aniTimeItems, UIAnimation.GUIType.Damper);
                                         
                                     },timeDelay);
                                 });
                             });
-                            UIAnimation.HeightFromTo(score, score.GetCurrentRect.height * scaleItems, score.GetCurrentRect.height, aniTimeItems, UIAnimation.GUIType.BackOut);
+                            UIAnimation.HeightFromTo(score, score.GetCurrentRect.height * scaleItems, score.GetCurrentRect.height, aniTimeItems, UIAnimation.GUIType.Damper);
                         }, timeDelay);
                     });
                 });
-                UIAnimation.HeightFromTo(stars, stars.GetCurrentRect.height * scaleItems, stars.GetCurrentRect.height, aniTimeItems, UIAnimation.GUIType.BackOut);
+                UIAnimation.HeightFromTo(stars, stars.GetCurrentRect.height * scaleItems, stars.GetCurrentRect.height, aniTimeItems, UIAnimation.GUIType.Damper);
             });
-            UIAnimation.HeightFromTo(planeBack, planeBack.GetCurrentRect.height * scaleKoef, planeBack.GetCurrentRect.height, aniTimePlane, UIAnimation.GUIType.BackOut);
+            UIAnimation.HeightFromTo(planeBack, planeBack.GetCurrentRect.height * scaleKoef, planeBack.GetCurrentRect.height, aniTimePlane, UIAnimation.GUIType.Damper);
 
         } else {
             victoryLoaded = true;

@@ -49,7 +49,7 @@ public class WeaponLaser : WeaponTeslaParent, IDamage, ILaserDealer {
     
     private void Start() {
         if (SoundTW.Enable) {
-            audioSource = SoundTW.CreateSound(audioClips[0]);
+            audioSource = SoundTW.CreateSound(audioClips[0], false);
             audioSource.PlayNew(audioClips[1], true, audioClips[0].length);
         }
         TeslaScript.instance.TeslaGlowEffect.material = WeaponChanger.instance.glowEffects[3];

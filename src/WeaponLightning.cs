@@ -59,10 +59,10 @@ public class WeaponLightning : WeaponTeslaParent, IDamage, IChannelDamageDealer 
 
     private void Start() {
         if (SoundTW.Enable) {
-            audioSource = SoundTW.CreateSound(audioClips[0]);
+            audioSource = SoundTW.CreateSound(audioClips[0], false);
             audioSource.PlayNew(audioClips[1], true, audioClips[0].length);
             audioSource.SetVolume(0.3f);
-            startFireSource = SoundTW.CreateSound(audioClips[5]);
+            startFireSource = SoundTW.CreateSound(audioClips[5], false);
             startFireSource.SetVolume(0.7f);
         }
     }
@@ -168,13 +168,13 @@ public class WeaponLightning : WeaponTeslaParent, IDamage, IChannelDamageDealer 
             }
             if (effectCreate) {
                 if (!effect.IsHitted) {
-                    effect.ShowHit();
+                    effect.ShowHit(true);
                 }
             } else {
                 effect = ((GameObject)Instantiate(WeaponChanger.CurrentSparks.gameObject)).GetComponent<LightningSparksControl>();
                 effect.gameObject.transform.position = target + new Vector3(0, 5f, 0);
                 effectCreate = true;
-                effect.ShowHit();
+                effect.ShowHit(true);
             }
             if (taker == null) {
                 MonoBehaviour mb = col.GetComponent<MonoBehaviour>();

@@ -232,7 +232,7 @@ public class WinComicsTW : MenuParentNew, ITextureLoadable, ILocalized
 			UIAnimation.ScreenPositionFromTo(leftPart,
 			                                 new Vector2(leftPart.GetCurrentRect.x - leftPart.GetCurrentRect.width, leftPart.GetCurrentRect.y),
 			                                 new Vector2(leftPart.GetCurrentRect.x, leftPart.GetCurrentRect.y),
-			                                 leftAniTime, 3f, UIAnimation.GUIType.MacroGUI, delegate
+			                                 leftAniTime, 3f, UIAnimation.GUIType.Normal, delegate
 			{
 				leftPart.Visible = true;
 				SoundTW.CreateSound(audioClips[0], false, audioClips[0].length);
@@ -243,7 +243,7 @@ public class WinComicsTW : MenuParentNew, ITextureLoadable, ILocalized
 			UIAnimation.ScreenPositionFromTo(botPart,
 			                                 new Vector2(botPart.GetCurrentRect.x - botPart.GetCurrentRect.width  - (botTextUnderLogo ? leftPart.GetCurrentRect.width : 0), botPart.GetCurrentRect.y),
 			                                 new Vector2(botPart.GetCurrentRect.x, botPart.GetCurrentRect.y),
-			                                 botAniTime, 5f, UIAnimation.GUIType.MacroGUI, delegate
+			                                 botAniTime, 5f, UIAnimation.GUIType.Normal, delegate
 			{
 				botPart.Visible = true;
 				SoundTW.CreateSound(audioClips[0], false, audioClips[0].length);
@@ -271,7 +271,7 @@ public class WinComicsTW : MenuParentNew, ITextureLoadable, ILocalized
 			// Non-English strings get a larger upward offset, 55% instead of 45% of the cloud
 			// height.
 			botText = Text3D.CreateText(
-				new Rect(cloud2.GetCurrentRect.x - (cloud2.GetCurrentRect.width * cyclopSizeScale), cloud2.GetCurrentRect.y - cloud2.GetCurrentRect.height * (Localization.GetLanguage == Localization.Languages.En ? 0.45f : 0.55f),
+				new Rect(cloud2.GetCurrentRect.x - (cloud2.GetCurrentRect.width * cyclopSizeScale), cloud2.GetCurrentRect.y - cloud2.GetCurrentRect.height * (Localization.GetLanguage == Localization.Languages.English ? 0.45f : 0.55f),
 				         cloud2.GetCurrentRect.width * 0.7f, cloud2.GetCurrentRect.height),
 				botString, CurrentDeviceScreenFontSize);
 			
@@ -302,7 +302,7 @@ public class WinComicsTW : MenuParentNew, ITextureLoadable, ILocalized
 			laughPS = ((GameObject)Instantiate(Resources.Load("NewMenuFinal/Textures/WinComics/laughPS") as GameObject)).GetComponent<ParticleSystem>();
 			laughPS.transform.position = UICamera.ConvertCoordinates(new Vector2(
 				        cyclop.GetCurrentRect.x + (cyclop.GetCurrentRect.width*0.1f), cyclop.GetCurrentRect.y - cyclop.Height*0.55f),
-			                                                             cyclop.Z-1f);
+			                                                             cyclop.Z-1f, true);
 			Debug.Log("Laugh = " + laughtTex);
 			laughPS.renderer.material.SetTexture("_MainTex", laughtTex);
 			laughPS.Stop();
@@ -324,7 +324,7 @@ public class WinComicsTW : MenuParentNew, ITextureLoadable, ILocalized
 			// full size. Both use the same time and delay as the fade, so they finish together.
 			UIAnimation.ScreenPositionFromTo(cyclop,
 			                                 new Vector2(cyclop.GetCurrentRect.x, cyclop.GetCurrentRect.y + cyclop.GetCurrentRect.height*cyclopSizeScale),
-			                                 new Vector2(cyclop.GetCurrentRect.x, cyclop.GetCurrentRect.y), cyclopAniTime, 7f, UIAnimation.GUIType.MicroGUI);
+			                                 new Vector2(cyclop.GetCurrentRect.x, cyclop.GetCurrentRect.y), cyclopAniTime, 7f, UIAnimation.GUIType.Normal);
 			UIAnimation.SizeFromTo(cyclop, new Vector2(cyclop.GetCurrentRect.width*cyclopSizeScale, cyclop.GetCurrentRect.height*cyclopSizeScale),
 			                       new Vector2(cyclop.GetCurrentRect.width, cyclop.GetCurrentRect.height), cyclopAniTime, 7f);
 

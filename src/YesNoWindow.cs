@@ -262,7 +262,7 @@ public class YesNoWindow : MenuParentNew,ITextureLoadable,ILocalized
 
             // Alpha fades run only on iOS. On other devices the elements appear at full alpha,
             // apart from the overlay at 0.8.
-            if (TextureSelector.CurrentDeviceType == DeviceType.iOS)
+            if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.iOS)
             {
                 UIAnimation.AlphaFromTo(background, 0, 1, aniTime);
 
@@ -325,7 +325,7 @@ public class YesNoWindow : MenuParentNew,ITextureLoadable,ILocalized
         UIAnimation.HeightTo(background, BackgroundRect.height * 1.5f, aniTime);
 
 
-        if (TextureSelector.CurrentDeviceType == DeviceType.iOS)
+        if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.iOS)
         {
             UIAnimation.AlphaTo(background, 0, aniTime);
 

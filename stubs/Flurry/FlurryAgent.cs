@@ -1,0 +1,33 @@
+// Stand-in for the Flurry analytics plug-in's FlurryAgent (the plug-in is not here): events are kept in a list and
+// printed on standard output as "Flurry: <event>" instead of being sent.
+using System;
+using System.Collections.Generic;
+
+public class FlurryAgent
+{
+	static readonly FlurryAgent instance = new FlurryAgent();
+
+	public static FlurryAgent Instance { get { return instance; } }
+
+	/// <summary>Every event logged so far, in order.</summary>
+	public readonly List<string> Events = new List<string>();
+
+	/// <summary>The API key of the open session, null when no session is open.</summary>
+	public string SessionKey { get; private set; }
+
+	public void onStartSession(string apiKey)
+	{
+		SessionKey = apiKey;
+	}
+
+	public void logEvent(string eventName)
+	{
+		Events.Add(eventName);
+		Console.WriteLine("Flurry: " + eventName);
+	}
+
+	public void onEndSession()
+	{
+		SessionKey = null;
+	}
+}
