@@ -23,6 +23,9 @@ public static class Program
         Prefabs.Register();
         Engine.OnLoadLevel = name => Scenes.BuildMain();
         Scenes.BuildSplash();
+        // The splash and its loading screen run before the player's first command, up to the
+        // main scene's first frame (the boot in MainMenuTW.Start).
+        while (!Scenes.MainBuilt && Time.realtimeSinceStartup < 60f) Engine.Step();
         Engine.Step();
         string line;
         while ((line = Console.ReadLine()) != null && !Command(line.Trim())) { }

@@ -6,7 +6,9 @@ using UnityEngine;
 /// Part of the start: what the Inspector of the scene and prefab files would hold. The art they
 /// reference (textures, clips, materials, fonts, shaders) is not here, so every such field a
 /// script leaves empty gets a blank placeholder named by its class and field, and every empty
-/// array of them a few placeholders. Prefab and object references are set by the start itself.
+/// array of them a few placeholders. An empty field of an engine part (a particle system, light,
+/// renderer, sound source, attach point...) gets a child object holding one. Prefabs and the
+/// game's own scripts are set by the start itself.
 /// </summary>
 public static class Inspector
 {
@@ -19,9 +21,29 @@ public static class Inspector
             && t != typeof(GameObject) && t != typeof(TextAsset) && !t.IsAbstract && t != typeof(UnityEngine.Object);
     }
 
+    /// <summary>An engine part, not a game script, that a child object can hold (colliders are set by hand).</summary>
+    static bool IsPart(Type t)
+    {
+        return typeof(Component).IsAssignableFrom(t) && t.Assembly == typeof(Component).Assembly && !typeof(Collider).IsAssignableFrom(t)
+            && !typeof(MonoBehaviour).IsAssignableFrom(t) && t != typeof(Camera);
+    }
+
+    static object Part(Component owner, Type t, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = owner.transform;
+        child.transform.localPosition = Vector3.zero;
+        if (t == typeof(Transform)) return child.transform;
+        Component part = child.AddComponent(t == typeof(Renderer) ? typeof(MeshRenderer) : t);
+        Fill(part);
+        return part;
+    }
+
     /// <summary>Fills the empty art fields of a script (its public and serialized ones, inherited too).</summary>
     public static void Fill(Component c)
     {
+        if (c is Renderer r && r.sharedMaterial == null)
+            r.sharedMaterial = (Material)Art(typeof(Material), c.gameObject.name);
         for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -37,6 +59,8 @@ public static class Inspector
                     for (int i = 0; i < a.Length; i++) a.SetValue(Art(f.FieldType.GetElementType(), name + i), i);
                     f.SetValue(c, a);
                 }
+                else if (IsPart(f.FieldType) && !f.FieldType.IsAbstract || f.FieldType == typeof(Renderer))
+                    f.SetValue(c, Part(c, f.FieldType, f.Name));
             }
         }
     }

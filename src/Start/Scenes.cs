@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,8 @@ public static class Scenes
 {
     /// <summary>Layer of the UI planes: seen by the UI camera only.</summary>
     public const int UILayer = 5;
+    /// <summary>Layer of the ground that the spawn borders and touches are measured on.</summary>
+    public const int GroundLayer = 9;
 
     static readonly List<GameObject> pending = new List<GameObject>();
 
@@ -22,6 +25,14 @@ public static class Scenes
         go.SetActive(false);
         foreach (Type t in scripts) Add(go, t);
         pending.Add(go);
+        return go;
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        go.transform.localPosition = Vector3.zero;
         return go;
     }
 
@@ -61,13 +72,133 @@ public static class Scenes
         Activate();
     }
 
+    /// <summary>Whether the splash has loaded the main scene.</summary>
+    public static bool MainBuilt { get; private set; }
+
     public static void BuildMain()
     {
+        MainBuilt = true;
         GameObject camera = Obj("Main Camera");
         camera.tag = "MainCamera";
         Camera main = Add<Camera>(camera);
         main.cullingMask = ~(1 << UILayer);
+        camera.transform.position = new Vector3(100f, 360f, 100f);
+        camera.transform.rotation = Quaternion.Euler(90f, -90f, 0f);
+        Add<CameraQuake>(camera);
+        Add<MotionBlur>(camera);
+        Add<Vignetting>(camera);
+        Add<NoiseEffect>(camera);
+        Add<CameraRotate>(camera).mainCamera = main;
         Cameras();
+
+        GameObject ground = Obj("Ground");
+        ground.tag = "Ground";
+        ground.layer = GroundLayer;
+        BoxCollider box = Add<BoxCollider>(ground);
+        box.size = new Vector3(2000f, 1f, 2000f);
+        ground.transform.position = new Vector3(100f, -0.5f, 100f);
+
+        GameObject tesla = Obj("Tesla", typeof(TouchManager), typeof(TeslaScript), typeof(SpecialTouchManager));
+        tesla.tag = "Tesla";
+        tesla.transform.position = new Vector3(100f, 0f, 100f);
+        // The tower sleeps in the menus; a level wakes it.
+        tesla.GetComponent<TeslaScript>().enabled = false;
+
+        GameObject logic = Obj("Logic", typeof(GUIMain), typeof(Settings), typeof(Profile), typeof(ProfileLogic), typeof(StatsLogic), typeof(StarMain),
+            typeof(AllEnemies), typeof(Level), typeof(CommonResources), typeof(ExplosionCounter), typeof(AchievmentMain), typeof(TW2FaceBook),
+            typeof(MaterialSwitcher), typeof(TurretsLogic), typeof(SpecialsLogic), typeof(UpgradeLogic), typeof(WeaponChanger), typeof(Activator));
+        var specials = new List<Special>();
+        foreach (Type sp in new[] { typeof(SpecialAirStrike), typeof(SpecialMines), typeof(SpecialElectroSputnik), typeof(SpecialToxicBomb),
+            typeof(SpecialAtomicBomb), typeof(SpecialFreeze), typeof(SpecialEarthQuake), typeof(SpecialShield), typeof(SpecialElectroWall),
+            typeof(SpecialLaser), typeof(SpecialShock), typeof(SpecialStorm), typeof(SpecialTimeSlow) })
+        {
+            Special special = (Special)Add(Obj(sp.Name), sp);
+            special.specialName = sp.Name.Substring("Special".Length);
+            specials.Add(special);
+        }
+        logic.GetComponent<SpecialsLogic>().specials = specials.ToArray();
+        Specials.Configure(specials.ToArray());
+        CommonResources common = logic.GetComponent<CommonResources>();
+        // Units step around other bodies on every layer but the UI (LoadPhysics rewrites one bit of these).
+        common.vandalLayerCheck = common.pillboxWorkers = ~(1 << UILayer);
+        common.unitVandalHelper = Prefabs.Get("UnitVandalHelper", () => Prefabs.Unit<UnitVandalHelper>("stickVandalHelper")).GetComponent<UnitVandalHelper>();
+
+        var upgrades = new List<Upgrade>();
+        foreach (var (name, type) in new[] { ("upgradeLightning", typeof(IDamageUpgrade)), ("upgradeMultiLightning", typeof(MultiLightningUpgrade)),
+            ("upgradeChainLightning", typeof(ChainLightningUpgrade)), ("upgradeSphereLightning", typeof(SphereLightningUpgrade)),
+            ("upgradeTeslaMaxLife", typeof(TeslaMaxLifeUpgrade)), ("upgradeTeslaMaxEnergy", typeof(TeslaMaxEnergyUpgrade)),
+            ("upgradeTeslaLifeRegen", typeof(TeslaLifeRegenUpgrade)), ("upgradeTeslaEnergyRegen", typeof(TeslaRegenUpgrade)),
+            ("upgradeTeslaRadar", typeof(TeslaRadarUpgrade)) })
+        {
+            Upgrade upgrade = (Upgrade)Add(Obj(name), type);
+            upgrade.upgradeName = name;
+            upgrades.Add(upgrade);
+        }
+        for (int i = 0; i < specials.Count; i++)
+        {
+            SpecialUpgrade upgrade = Add<SpecialUpgrade>(Obj("upgrade" + specials[i].specialName));
+            upgrade.upgradeName = "upgrade" + specials[i].specialName;
+            upgrade.indexSpecial = i;
+            upgrades.Add(upgrade);
+        }
+        logic.GetComponent<UpgradeLogic>().upgrades = upgrades.ToArray();
+        Weapons.Configure(logic, tesla);
+
+        var slots = new List<CannonSlotScript>();
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject go = Obj("CannonSlot" + (i + 1));
+            go.transform.position = tesla.transform.position + new Vector3(i < 2 ? -40f : 40f, 0f, i % 2 == 0 ? -60f : 60f);
+            var grades = new List<TurretUpgrade>();
+            foreach (var (name, type) in new[] { ("upgradeTurretReload", typeof(TurretReloadUpgrade)), ("upgradeTurretMaxLife", typeof(TurretMaxLifeUpgrade)),
+                ("upgradeTurretMaxEnergy", typeof(TurretMaxEnergyUpgrade)), ("upgradeTurretDamage", typeof(TurretIDamageUpgrade)),
+                ("upgradeTurretRange", typeof(TurretRangeUpgrade)), ("upgradeTurretAttackSpeed", typeof(TurretAttackSpeedUpgrade)) })
+            {
+                TurretUpgrade grade = (TurretUpgrade)Add(go, type);
+                grade.upgradeName = name;
+                grades.Add(grade);
+            }
+            CannonSlotScript slot = Add<CannonSlotScript>(go);
+            slot.numOfSlot = (CannonSlotScript.CannonSlot)(i + 1);
+            slot.turretGrades = grades.ToArray();
+            slot.controller = Add<TurretUIController>(Child(go, "TurretUI"));
+            slot.reloader = Add<TurretUIReload>(Child(go, "TurretReload"));
+            slot.reloader.slot = slot;
+            slot.rangeObject = Add<TurretRangeView>(Child(go, "Range"));
+            slots.Add(slot);
+        }
+        logic.GetComponent<TurretsLogic>().slots = slots.ToArray();
+
+        // The Activator's pools of flying body parts and blood, a few pieces each.
+        Activator pools = logic.GetComponent<Activator>();
+        foreach (FieldInfo f in typeof(Activator).GetFields())
+            if (f.FieldType == typeof(GameObject[]))
+            {
+                var pieces = new GameObject[4];
+                for (int i = 0; i < pieces.Length; i++)
+                {
+                    pieces[i] = Child(logic, f.Name + i);
+                    Add<MeshRenderer>(pieces[i]);
+                    Add<JointLife>(pieces[i]);
+                }
+                f.SetValue(pools, pieces);
+            }
+        Add<LightController>(Obj("Light", typeof(Light)));
+        Obj("Dust", typeof(DustControl));
+        foreach (Type menu in new[] { typeof(BlackScreen), typeof(LoadingScreenTW), typeof(MainMenuTW), typeof(ProfileMenuTW), typeof(OptionsMenuTW),
+            typeof(HelpMenuTW), typeof(LevelSelectTW), typeof(SurvivalMenuTW), typeof(ComicsScreen), typeof(WinComicsTW), typeof(TransitionMenuTW2),
+            typeof(LevelUIController), typeof(SpecialsMenu3d), typeof(ScoreMenuTW), typeof(StatsMenuTW), typeof(VictoryMenu), typeof(UpgradeMenuTW),
+            typeof(TurretMenuTW), typeof(TurretUpgradeMenuTW), typeof(SkinMenu), typeof(TeslaShopTW), typeof(MissionsMenuTW), typeof(PopoutTeslarScoreTW),
+            typeof(YesNoWindow), typeof(TipMenu), typeof(MessagePlaneMain), typeof(MoneyInfo) })
+            Obj(menu.Name, menu);
+
+        // Settings.Initiate sets up, in this order, every script that reads the balance settings
+        // (specials read theirs when reset).
+        var settings = new List<MonoBehaviour> { logic.GetComponent<StatsLogic>() };
+        foreach (GameObject go in pending)
+            foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
+                if (mb is setSettingsInterFace && !(mb is Special) && !settings.Contains(mb)) settings.Add(mb);
+        logic.GetComponent<Settings>().setSettingsObjects = settings.ToArray();
         Activate();
     }
 }

@@ -38,19 +38,19 @@ namespace UnityEngine
             Vector3 startPos = t.position;
             PhysicsShape shape = ShapeAt(t);
 
-            // The solid colliders near the path, other than this controller's own object and its parents/children.
+            // The solid colliders near the path, other than this controller's own object and its parents/children
+            // (found with this frame's bounds and a margin, for speed; then their current shapes).
             Bounds sweep = shape.Bounds;
             sweep.Encapsulate(shape.Moved(motion).Bounds);
-            sweep.Expand(0.1f);
+            sweep.Expand(Physics.BroadMargin);
             List<Collider> others = new List<Collider>();
             List<PhysicsShape> otherShapes = new List<PhysicsShape>();
             foreach (Collider c in Physics.LiveColliders())
             {
-                if (ReferenceEquals(c, this) || c.isTrigger || SameBranch(c.transform, t) || Physics.LayersIgnored(this, c)) continue;
-                PhysicsShape os = c.WorldShape();
-                if (!os.Bounds.Intersects(sweep)) continue;
+                if (ReferenceEquals(c, this) || c.isTrigger || !Physics.CachedBounds(c).Intersects(sweep)) continue;
+                if (SameBranch(c.transform, t) || Physics.LayersIgnored(this, c)) continue;
                 others.Add(c);
-                otherShapes.Add(os);
+                otherShapes.Add(c.WorldShape());
             }
 
             // Small steps (half the radius at most) so thin colliders are not passed through.
@@ -89,6 +89,7 @@ namespace UnityEngine
             }
 
             t.position = startPos + offset;
+            Physics.ForgetBounds(this);
             float dt = Time.deltaTime;
             velocity = dt > 0f ? offset / dt : Vector3.zero;
             collisionFlags = flags;
@@ -124,7 +125,11 @@ namespace UnityEngine
             Transform t = transform;
             foreach (Collider c in Physics.LiveColliders())
             {
-                if (ReferenceEquals(c, this) || c.isTrigger || SameBranch(c.transform, t) || Physics.LayersIgnored(this, c)) continue;
+                if (ReferenceEquals(c, this) || c.isTrigger) continue;
+                Bounds b = Physics.CachedBounds(c);
+                b.Expand(Physics.BroadMargin);
+                if (top.x < b.min.x || top.x > b.max.x || top.z < b.min.z || top.z > b.max.z || b.min.y > top.y) continue;
+                if (SameBranch(c.transform, t) || Physics.LayersIgnored(this, c)) continue;
                 RaycastHit hit;
                 if (c.Raycast(down, out hit, Mathf.Infinity)) return true;
                 // Already standing in it.
@@ -137,7 +142,8 @@ namespace UnityEngine
 
         static Vector3 SurfacePoint(PhysicsShape capsule, Vector3 direction)
         {
-            Vector3 end = Vector3.Dot(capsule.b - capsule.a, direction) >= 0f ? capsule.b : capsule.a;
+            float along = Vector3.Dot(capsule.b - capsule.a, direction);
+            Vector3 end = along > 1e-4f ? capsule.b : (along < -1e-4f ? capsule.a : (capsule.a + capsule.b) * 0.5f);
             return end + direction * capsule.radius;
         }
 

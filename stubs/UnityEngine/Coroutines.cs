@@ -100,8 +100,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs the coroutine to its next yield (through nested routines) and records what it waits for.</summary>
+        /// <summary>Runs the coroutine to its next yield (through nested routines) and records what it waits for; when
+        /// it ends, the coroutines that yielded it go on at once.</summary>
         static void Advance(Coroutine co)
+        {
+            Step(co);
+            if (!co.done) return;
+            foreach (Coroutine waiter in s_Running.ToArray())
+                if (!waiter.done && waiter.wait == Wait.Other && (object)waiter.waitOn == co && !waiter.owner.destroyed) Advance(waiter);
+        }
+
+        static void Step(Coroutine co)
         {
             while (!co.done)
             {

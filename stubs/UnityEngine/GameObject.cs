@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's GameObject (the engine is not here): a named, tagged object holding a Transform and
-// components; SetActive drives the lifecycle (Engine); Find/FindWithTag/FindGameObjectsWithTag search the scene.
+// components; SetActive drives the lifecycle (Engine); Find and FindGameObjectsWithTag search the active scene objects.
 using System;
 using System.Collections.Generic;
 
@@ -15,14 +15,7 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
         readonly Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         /// <summary>Makes the object; register=false is for Instantiate, which fills it in before it enters the scene.</summary>
         internal GameObject(string name, bool register)

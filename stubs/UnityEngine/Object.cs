@@ -69,6 +69,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        /// <summary>The first component of that type on an active scene object, or null.</summary>
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            Object[] all = FindObjectsOfType(typeof(T));
+            return all.Length > 0 ? (T)all[0] : null;
+        }
+
         /// <summary>A copy of a non-GameObject asset (for Instantiate of materials and the like).</summary>
         internal Object CloneAsset()
         {

@@ -146,6 +146,29 @@ namespace UnityEngine
             return list;
         }
 
+        // World bounds of colliders as of their first use in this frame (until objects are made or destroyed): a coarse
+        // filter for rays and CharacterController.Move, used with a margin; the exact shapes are taken after it.
+        static readonly Dictionary<Collider, Bounds> s_BoundsCache = new Dictionary<Collider, Bounds>(ReferenceEqualityComparer.Instance);
+        static int s_BoundsFrame = -1;
+        static GameObject[] s_BoundsScene;
+        internal const float BroadMargin = 2f;
+
+        internal static Bounds CachedBounds(Collider c)
+        {
+            GameObject[] scene = Engine.AllGameObjects;
+            if (s_BoundsFrame != Time.frameCount || !ReferenceEquals(scene, s_BoundsScene))
+            {
+                s_BoundsCache.Clear();
+                s_BoundsFrame = Time.frameCount;
+                s_BoundsScene = scene;
+            }
+            Bounds b;
+            if (!s_BoundsCache.TryGetValue(c, out b)) { b = c.WorldShape().Bounds; s_BoundsCache[c] = b; }
+            return b;
+        }
+
+        internal static void ForgetBounds(Collider c) { s_BoundsCache.Remove(c); }
+
         static bool InMask(Collider c, int layerMask)
         {
             int layer = c.gameObject.layer;
@@ -159,6 +182,10 @@ namespace UnityEngine
             foreach (Collider c in LiveColliders())
             {
                 if (!InMask(c, layerMask)) continue;
+                Bounds near = CachedBounds(c);
+                near.Expand(BroadMargin);
+                float enter;
+                if (!near.IntersectRay(ray, out enter) || enter > maxDistance) continue;
                 RaycastHit hit;
                 if (c.Raycast(ray, out hit, maxDistance)) hits.Add(hit);
             }

@@ -71,6 +71,7 @@ namespace UnityEngine
         /// </summary>
         public static bool Penetration(PhysicsShape s1, PhysicsShape s2, out Vector3 normal, out float depth)
         {
+            if (!s1.Bounds.Intersects(s2.Bounds)) { normal = Vector3.up; depth = 0f; return false; }
             if (!s1.isBox && !s2.isBox) return CapsuleCapsule(s1, s2, out normal, out depth);
             if (!s1.isBox && s2.isBox) return CapsuleBox(s1, s2, out normal, out depth);
             if (s1.isBox && !s2.isBox)
@@ -105,13 +106,26 @@ namespace UnityEngine
             Quaternion inv = Quaternion.Inverse(box.rotation);
             Vector3 la = inv * (c.a - box.center), lb = inv * (c.b - box.center);
             Vector3 h = box.half;
-            // Distance from the segment to the box is convex along the segment: ternary search.
+            // Distance from the segment to the box is convex along the segment: golden-section search.
+            const float g = 0.618034f;
             float lo = 0f, hi = 1f;
-            for (int i = 0; i < 40; i++)
+            float m1 = hi - g * (hi - lo), m2 = lo + g * (hi - lo);
+            float f1 = SqrDistPointBox(Vector3.LerpUnclamped(la, lb, m1), h), f2 = SqrDistPointBox(Vector3.LerpUnclamped(la, lb, m2), h);
+            if ((la - lb).sqrMagnitude < 1e-12f) lo = hi = 0f;
+            for (int i = 0; i < 30 && hi - lo > 1e-4f; i++)
             {
-                float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
-                if (SqrDistPointBox(Vector3.LerpUnclamped(la, lb, m1), h) <= SqrDistPointBox(Vector3.LerpUnclamped(la, lb, m2), h)) hi = m2;
-                else lo = m1;
+                if (f1 <= f2)
+                {
+                    hi = m2; m2 = m1; f2 = f1;
+                    m1 = hi - g * (hi - lo);
+                    f1 = SqrDistPointBox(Vector3.LerpUnclamped(la, lb, m1), h);
+                }
+                else
+                {
+                    lo = m1; m1 = m2; f1 = f2;
+                    m2 = lo + g * (hi - lo);
+                    f2 = SqrDistPointBox(Vector3.LerpUnclamped(la, lb, m2), h);
+                }
             }
             Vector3 p = Vector3.LerpUnclamped(la, lb, (lo + hi) * 0.5f);
             Vector3 q = ClampToBox(p, h);

@@ -1,0 +1,78 @@
+using UnityEngine;
+
+/// <summary>
+/// Part of the start: the tower's weapon prefabs (the lightning a held touch draws, its chain and
+/// sphere forms) and the sparks of their hits, handed to the scripts that hold them in the scene.
+/// </summary>
+public static class Weapons
+{
+    /// <summary>A weapon: its script on a trigger that touches what it hits, with its bolt view.</summary>
+    static T Weapon<T>(string name) where T : WeaponTeslaParent
+    {
+        return Prefabs.Get("Weapons/" + name, () =>
+        {
+            GameObject go = new GameObject(name);
+            go.tag = "weapon";
+            SphereCollider trigger = go.AddComponent<SphereCollider>();
+            trigger.isTrigger = true;
+            trigger.radius = 5f;
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            T weapon = go.AddComponent<T>();
+            Inspector.Fill(weapon);
+            if (weapon is WeaponLightning lightning)
+            {
+                GameObject view = new GameObject("lightningView");
+                view.transform.parent = go.transform;
+                lightning.lightningView = view.AddComponent<LightningNew>();
+                Inspector.Fill(lightning.lightningView);
+            }
+            return go;
+        }).GetComponent<T>();
+    }
+
+    static LightningSparksControl Sparks(string name)
+    {
+        return Prefabs.Get("Weapons/" + name, () =>
+        {
+            GameObject go = new GameObject(name);
+            LightningSparksControl sparks = go.AddComponent<LightningSparksControl>();
+            sparks.sparks = new[] { Part<ParticleSystem>(go, "sparks0"), Part<ParticleSystem>(go, "sparks1") };
+            sparks.flameGorund = Part<ParticleEmitter>(go, "flame");
+            return go;
+        }).GetComponent<LightningSparksControl>();
+    }
+
+    static T Part<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+
+    public static void Configure(GameObject logic, GameObject tesla)
+    {
+        WeaponLightning lightning = Weapon<WeaponLightning>("Lightning");
+        WeaponChainLightning chain = Weapon<WeaponChainLightning>("ChainLightning");
+        WeaponSphere sphere = Weapon<WeaponSphere>("SphereLightning");
+        sphere.isControllAble = false;
+
+        WeaponChanger changer = logic.GetComponent<WeaponChanger>();
+        changer.weapons = new WeaponTeslaParent[] { lightning, chain, sphere };
+        changer.teslaScript = tesla.GetComponent<TeslaScript>();
+        changer.sparks = new[] { Sparks("Sparks"), Sparks("SparksRed"), Sparks("SparksBlack") };
+        changer.sparksScale = changer.sparks;
+        tesla.GetComponent<TeslaScript>().lightningPreFab = lightning;
+
+        CommonResources common = logic.GetComponent<CommonResources>();
+        common.lightning = lightning;
+        common.chainLightning = chain;
+        common.sphere = sphere;
+
+        foreach (Upgrade upgrade in logic.GetComponent<UpgradeLogic>().upgrades)
+        {
+            if (upgrade is IDamageUpgrade damage) damage.upgradeItem = new MonoBehaviour[] { lightning, chain };
+            if (upgrade is ChainLightningUpgrade c) c.chain = chain;
+            if (upgrade is SphereLightningUpgrade s) s.sphere = sphere;
+        }
+    }
+}
