@@ -15,6 +15,8 @@ public class AudioSourceTW : MonoBehaviour
     float volume = 1f;
 
     bool paused;
+    // Stopped because its option was switched off while it played.
+    bool silenced;
 
     // A delayed PlayNew: pendingClip starts after playDelay seconds.
     bool playPending;
@@ -143,6 +145,21 @@ public class AudioSourceTW : MonoBehaviour
         lastRealTime = real;
         if (paused)
             return;
+        // The option switched off while playing: silent until it is on again (a loop goes on then).
+        if (!SwitchedOn)
+        {
+            if (audioSource.isPlaying)
+            {
+                audioSource.Stop();
+                silenced = true;
+            }
+        }
+        else if (silenced)
+        {
+            silenced = false;
+            if (audioSource.loop)
+                audioSource.Play();
+        }
 
         float delta = Time.deltaTime;
         if (playPending)

@@ -8,12 +8,12 @@ public class BootTests
         using var game = new GameRun();
         string first = game.Play("wait 3", "screen");
         Assert.Contains("screen MainMenu", first);
-        Assert.Contains("\" New  game \"", first);
-        Assert.Contains("Enter    your    name", first);
+        Assert.Contains("\"New game \"", first);
+        Assert.Contains("Enter your", first);
 
         // A second run continues the same save: no name prompt any more.
         string second = game.Play("wait 3", "screen");
-        Assert.Contains("\" New  game \"", second);
-        Assert.DoesNotContain("Enter    your    name", second);
+        Assert.Contains("\"New game \"", second);
+        Assert.DoesNotContain("Enter your", second);
     }
 }

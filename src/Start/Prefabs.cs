@@ -10,6 +10,7 @@ public static class Prefabs
 {
     public static void Register()
     {
+        Units.Register();
     }
 
     /// <summary>A prefab the Inspector referenced: built once, on first use.</summary>

@@ -57,6 +57,9 @@ public static class Scenes
         GameObject ui = Obj("UICamera");
         Camera cam2d = Add<Camera>(ui);
         cam2d.cullingMask = 1 << UILayer;
+        // Orthographic (UICamera sizes its planes by orthographicSize): an element's texts and children
+        // stay on it on screen whatever their depth.
+        cam2d.orthographic = true;
         ui.transform.position = new Vector3(0f, 1000f, 0f);
         UICamera uiCamera = Add<UICamera>(ui);
         uiCamera.UIElements = Prefabs.UIElements();
@@ -191,14 +194,20 @@ public static class Scenes
             typeof(TurretMenuTW), typeof(TurretUpgradeMenuTW), typeof(SkinMenu), typeof(TeslaShopTW), typeof(MissionsMenuTW), typeof(PopoutTeslarScoreTW),
             typeof(YesNoWindow), typeof(TipMenu), typeof(MessagePlaneMain), typeof(MoneyInfo) })
             Obj(menu.Name, menu);
+        Profiles.Configure(pending);
+        Menus.Configure(pending);
+        Upgrades.Configure(pending, upgrades);
 
         // Settings.Initiate sets up, in this order, every script that reads the balance settings
         // (specials read theirs when reset).
         var settings = new List<MonoBehaviour> { logic.GetComponent<StatsLogic>() };
+        settings.AddRange(Weapons.Settings);
         foreach (GameObject go in pending)
             foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
                 if (mb is setSettingsInterFace && !(mb is Special) && !settings.Contains(mb)) settings.Add(mb);
         logic.GetComponent<Settings>().setSettingsObjects = settings.ToArray();
+        Battle.Configure(logic, tesla);
+        Turrets.Configure(logic);
         Activate();
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 public static class Weapons
 {
     /// <summary>A weapon: its script on a trigger that touches what it hits, with its bolt view.</summary>
-    static T Weapon<T>(string name) where T : WeaponTeslaParent
+    static T Weapon<T>(string name, string weaponName) where T : WeaponTeslaParent
     {
         return Prefabs.Get("Weapons/" + name, () =>
         {
@@ -18,7 +18,11 @@ public static class Weapons
             trigger.radius = 5f;
             go.AddComponent<Rigidbody>().isKinematic = true;
             T weapon = go.AddComponent<T>();
+            weapon.weaponName = weaponName;
+            weapon.scoll = trigger;
             Inspector.Fill(weapon);
+            if (weapon is WeaponChainLightning chain)
+                chain.boltHitEffectPrefab = Sparks("BoltHit").gameObject;
             if (weapon is WeaponLightning lightning)
             {
                 GameObject view = new GameObject("lightningView");
@@ -49,11 +53,15 @@ public static class Weapons
         return go.AddComponent<T>();
     }
 
+    /// <summary>The weapons whose settings Settings.Initiate reads, before the upgrades that start from them.</summary>
+    public static MonoBehaviour[] Settings = new MonoBehaviour[0];
+
     public static void Configure(GameObject logic, GameObject tesla)
     {
-        WeaponLightning lightning = Weapon<WeaponLightning>("Lightning");
-        WeaponChainLightning chain = Weapon<WeaponChainLightning>("ChainLightning");
-        WeaponSphere sphere = Weapon<WeaponSphere>("SphereLightning");
+        WeaponLightning lightning = Weapon<WeaponLightning>("Lightning", "lightning");
+        WeaponChainLightning chain = Weapon<WeaponChainLightning>("ChainLightning", "chainLightning");
+        WeaponSphere sphere = Weapon<WeaponSphere>("SphereLightning", "sphere");
+        Settings = new MonoBehaviour[] { lightning, chain, sphere };
         sphere.isControllAble = false;
 
         WeaponChanger changer = logic.GetComponent<WeaponChanger>();

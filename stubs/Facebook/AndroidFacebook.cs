@@ -1,9 +1,12 @@
 // Stand-in for the Facebook SDK's platform side (Facebook.IFacebook, AndroidFacebook, FBComponentFactory, HttpMethod):
 // there is no network here, so AndroidFacebook is a local sign-in service. It logs in one fixed local user with no
-// friends and answers the Graph calls the game makes from what it keeps in memory.
+// friends and answers the Graph calls the game makes from what was posted. Like the SDK's cached access token and the
+// Graph server, the login and the posted score outlive a run (Facebook.json in the save folder). The login dialog,
+// a posted score and Feed are printed on standard output.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using Facebook.MiniJSON;
 using UnityEngine;
 
@@ -62,8 +65,15 @@ namespace Facebook
 		long? postedScore;
 		int feedCount;
 
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "Facebook.json"); } }
+
+		/// <summary>Reads the kept login and score: {"logged_in": bool, "score": n}.</summary>
 		public void Init(Action onInitComplete)
 		{
+			var kept = File.Exists(FilePath) ? Json.Deserialize(File.ReadAllText(FilePath)) as Dictionary<string, object> : null;
+			object v;
+			loggedIn = kept != null && kept.TryGetValue("logged_in", out v) && v is bool b && b;
+			postedScore = kept != null && kept.TryGetValue("score", out v) && v is long l ? l : (long?)null;
 			if (onInitComplete != null)
 				onInitComplete();
 		}
@@ -72,9 +82,20 @@ namespace Facebook
 
 		public string UserId { get { return loggedIn ? LocalUserId : ""; } }
 
+		void Save()
+		{
+			var kept = new Dictionary<string, object> { { "logged_in", loggedIn } };
+			if (postedScore.HasValue)
+				kept["score"] = postedScore.Value;
+			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+			File.WriteAllText(FilePath, Json.Serialize(kept));
+		}
+
 		public void Login(string scope, FacebookDelegate callback)
 		{
 			loggedIn = true;
+			Save();
+			Console.WriteLine("Facebook Login: " + LocalUserName + " (" + scope + ")");
 			Answer(callback, Json.Serialize(new Dictionary<string, object> {
 				{ "is_logged_in", true },
 				{ "user_id", LocalUserId },
@@ -85,6 +106,8 @@ namespace Facebook
 		public void Logout()
 		{
 			loggedIn = false;
+			Save();
+			Console.WriteLine("Facebook Logout");
 		}
 
 		public void API(string query, HttpMethod method, FacebookDelegate callback, Dictionary<string, string> formData)
@@ -145,6 +168,8 @@ namespace Facebook
 						return;
 					}
 					postedScore = score;
+					Save();
+					Console.WriteLine("Facebook score: " + score.ToString(CultureInfo.InvariantCulture));
 					Answer(callback, Json.Serialize(new Dictionary<string, object> { { "success", true } }));
 					return;
 				}

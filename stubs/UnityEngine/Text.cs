@@ -21,7 +21,10 @@ namespace UnityEngine
     {
         public TextMesh() { }
 
-        public string text { get; set; } = "";
+        string m_Text = "";
+
+        /// <summary>Like the engine's native string, null is kept as an empty text.</summary>
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public Font font { get; set; }
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
@@ -39,7 +42,8 @@ namespace UnityEngine
             if (s.Length == 0) return new Bounds(position, Vector3.zero);
             string[] lines = s.Replace("\r", "").Split('\n');
             int longest = 0;
-            foreach (var l in lines) longest = Math.Max(longest, l.Replace("\t", "    ").Length);
+            // Spaces that end a line draw nothing, so they add no width.
+            foreach (var l in lines) longest = Math.Max(longest, l.Replace("\t", "    ").TrimEnd().Length);
             float unit = (fontSize > 0 ? fontSize : 16) * 0.1f * characterSize;
             float w = longest * 0.55f * unit * Math.Abs(scale.x);
             float h = lines.Length * lineSpacing * unit * Math.Abs(scale.y);

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Part of the start: the turret prefabs (TurretsLogic.cannons) with their views, muzzles and weapons' prefabs, the buy price of each
+/// (an Upgrade named "upgrade" + its settings name, read from the balance file), and the Inspector
+/// values of the slots' panels and of the hub that TurretsLogic, the slots and the menus read.
+/// </summary>
+public static class Turrets
+{
+    static T Part<T>(GameObject parent, string name, Vector3 local) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        go.transform.localPosition = local;
+        return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+    }
+
+    /// <summary>A particle effect: the system with its renderer, so its shown state can be seen.</summary>
+    static ParticleSystem Particles(GameObject parent, string name, Vector3 local)
+    {
+        ParticleSystem ps = Part<ParticleSystem>(parent, name, local);
+        ps.gameObject.AddComponent<ParticleSystemRenderer>();
+        return ps;
+    }
+
+    /// <summary>A plain effect prefab: a particle system on its own object.</summary>
+    static GameObject Effect(string name)
+    {
+        return Prefabs.Get("Turrets/" + name, () =>
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<ParticleSystem>();
+            go.AddComponent<ParticleSystemRenderer>();
+            return go;
+        });
+    }
+
+    static MuzzleControl Muzzle(GameObject parent, string name, Vector3 local)
+    {
+        MuzzleControl muzzle = Part<MuzzleControl>(parent, name, local);
+        muzzle.pSystems = new[] { Particles(muzzle.gameObject, name + "Fire", Vector3.zero) };
+        return muzzle;
+    }
+
+    /// <summary>
+    /// A turret prefab: the script on a root tagged as a tower (units attack the nearest "Tesla"),
+    /// its three looks (one shown at a time by SetView) and its buy price.
+    /// </summary>
+    static T Turret<T>(string name, Action<GameObject, T> parts) where T : TurretParent
+    {
+        return Prefabs.Get("Turrets/" + name, () =>
+        {
+            GameObject go = new GameObject(name);
+            go.tag = "Tesla";
+            T turret = go.AddComponent<T>();
+            turret.turretName = name;
+            turret.views = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject view = Part<MeshRenderer>(go, name + "View" + (i + 1), Vector3.zero).gameObject;
+                Inspector.Fill(view.GetComponent<MeshRenderer>());
+                Animation animation = view.AddComponent<Animation>();
+                animation.AddClip(new AnimationClip { name = "shot", wrapMode = WrapMode.Loop }, "shot");
+                turret.views[i] = view;
+            }
+            Upgrade price = go.AddComponent<Upgrade>();
+            price.upgradeName = "upgrade" + char.ToUpperInvariant(name[0]) + name.Substring(1);
+            turret.upgrade = price;
+            parts(go, turret);
+            Inspector.Fill(turret);
+            return go;
+        }).GetComponent<T>();
+    }
+
+    static TurretParent Gun()
+    {
+        return Turret<TurretGun>("turretGun", (go, gun) =>
+        {
+            gun.weaponView = Muzzle(go, "muzzle", new Vector3(0f, 5f, 12f));
+            gun.secondTypeViewWeapons = new[] { Muzzle(go, "muzzleLeft", new Vector3(-4f, 5f, 12f)), Muzzle(go, "muzzleRight", new Vector3(4f, 5f, 12f)) };
+            gun.turretHitPrefab = Prefabs.Get("Turrets/TurretHit", () =>
+            {
+                GameObject hit = new GameObject("TurretHit");
+                Inspector.Fill(hit.AddComponent<TurretHitController>());
+                return hit;
+            }).GetComponent<TurretHitController>();
+        });
+    }
+
+    static TurretParent Rocket()
+    {
+        return Turret<TurretRocket>("turretRocket", (go, rocket) =>
+        {
+            rocket.slots = new[] { Part<Transform>(go, "rocketSlotLeft", new Vector3(-5f, 5f, 10f)), Part<Transform>(go, "rocketSlotRight", new Vector3(5f, 5f, 10f)) };
+            var ps = new List<ParticleSystem>();
+            foreach (Transform slot in rocket.slots)
+            {
+                ps.Add(Particles(slot.gameObject, slot.name + "Fire", Vector3.zero));
+                ps.Add(Particles(slot.gameObject, slot.name + "Smoke", Vector3.zero));
+            }
+            rocket.ps = ps.ToArray();
+            rocket.weapon = Prefabs.Get("Turrets/TurretRocketWeapon", () =>
+            {
+                GameObject weapon = new GameObject("turretRocketWeapon");
+                Inspector.Fill(weapon.AddComponent<MeshRenderer>());
+                Inspector.Fill(weapon.AddComponent<TurretRocketWeapon>());
+                return weapon;
+            });
+        });
+    }
+
+    static TurretParent Flame()
+    {
+        return Turret<TurretFlame>("turretFlame", (go, flame) =>
+        {
+            flame.weapon = Particles(go, "flame", new Vector3(0f, 5f, 12f)).gameObject;
+        });
+    }
+
+    static TurretParent Freeze()
+    {
+        return Turret<TurretFreeze>("turretFreeze", (go, freeze) =>
+        {
+            freeze.weapon = Particles(go, "frost", new Vector3(0f, 5f, 12f)).gameObject;
+            freeze.effect = Part<FreezeEffect>(go, "freezeEffect", new Vector3(0f, 5f, 12f));
+            freeze.effect.accumulate = Particles(freeze.effect.gameObject, "accumulate", Vector3.zero);
+            freeze.effect.splash = Effect("FreezeSplash");
+        });
+    }
+
+    static TurretParent Laser()
+    {
+        return Turret<TurretLaser>("turretLaser", (go, laser) =>
+        {
+            laser.weaponView = Part<LaserEffect>(go, "laser", new Vector3(0f, 5f, 12f));
+            Inspector.Fill(Part<MeshRenderer>(laser.weaponView.gameObject, "laserBeam", Vector3.zero));
+            laser.weapon = laser.weaponView.gameObject;
+            laser.LaserHitPrefab = Effect("LaserHit");
+        });
+    }
+
+    static TurretParent Impulse()
+    {
+        return Turret<TurretImpulse>("turretImpulse", (go, impulse) =>
+        {
+            impulse.weapon = Part<Transform>(go, "impulseMuzzle", new Vector3(0f, 5f, 12f)).gameObject;
+            // The shot's trigger: a beam along the barrel as long as the turret's reach, armed while
+            // a shot flies; it hands what it touches to the turret.
+            BoxCollider beam = Part<BoxCollider>(go, "impulseBeam", Vector3.zero);
+            beam.isTrigger = true;
+            beam.size = new Vector3(20f, 60f, 260f);
+            beam.center = new Vector3(0f, 0f, 130f);
+            impulse.col = beam.gameObject.AddComponent<ColliderWeaponSendMessage>();
+            impulse.col.mono = impulse;
+            impulse.weaponPrefab = Prefabs.Get("Turrets/ImpulseShot", () =>
+            {
+                GameObject shot = new GameObject("impulseShot");
+                ImpulseShoot shoot = shot.AddComponent<ImpulseShoot>();
+                shoot.ps = Particles(shot, "impulseShotParticles", Vector3.zero);
+                shoot.splashViewPrefab = Effect("ImpulseSplash");
+                return shot;
+            }).GetComponent<ImpulseShoot>();
+            impulse.weaponBadPrefab = Prefabs.Get("Turrets/ImpulseRail", () =>
+            {
+                GameObject rail = new GameObject("impulseRail");
+                RailgunEffect effect = rail.AddComponent<RailgunEffect>();
+                effect.splash = Effect("ImpulseSplash");
+                Inspector.Fill(effect);
+                return rail;
+            }).GetComponent<RailgunEffect>();
+            impulse.viewHitPrefab = Effect("ImpulseHit");
+        });
+    }
+
+    public static void Configure(GameObject logic)
+    {
+        TurretsLogic turrets = logic.GetComponent<TurretsLogic>();
+        // The menus' pictures (TurretMenuTW, TransitionMenuTW2) are indexed in this order.
+        turrets.cannons = new[] { Gun(), Freeze(), Flame(), Rocket(), Laser(), Impulse() };
+        var settings = new List<MonoBehaviour>(logic.GetComponent<Settings>().setSettingsObjects);
+        for (int i = 0; i < turrets.cannons.Length; i++)
+        {
+            turrets.cannons[i].index = i;
+            settings.Add(turrets.cannons[i]);
+            settings.Add(turrets.cannons[i].upgrade);
+        }
+        logic.GetComponent<Settings>().setSettingsObjects = settings.ToArray();
+
+        foreach (CannonSlotScript slot in turrets.slots)
+        {
+            slot.reloader.framesReload = 10;
+            // The ring on the ground that TurretRangeView sizes and shows.
+            Inspector.Fill(slot.rangeObject.gameObject.AddComponent<MeshRenderer>());
+        }
+        // The hub repairs the turrets of the first two slots.
+        foreach (GameObject go in Engine.AllGameObjects)
+        {
+            TransitionMenuTW2 hub = go.GetComponent<TransitionMenuTW2>();
+            if (hub != null) hub.slots = turrets.slots;
+        }
+    }
+}
