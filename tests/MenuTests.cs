@@ -15,8 +15,8 @@ public class MenuTests
         using var game = new GameRun();
         // Taps at the tap points `screen` lists: Options, its Back; Help, Next, its Back; the studio link.
         string[] s = Screens(game.Play("wait 3", "type Bob", "wait 1",
-            "tap 117 455", "wait 2", "screen", "tap 145 52", "wait 3", "screen",
-            "tap 893 455", "wait 2", "screen", "tap 892 42", "wait 1", "screen", "tap 132 42", "wait 3", "screen",
+            "tap 117 455", "wait 2", "screen", "tap 130 49", "wait 3", "screen",
+            "tap 893 455", "wait 2", "screen", "tap 910 38", "wait 1", "screen", "tap 114 38", "wait 3", "screen",
             "tap 690 188", "wait 1"));
 
         Assert.StartsWith("OptionsMenu", s[1]);

@@ -246,7 +246,15 @@ public static class Battle
             GameObject go = new GameObject("Ice");
             IceExplosion ice = Script<IceExplosion>(go);
             ice.detonator = Explosion("IceBlast");
-            ice.parts = new[] { Part<MeshRenderer>(go, "shard1").transform, Part<MeshRenderer>(go, "shard2").transform };
+            Part<Animation>(go, "block");
+            ice.parts = new Transform[2];
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject shard = Part<MeshRenderer>(go, "shard" + i).gameObject;
+                shard.AddComponent<Rigidbody>();
+                Script<IcePart>(shard);
+                ice.parts[i] = shard.transform;
+            }
             return go;
         });
         common.disolve = Ragdoll<DisolveJointLife>("Disolve");
@@ -291,6 +299,14 @@ public static class Battle
             go.AddComponent<Rigidbody>();
             go.AddComponent<Animation>();
             Part<SkinnedMeshRenderer>(go, "mesh");
+            if (typeof(T) == typeof(Legs) || typeof(T) == typeof(UpperBody))
+            {
+                // Cut halves still walk or crawl on.
+                CharacterController cc = go.AddComponent<CharacterController>();
+                cc.radius = 5f;
+                cc.height = 10f;
+                cc.center = new Vector3(0f, 5f, 0f);
+            }
             T script = Script<T>(go);
             NoNullArrays(script);
             if (script is RagDollScript r) r.detonator = Explosion(name + "Blast").gameObject;

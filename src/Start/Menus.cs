@@ -70,7 +70,7 @@ public static class Menus
                 // camera (Text3D wraps its words by the text's width times UICamera.KoefWidth,
                 // the pixels per unit; a TextMesh font unit is 0.1 of a unit at size 1).
                 Camera cam = go.GetComponent<Camera>();
-                float unitsPerPixel = 2f * cam.orthographicSize * Screen.width / Screen.height / Screen.width;
+                float unitsPerPixel = 2f * cam.orthographicSize / Screen.height;
                 foreach (MonoBehaviour prefab in ui.UIElements)
                     if (prefab is Text3D text) text.mesh.characterSize = 10f * unitsPerPixel;
             }

@@ -35,21 +35,6 @@ public static class Prefabs
         }).GetComponent(script);
     }
 
-    /// <summary>A foot unit: its script, body (CharacterController and MyRunOver), animations and a renderer.</summary>
-    public static GameObject Unit<T>(string unitName) where T : AiControll
-    {
-        GameObject go = new GameObject(unitName);
-        go.tag = "AiController";
-        go.AddComponent<CharacterController>();
-        go.AddComponent<MyRunOver>();
-        go.AddComponent<Animation>();
-        go.AddComponent<SkinnedMeshRenderer>().materials = new[] { new Material { name = unitName }, new Material { name = unitName + "2" } };
-        T unit = go.AddComponent<T>();
-        unit.unitName = unitName;
-        Inspector.Fill(unit);
-        return go;
-    }
-
     /// <summary>UICamera.UIElements, in the order of UICamera.UIElement.</summary>
     public static MonoBehaviour[] UIElements()
     {

@@ -117,6 +117,8 @@ public static class Scenes
         {
             Special special = (Special)Add(Obj(sp.Name), sp);
             special.specialName = sp.Name.Substring("Special".Length);
+            // SpecialsLogic drives the specials; their scripts stay disabled, so their debug OnGUI buttons never show.
+            special.enabled = false;
             specials.Add(special);
         }
         logic.GetComponent<SpecialsLogic>().specials = specials.ToArray();
@@ -124,7 +126,7 @@ public static class Scenes
         CommonResources common = logic.GetComponent<CommonResources>();
         // Units step around other bodies on every layer but the UI (LoadPhysics rewrites one bit of these).
         common.vandalLayerCheck = common.pillboxWorkers = ~(1 << UILayer);
-        common.unitVandalHelper = Prefabs.Get("UnitVandalHelper", () => Prefabs.Unit<UnitVandalHelper>("stickVandalHelper")).GetComponent<UnitVandalHelper>();
+        common.unitVandalHelper = Units.Helper();
 
         var upgrades = new List<Upgrade>();
         foreach (var (name, type) in new[] { ("upgradeLightning", typeof(IDamageUpgrade)), ("upgradeMultiLightning", typeof(MultiLightningUpgrade)),

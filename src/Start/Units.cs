@@ -47,7 +47,7 @@ public static class Units
         Foot("UnitMissilerNew", typeof(UnitMissiler), "stickMissile", (go, u) =>
         {
             var m = (UnitMissiler)u;
-            m.weapon = Gear<UnitMissilerWeapon>(go, "missile");
+            m.weapon = Gear<UnitMissilerWeapon>(go, "missile", true, w => Battle.Part<ParticleRenderer>(w, "jet"));
             m.weapon.launcher = m;
             m.gunFire = Gear<GunFire>(go, "gunFire", false);
         });
@@ -66,7 +66,7 @@ public static class Units
         Tech("UnitTankNew", typeof(UnitTank), "stickTankHighTech", 1, (go, u) =>
         {
             ((UnitTank)u).pilot = Pilot(go, "pilot");
-            ((UnitTank)u).smokePreFab = Spark("TankSmoke");
+            ((UnitTank)u).smokePreFab = Smoke("TankSmoke");
         });
         Foot("UnitBlasterNew2", typeof(UnitBlaster), "stickBlaster", (go, u) =>
         {
@@ -116,7 +116,7 @@ public static class Units
         Tech("UnitSiegeTank", typeof(UnitSiegeTank), "stickSiege", 1, (go, u) =>
         {
             var s = (UnitSiegeTank)u;
-            s.smokePreFab = Spark("SiegeSmoke");
+            s.smokePreFab = Smoke("SiegeSmoke");
             s.splashShot = Spark("SiegeShotSplash");
             s.siegeShotPrefab = Prefabs.Get("Units/SiegeShot", () => Weapon<UnitSiegeShot>("SiegeShot").gameObject).GetComponent<UnitSiegeShot>();
         });
@@ -182,16 +182,32 @@ public static class Units
         unit.animations = view.AddComponent<Animation>();
         SkinnedMeshRenderer mesh = Battle.Child(view, "mesh").AddComponent<SkinnedMeshRenderer>();
         mesh.materials = new[] { new Material { name = unitName }, new Material { name = unitName + "Tex" } };
-        if (unit is UnitVandal)
-        {
-            // Thrown units fall as a ragdoll; a pilot's is switched off when it is ejected.
-            unit.ragdoll = Battle.Child(go, "ragdoll");
-            Battle.Part<SkinnedMeshRenderer>(unit.ragdoll, "mesh");
-        }
+        // The body left when it is thrown or carried off (a helper picks a fallen one up); it is
+        // switched off until then.
+        unit.ragdoll = Ragdoll(go);
+        // What its death blast looks like.
+        unit.viewSplashes = new[] { Battle.Explosion("UnitBlast").gameObject };
         gear?.Invoke(go, unit);
         Inspector.Fill(unit);
         Battle.NoNullArrays(unit);
         return go;
+    }
+
+    static GameObject Ragdoll(GameObject unit)
+    {
+        GameObject go = Battle.Child(unit, "ragdoll");
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        Battle.Part<SkinnedMeshRenderer>(go, "mesh");
+        RagDollScript ragdoll = Battle.Script<RagDollScript>(go);
+        ragdoll.detonator = Battle.Explosion("RagdollBlast").gameObject;
+        go.SetActive(false);
+        return go;
+    }
+
+    /// <summary>The helper that runs in to carry a fallen vandal away (CommonResources.unitVandalHelper).</summary>
+    public static UnitVandalHelper Helper()
+    {
+        return Prefabs.Get("UnitVandalHelper", () => Build("UnitVandalHelper", typeof(UnitVandalHelper), "stickVandalHelper", 5f, 20f, null)).GetComponent<UnitVandalHelper>();
     }
 
     static void Foot(string path, Type script, string unitName, Action<GameObject, AiControll> gear = null)
@@ -246,6 +262,18 @@ public static class Units
         });
     }
 
+    /// <summary>A gun's puff of smoke that dies away after one shot.</summary>
+    static GameObject Smoke(string name)
+    {
+        return Prefabs.Get("Effects/" + name, () =>
+        {
+            GameObject go = new GameObject(name);
+            iskresNew puff = go.AddComponent<iskresNew>();
+            puff.pe = go.AddComponent<ParticleEmitter>();
+            return go;
+        });
+    }
+
     /// <summary>A gun's muzzle: its flash particles and the sparks where it hits.</summary>
     static T Muzzle<T>(GameObject owner, string name) where T : MuzzleControl
     {
@@ -262,9 +290,10 @@ public static class Units
     }
 
     /// <summary>A thing a unit carries and throws or fires: a trigger that finds what it hits.</summary>
-    static T Gear<T>(GameObject owner, string name, bool trigger = true) where T : Component
+    static T Gear<T>(GameObject owner, string name, bool trigger = true, Action<GameObject> parts = null) where T : Component
     {
         GameObject go = Battle.Child(owner, name, new Vector3(0f, 12f, 0f));
+        parts?.Invoke(go);
         if (trigger)
         {
             go.tag = "AiWeapon";
@@ -299,7 +328,15 @@ public static class Units
             ParachuteWave wave = Battle.Script<ParachuteWave>(go);
             wave.target = Battle.Child(go, "target").transform;
             wave.ps = new[] { Battle.Part<ParticleSystem>(wave.target.gameObject, "smoke") };
-            wave.prefab = Prefabs.Get("Units/Parachute", () => Build("Parachute", typeof(UnitParachute), "parashutStick", 6f, 20f, null)).GetComponent<UnitParachute>();
+            wave.prefab = Prefabs.Get("Units/Parachute", () => Build("Parachute", typeof(UnitParachute), "parashutStick", 6f, 20f, (p, u) =>
+                ((UnitParachute)u).parachute = Prefabs.Get("Units/Canopy", () =>
+                {
+                    GameObject canopy = new GameObject("Canopy");
+                    canopy.AddComponent<Rigidbody>().isKinematic = true;
+                    Battle.Part<MeshRenderer>(canopy, "cloth");
+                    Battle.Script<RagDollScript>(canopy).detonator = Battle.Explosion("CanopyBlast").gameObject;
+                    return canopy;
+                }).transform)).GetComponent<UnitParachute>();
             return go;
         }).GetComponent<ParachuteWave>();
     }
@@ -321,7 +358,12 @@ public static class Units
             box.size = new Vector3(30f, 20f, 30f);
             box.center = new Vector3(0f, 10f, 0f);
             pill.views = new GameObject[3];
-            for (int i = 0; i < 3; i++) pill.views[i] = Battle.Part<MeshRenderer>(go, "view" + i).gameObject;
+            for (int i = 0; i < 3; i++)
+            {
+                // The build stages play their clips on the first view (build1, build2).
+                pill.views[i] = Battle.Part<MeshRenderer>(go, "view" + i).gameObject;
+                pill.views[i].AddComponent<Animation>();
+            }
             pill.shadowMy = Battle.Part<MeshRenderer>(go, "shadow").gameObject;
             pill.slots = new Transform[3];
             pill.workers = new UnitWorker[3];
