@@ -237,6 +237,7 @@ public class KillTen : AttackTask, IProgressAble
         MessagePlaneMain.RemoveProgress(this);
         MessagePlaneMain.AddProgress(this, StarMain.instance.attackTaskTexture);
         MessagePlaneMain.UpdateProgressMain(this);
+        Hide();
     }
 
     public override void Check()

@@ -11,7 +11,8 @@ using UnityEngine;
 /// at the tower's lightning source, aimed at what lies under the finger. While the finger is held a
 /// controllable weapon is re-aimed every frame; lifting the finger destroys it. A weapon that is not
 /// controllable (the sphere) is fired once and left to itself. Several fingers fire several weapons
-/// only after the multi-lightning upgrade is bought, up to its limit.
+/// only after the multi-lightning upgrade is bought, up to its limit. With the sphere upgrade, a
+/// double tap throws a lightning sphere instead.
 /// </summary>
 public class TouchManager : MonoBehaviour
 {
@@ -23,6 +24,12 @@ public class TouchManager : MonoBehaviour
 	private const int MouseFinger = -1;
 
 	private float disableTouchHeight;
+
+	/// <summary>A second touch this soon (seconds) and this near (pixels) to the first is a double tap.</summary>
+	private const float DoubleTapTime = 0.35f;
+	private const float DoubleTapDistance = 40f;
+	private float lastTapTime = -1f;
+	private Vector2 lastTapPosition;
 	private readonly List<Tracker> trackers = new List<Tracker>();
 
 	private class Tracker
@@ -94,7 +101,11 @@ public class TouchManager : MonoBehaviour
 			case TouchPhase.Began:
 				if (tracker != null)
 					Release(tracker);
-				Fire(finger, position);
+				bool doubleTap = Time.time - lastTapTime < DoubleTapTime && (position - lastTapPosition).magnitude < DoubleTapDistance;
+				lastTapTime = Time.time;
+				lastTapPosition = position;
+				if (!doubleTap || !FireSphere(position))
+					Fire(finger, position);
 				break;
 			case TouchPhase.Moved:
 			case TouchPhase.Stationary:
@@ -146,6 +157,29 @@ public class TouchManager : MonoBehaviour
 			tracker.weapon = weapon;
 			trackers.Add(tracker);
 		}
+	}
+
+	/// <summary>
+	/// Once the sphere upgrade is bought (WeaponChanger access 1), a quick second tap on the same
+	/// spot throws a lightning sphere (CommonResources.sphere) there; one flies at a time and it
+	/// costs its share of the tower's energy.
+	/// </summary>
+	private bool FireSphere(Vector2 position)
+	{
+		TeslaScript tesla = TeslaScript.instance;
+		WeaponSphere sphere = CommonResources.instance != null ? CommonResources.instance.sphere : null;
+		if (sphere == null || WeaponChanger.instance == null || !WeaponChanger.instance.access[1] || !WeaponSphere.IsAvailable)
+			return false;
+		if (position.y >= Screen.height - disableTouchHeight)
+			return false;
+		Vector3 point;
+		if (!Aim(position, out point) || !sphere.Check(tesla.energy))
+			return false;
+		Transform source = tesla.lightningSource != null ? tesla.lightningSource : tesla.transform;
+		WeaponTeslaParent weapon = ((GameObject)Instantiate(sphere.gameObject, source.position, Quaternion.identity)).GetComponent<WeaponTeslaParent>();
+		weapon.AddToTouchTracker();
+		weapon.ShootToTarget(point);
+		return true;
 	}
 
 	private void Release(Tracker tracker)

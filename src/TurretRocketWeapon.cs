@@ -14,7 +14,7 @@ public class TurretRocketWeapon : DamageParent, IDamage, ISplashDealer
 	{
 		target = trgt;
 		selfTransform.LookAt (target);
-		UIAnimation.DoRealDelayCall(this,base.DoDamage,Vector3.Distance(selfTransform.position, target) / speed);
+		UIAnimation.DoRealDelayCall(this,DoDamage,Vector3.Distance(selfTransform.position, target) / speed);
 	}
 	
 	public  void ShootToTransform (Transform track)

@@ -59,6 +59,13 @@ public class LevelTests
             return false;
         }
 
+        /// <summary>Taps the enabled button showing the texture whose name ends with tex.</summary>
+        public void TapTex(List<string> screen, string tex)
+        {
+            Match m = Regex.Match(screen.First(l => l.StartsWith("ui button at ") && l.EndsWith(tex)), "at (-?\\d+ -?\\d+)");
+            Do("tap " + m.Groups[1].Value);
+        }
+
         /// <summary>Screens until one satisfies done, closing tips and tapping through as it goes.</summary>
         public List<string> Until(Func<List<string>, bool> done, Func<List<string>, bool> act, int rounds = 150)
         {
@@ -121,17 +128,36 @@ public class LevelTests
         Assert.Contains(s, l => Regex.IsMatch(l, "^unit stickVandal at .* life 42/42$"));  // level 2's tougher units
     }
 
+    static List<string> UnitLines(List<string> s) { return s.Where(l => l.StartsWith("unit ")).ToList(); }
+
     [Fact]
-    public void TowerFallsWhenNobodyDefendsItAndRestartPlaysTheLevelAgain()
+    public void PauseHoldsTheLevelAndTheTowerFallsWhenNobodyDefendsItThenRestartPlaysItAgain()
     {
         using var p = new Player();
         NewGame(p);
-        List<string> s = p.Until(x => x.Any(l => l.Contains("\"Restart \"")), x => { p.Do("wait 10"); return true; });
+        List<string> s = p.Until(Units, x => false);
+        p.TapTex(s, "TeslaUIBar/pause1");
+        p.Do("wait 1");
+        List<string> paused = p.Screen();
+        p.Do("wait 3");
+        Assert.Equal("screen SpecialsMenu", paused.Last());
+        Assert.Equal(UnitLines(paused), UnitLines(p.Screen()));             // nothing moves while paused
+        p.TapTex(paused, "TeslaUIBar/pause1");
+        p.Do("wait 2");
+        s = p.Screen();
+        Assert.Equal("screen GameScreen", s.Last());
+        Assert.NotEqual(UnitLines(paused), UnitLines(s));
+
+        s = p.Until(x => x.Any(l => l.Contains("\"Restart \"")), x => { p.Do("wait 10"); return true; });
         Assert.Contains(s, l => l.Contains("NewStatsMenu/statsMenuDefeat"));
         p.Tap(s, "Restart");
         s = p.Until(x => x.Last() == "screen TransitionMenu", x => false);
         Assert.Contains(s, l => l.Contains("\"1 Level \""));
-        s = p.Until(x => x.Last() == "screen GameScreen" && Units(x), x => p.Tap(x, "Next"));
+        p.Until(x => x.Last() == "screen GameScreen", x => p.Tap(x, "Next"));
+        p.Do("wait 10");
+        s = p.Screen();
         Assert.Contains(s, l => l.StartsWith("tower at 512 384 life 1000/1000"));
+        Assert.Contains(s, l => l.StartsWith("unit "));
+        Assert.DoesNotContain(s, l => l.Contains("Hide tips"));              // the level's tips show once
     }
 }

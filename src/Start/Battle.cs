@@ -114,6 +114,8 @@ public static class Battle
                 for (int k = 0; k < 3; k++) wall.stolbs[k] = Part<MeshRenderer>(go, "post" + k, new Vector3(150f - 150f * k, 0f, 0f)).transform;
                 wall.stolbsToScale = wall.stolbs;
                 wall.towersToScale = new[] { Part<MeshRenderer>(go, "towerL", new Vector3(0f, 0f, -40f)).transform, Part<MeshRenderer>(go, "towerR", new Vector3(0f, 0f, 40f)).transform };
+                // Its solid body along the row: what a boss walks into (BossCyclop's hand attack).
+                go.AddComponent<BoxCollider>().size = new Vector3(2000f, 60f, 4f);
                 return go;
             });
         }
@@ -143,13 +145,33 @@ public static class Battle
         ("pl2_1", 72, 64), ("pl2_2", 72, 64), ("pl2_3", 72, 64), ("pl2_4", 72, 64), ("pl2_5", 72, 64),
     };
 
+    /// <summary>The results screen's art (NewScoreMenu/) in the same set, and the units' icons on it.</summary>
+    static readonly (string name, int w, int h)[] ScoreArt =
+    {
+        ("plashka", 1024, 110), ("plashka_bok_long", 560, 430), ("krug1", 64, 64), ("krug2", 64, 64), ("zvezda_1", 100, 100),
+        ("zvezda_2", 100, 100), ("zvezda_3", 100, 100), ("zvezda_podlojka", 110, 110), ("pobeda", 300, 80), ("viktory", 300, 80),
+        ("t_bonus", 64, 64), ("s_bonus", 64, 64), ("r_bonus", 64, 64), ("scoreSeparator", 400, 8), ("score1", 56, 56), ("score2", 56, 56),
+        ("combo_2x", 56, 56), ("combo_3x", 56, 56), ("combo_5x", 56, 56), ("combo_8x", 56, 56), ("combo_10x", 56, 56),
+        ("accuracy", 56, 56), ("accuracy_gray", 56, 56), ("flawlessVictory", 56, 56), ("flawlessVictory_gray", 56, 56),
+        ("noMercy", 56, 56), ("runaway", 56, 56), ("threeStars", 56, 56), ("threeStars_gray", 56, 56),
+    };
+
+    static void Size(string path, int w, int h)
+    {
+        ((Texture2D)Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + "/" + path, typeof(Texture2D))).Resize(w, h);
+    }
+
     static void SizeHud()
     {
-        foreach (var a in HudArt)
-            ((Texture2D)Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + "/TeslaUIBar/" + a.name, typeof(Texture2D))).Resize(a.w, a.h);
+        foreach (var a in HudArt) Size("TeslaUIBar/" + a.name, a.w, a.h);
+        foreach (var a in ScoreArt) Size("NewScoreMenu/" + a.name, a.w, a.h);
+        foreach (string unit in new[] { "stickVandal", "rocketStick", "stickBlaster", "stickFire", "stickGraviBike", "stickInvis", "stickJedai",
+            "stickMiniGun", "stickMissile", "stickRifle", "stickTankHighTech", "stickTankVulcan", "stickVertChel", "stickWorker", "bossCyclop",
+            "bossCopter", "bossCyborg", "stickKam", "stickRobot", "stickBochka", "stickExo", "stickDroid", "stickGrenade", "stickRocketLauncher", "stickSiege" })
+            Size("NewStatsMenu/" + unit, 48, 48);
         foreach (Special special in Find<SpecialsLogic>().specials)
             for (int j = 1; j <= 3; j++)
-                ((Texture2D)Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + "/TeslaUIBar/specialIcons/" + special.specialName + j, typeof(Texture2D))).Resize(48, 48);
+                Size("TeslaUIBar/specialIcons/" + special.specialName + j, 48, 48);
     }
 
     /// <summary>Fills the level's part of the main scene; called by Scenes.BuildMain once its objects exist.</summary>

@@ -14,7 +14,7 @@ public static class Scenes
     /// <summary>Layer of the UI planes: seen by the UI camera only.</summary>
     public const int UILayer = 5;
     /// <summary>Layer of the ground that the spawn borders and touches are measured on.</summary>
-    public const int GroundLayer = 9;
+    public const int GroundLayer = 8;
 
     static readonly List<GameObject> pending = new List<GameObject>();
 
@@ -98,8 +98,10 @@ public static class Scenes
         ground.tag = "Ground";
         ground.layer = GroundLayer;
         BoxCollider box = Add<BoxCollider>(ground);
-        box.size = new Vector3(2000f, 1f, 2000f);
-        ground.transform.position = new Vector3(100f, -0.5f, 100f);
+        // A thick slab with its top at the transform's y 0: what falls fast (bombs) cannot step through it in one frame.
+        box.size = new Vector3(2000f, 100f, 2000f);
+        box.center = new Vector3(0f, -50f, 0f);
+        ground.transform.position = new Vector3(100f, 0f, 100f);
 
         GameObject tesla = Obj("Tesla", typeof(TouchManager), typeof(TeslaScript), typeof(SpecialTouchManager));
         tesla.tag = "Tesla";
@@ -122,7 +124,7 @@ public static class Scenes
             specials.Add(special);
         }
         logic.GetComponent<SpecialsLogic>().specials = specials.ToArray();
-        Specials.Configure(specials.ToArray());
+        Specials.Configure(specials.ToArray(), tesla);
         CommonResources common = logic.GetComponent<CommonResources>();
         // Units step around other bodies on every layer but the UI (LoadPhysics rewrites one bit of these).
         common.vandalLayerCheck = common.pillboxWorkers = ~(1 << UILayer);
@@ -149,8 +151,9 @@ public static class Scenes
         logic.GetComponent<UpgradeLogic>().upgrades = upgrades.ToArray();
         Weapons.Configure(logic, tesla);
 
+        // Two turret slots: the hub shows two and sizes its turret controls by them.
         var slots = new List<CannonSlotScript>();
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 2; i++)
         {
             GameObject go = Obj("CannonSlot" + (i + 1));
             go.transform.position = tesla.transform.position + new Vector3(i < 2 ? -40f : 40f, 0f, i % 2 == 0 ? -60f : 60f);
@@ -188,7 +191,7 @@ public static class Scenes
                 }
                 f.SetValue(pools, pieces);
             }
-        Add<LightController>(Obj("Light", typeof(Light)));
+        Add<LightController>(Obj("DirLight", typeof(Light)));
         Obj("Dust", typeof(DustControl));
         foreach (Type menu in new[] { typeof(BlackScreen), typeof(LoadingScreenTW), typeof(MainMenuTW), typeof(ProfileMenuTW), typeof(OptionsMenuTW),
             typeof(HelpMenuTW), typeof(LevelSelectTW), typeof(SurvivalMenuTW), typeof(ComicsScreen), typeof(WinComicsTW), typeof(TransitionMenuTW2),
@@ -199,17 +202,20 @@ public static class Scenes
         Profiles.Configure(pending);
         Menus.Configure(pending);
         Upgrades.Configure(pending, upgrades);
+        SocialStart.Configure();
 
         // Settings.Initiate sets up, in this order, every script that reads the balance settings
         // (specials read theirs when reset).
         var settings = new List<MonoBehaviour> { logic.GetComponent<StatsLogic>() };
         settings.AddRange(Weapons.Settings);
+        settings.AddRange(Specials.Settings);
         foreach (GameObject go in pending)
             foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
                 if (mb is setSettingsInterFace && !(mb is Special) && !settings.Contains(mb)) settings.Add(mb);
         logic.GetComponent<Settings>().setSettingsObjects = settings.ToArray();
         Battle.Configure(logic, tesla);
         Turrets.Configure(logic);
+        Bosses.Configure();
         Activate();
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Part of the start: the `screen` command. Prints what a player would see now: each visible UI
 /// element (its centre as a tap point, origin bottom-left, its size, and its texture's name or its
 /// text), what scripts draw with GUI in OnGUI, each visible object of the world with its screen
-/// point (a unit, pillbox or the tower as one line with its life), the sounds playing, and the
+/// point (a unit, pillbox, turret or the tower as one line with its life), the sounds playing, and the
 /// current screen of GUIMain.
 /// </summary>
 public static class ScreenListing
@@ -27,7 +27,7 @@ public static class ScreenListing
             if (plane != null && plane.Visible && OnScreen(plane))
             {
                 string kind = plane is IClickAble click ? (click.Enabled ? "button" : "button(off)") : "image";
-                Console.WriteLine("ui " + kind + " " + At(plane.GetCurrentRect) + " tex " + (plane.Tex2d != null ? plane.Tex2d.name : "-"));
+                Console.WriteLine("ui " + kind + " " + At(plane.GetCurrentRect) + " tex " + (plane.Tex2d != null ? plane.Tex2d.name : "-") + Frame(plane));
             }
             else if (text != null && text.Visible && text.Alpha > 0f && !string.IsNullOrEmpty(text.Text) && TextAt(text, out string at))
                 Console.WriteLine("ui text " + at + " \"" + text.Text.Replace("\n", " ") + "\"");
@@ -50,15 +50,15 @@ public static class ScreenListing
 
     /// <summary>
     /// Whether the object is, or is part of, a fighter of the level: an enemy unit or boss, an enemy
-    /// pillbox or the tower. The fighter's own object gets one line, its screen point where it
+    /// pillbox, the tower or a turret. The fighter's own object gets one line, its screen point where it
     /// stands (a held touch there draws lightning at it) and its life; its parts get none.
     /// </summary>
     static bool Battler(GameObject go, out string line)
     {
         line = null;
         LifeParent fighter = go.GetComponentInParent<LifeParent>();
-        if (fighter == null || !(fighter is AiControll || fighter is PillBoxParent || fighter is TeslaScript)) return false;
-        if (fighter.gameObject != go || fighter is TeslaScript && !(Level.instance != null && Level.instance.ParentLevel)) return true;
+        if (fighter == null || !(fighter is AiControll || fighter is PillBoxParent || fighter is TeslaScript || fighter is TurretParent)) return false;
+        if (fighter.gameObject != go || (fighter is TeslaScript || fighter is TurretParent) && !(Level.instance != null && Level.instance.ParentLevel)) return true;
         Camera cam = Camera.main;
         if (cam == null) return true;
         Vector3 p = cam.WorldToScreenPoint(go.transform.position);
@@ -68,9 +68,23 @@ public static class ScreenListing
             line = (unit is BossParent ? "boss " : "unit ") + unit.unitName + " at " + F(p.x) + " " + F(p.y) + life + (unit.CompareTag("AiController") || unit.CompareTag("Boss") ? "" : " (down)");
         else if (fighter is PillBoxParent pill)
             line = "pillbox " + pill.settingsName + " at " + F(p.x) + " " + F(p.y) + life + " " + pill.state;
+        else if (fighter is TurretParent turret)
+            line = "turret " + turret.turretName + " at " + F(p.x) + " " + F(p.y) + life + " energy " + F(turret.energy) + "/" + F(turret.energyMax) + " " + turret.state;
         else if (fighter is TeslaScript tesla)
             line = "tower at " + F(p.x) + " " + F(p.y) + life + " energy " + F(tesla.energy) + "/" + F(tesla.maxEnergy);
         return true;
+    }
+
+    /// <summary>
+    /// Which frame of a vertical strip texture a plane shows (its texture scale 1 x 1/M), counted
+    /// from the top, as " frame N/M"; empty for a plane that shows its whole texture.
+    /// </summary>
+    static string Frame(GUIPlaneController plane)
+    {
+        Vector2 tile = plane.Tile, offset = plane.OffSet;
+        if (tile.x != 1f || tile.y <= 0f || tile.y >= 1f) return "";
+        int frames = Mathf.RoundToInt(1f / tile.y), frame = Mathf.RoundToInt((1f - tile.y - offset.y) / tile.y);
+        return frame >= 0 && frame < frames ? " frame " + frame + "/" + frames : "";
     }
 
     /// <summary>A plane is seen when it is not fully transparent and its rect has a part on the screen.</summary>

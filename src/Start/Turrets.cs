@@ -174,8 +174,47 @@ public static class Turrets
         });
     }
 
+    /// <summary>
+    /// Sizes of the turret screens' art (under NewMenuFinal/&lt;art set&gt;/), in pixels of the
+    /// 1024x768 set: the menus lay themselves out from them.
+    /// </summary>
+    static readonly (string path, int w, int h)[] Art =
+    {
+        ("NewTransitionMenu/turretBG", 280, 280), ("NewTransitionMenu/turretSetBut", 150, 150), ("NewTransitionMenu/turretSetButPressed", 150, 150),
+        ("NewTransitionMenu/turretUpgradeBut", 170, 50), ("NewTransitionMenu/turretUpgradeButPressed", 170, 50),
+        ("NewTransitionMenu/punktir", 200, 200), ("NewTransitionMenu/plane1", 200, 50), ("NewTransitionMenu/plane2", 200, 50),
+        ("NewTurretMenu/turretButtonPressed", 120, 50),
+        ("NewTurretMenu/TurretUpgradeMenu/turretInfoPlane", 440, 260), ("NewTurretMenu/TurretUpgradeMenu/turretInfoTop", 440, 44),
+        ("NewTurretMenu/TurretUpgradeMenu/turretInfoMid", 440, 44), ("NewTurretMenu/TurretUpgradeMenu/turretInfoBot", 440, 44),
+        ("NewTurretMenu/TurretUpgradeMenu/planeMoney", 300, 64),
+        // An upgrade row spans the screen; its bar, caps and buttons are placed by their offsets in it.
+        ("NewTurretMenu/TurretUpgradeMenu/backTW", 1024, 64), ("NewTurretMenu/TurretUpgradeMenu/foreTW", 580, 40),
+        ("NewTurretMenu/TurretUpgradeMenu/potentialTW", 580, 40), ("NewTurretMenu/TurretUpgradeMenu/newStart", 20, 40),
+        ("NewTurretMenu/TurretUpgradeMenu/newEnd", 20, 40), ("NewTurretMenu/TurretUpgradeMenu/newMid", 40, 40),
+        ("NewTurretMenu/TurretUpgradeMenu/butPlus", 64, 64), ("NewTurretMenu/TurretUpgradeMenu/butMinus", 64, 64),
+        ("NewTurretMenu/TurretUpgradeMenu/butHelp", 48, 48),
+    };
+
+    /// <summary>The turret's panel in a level (under GUIBar/Cannon/&lt;art set&gt;/): its bars and the reload button.</summary>
+    static readonly (string path, int w, int h)[] PanelArt =
+    {
+        ("cannon-scale-background", 134, 56), ("cannon-energy-background", 40, 50), ("cannon-reload-background", 80, 80),
+        ("reload1", 64, 64), ("reload2", 64, 64),
+    };
+
     public static void Configure(GameObject logic)
     {
+        foreach (var a in Art)
+            ((Texture2D)Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + "/" + a.path, typeof(Texture2D))).Resize(a.w, a.h);
+        foreach (var a in PanelArt)
+            ((Texture2D)Resources.Load("GUIBar/Cannon/" + TextureSelector.TextureFolder + "/" + a.path, typeof(Texture2D))).Resize(a.w, a.h);
+        foreach (string name in new[] { "turretGun", "turretFreeze", "turretFlame", "turretRocket", "turretLaser", "turretImpulse" })
+        {
+            // The cards of the turret menu and the pictures of the turret screen.
+            ((Texture2D)Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + "/NewTurretMenu/" + name + "1", typeof(Texture2D))).Resize(300, 240);
+            ((Texture2D)Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + "/NewTurretMenu/TurretUpgradeMenu/" + name, typeof(Texture2D))).Resize(300, 150);
+        }
+
         TurretsLogic turrets = logic.GetComponent<TurretsLogic>();
         // The menus' pictures (TurretMenuTW, TransitionMenuTW2) are indexed in this order.
         turrets.cannons = new[] { Gun(), Freeze(), Flame(), Rocket(), Laser(), Impulse() };

@@ -176,8 +176,12 @@ public static class Units
         CharacterController body = go.AddComponent<CharacterController>();
         body.radius = radius;
         body.height = height;
-        body.center = new Vector3(0f, height * 0.5f, 0f);
+        // Its feet a little under its origin, so it stands just above the ground (as a
+        // controller's skin keeps it in Unity) and never reads as fallen below the tower.
+        body.center = new Vector3(0f, height * 0.5f - 0.5f, 0f);
         unit.aiScript = go.AddComponent<MyRunOver>();
+        // A unit that leaves the field (runs away, is carried off) is gone and counted as escaped.
+        if (!(unit is UnitWorker || unit is UnitReloader || unit is UnitPilot)) go.AddComponent<SelfDestruction>();
         GameObject view = Battle.Child(go, "view");
         unit.animations = view.AddComponent<Animation>();
         SkinnedMeshRenderer mesh = Battle.Child(view, "mesh").AddComponent<SkinnedMeshRenderer>();
@@ -186,7 +190,7 @@ public static class Units
         // switched off until then.
         unit.ragdoll = Ragdoll(go);
         // What its death blast looks like.
-        unit.viewSplashes = new[] { Battle.Explosion("UnitBlast").gameObject };
+        unit.viewSplashes = new[] { Battle.Explosion("UnitBlast").gameObject, Battle.Explosion("UnitBlastBig").gameObject, Battle.Explosion("UnitBlastSmoke").gameObject };
         gear?.Invoke(go, unit);
         Inspector.Fill(unit);
         Battle.NoNullArrays(unit);
@@ -303,7 +307,16 @@ public static class Units
         Battle.Script<MeshRenderer>(go);
         T c = Battle.Script<T>(go);
         Battle.NoNullArrays(c);
+        Sparks(c);
         return c;
+    }
+
+    /// <summary>The sparks a bolt or shell throws where it hits.</summary>
+    static void Sparks(Component c)
+    {
+        if (c is UnitBlasterWeapon b) b.iskres = Spark("BoltSparks");
+        if (c is UnitSiegeShot s) s.iskres = Spark("ShellSparks");
+        if (c is PillBoxPulseWeapon p) p.iskres = Spark("PulseSparks");
     }
 
     static T Weapon<T>(string name) where T : Component
@@ -315,6 +328,7 @@ public static class Units
         Battle.Script<MeshRenderer>(go);
         T c = Battle.Script<T>(go);
         Battle.NoNullArrays(c);
+        Sparks(c);
         return c;
     }
 

@@ -13,6 +13,13 @@ public static class Upgrades
     /// <summary>Art under NewMenuFinal/&lt;art set&gt;/: names, width and height in pixels.</summary>
     static readonly (string[] paths, int w, int h)[] Art =
     {
+        // The hub's tower: its plate, the buttons around it (repair, refuel, skin: six-frame strips
+        // over hexagons) and its life and energy bars.
+        (new[] { "NewTransitionMenu/teslaBG" }, 420, 420), (new[] { "NewTransitionMenu/tesla" }, 200, 260),
+        (new[] { "NewTransitionMenu/geks", "NewTransitionMenu/geksPressed" }, 110, 120),
+        (new[] { "NewTransitionMenu/skin", "NewTransitionMenu/repair", "NewTransitionMenu/refuel" }, 360, 60),
+        (new[] { "NewTransitionMenu/backBar", "NewTransitionMenu/lifeBar", "NewTransitionMenu/energyBar", "NewTransitionMenu/energy_Red" }, 200, 20),
+        (new[] { "NewTransitionMenu/lifeIcon", "NewTransitionMenu/energyIcon" }, 30, 30),
         (new[] { "NewUpgradeMenu/glass", "SkinMenu/pl_tesla" }, 700, 250),
         (new[] { "NewTransitionMenu/teslaUpgradeBut", "NewTransitionMenu/teslaUpgradeButPressed", "NewUpgradeMenu/teslaUpgradeButDisable",
             "NewUpgradeMenu/teslaUpgradeButAccess", "NewUpgradeMenu/teslaUpgradeButAccessPressed" }, 240, 70),

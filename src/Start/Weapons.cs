@@ -23,6 +23,14 @@ public static class Weapons
             Inspector.Fill(weapon);
             if (weapon is WeaponChainLightning chain)
                 chain.boltHitEffectPrefab = Sparks("BoltHit").gameObject;
+            if (weapon is WeaponSphere sphere)
+            {
+                // The ball itself (a plain one where effects are off) and its blast.
+                sphere.viewGood = Part<MeshRenderer>(go, "ball").gameObject;
+                sphere.viewBad = Part<MeshRenderer>(go, "ballPlain").gameObject;
+                sphere.splashGood = Battle.Explosion("SphereBlast").gameObject;
+                sphere.splashBad = Battle.Explosion("SphereBlastPlain").gameObject;
+            }
             if (weapon is WeaponLightning lightning)
             {
                 GameObject view = new GameObject("lightningView");

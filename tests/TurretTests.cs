@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Turrets, the way a player meets them: level 1 won with the tower's lightning opens the turret
+/// slots of the hub; a turret is bought, upgraded and sold there and fights in the next level.
+/// Taps go to the points `screen` lists (buttons found by their label or texture).
+/// </summary>
+public class TurretTests
+{
+    sealed class Player : IDisposable
+    {
+        readonly string save = Path.Combine(Path.GetTempPath(), "game-turret-" + Guid.NewGuid().ToString("N"));
+        Process game;
+
+        public Player() { Start(); }
+
+        void Start()
+        {
+            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
+            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
+            start.Environment["GAME_SAVE_DIR"] = save;
+            game = Process.Start(start);
+            game.ErrorDataReceived += (s, e) => { };
+            game.BeginErrorReadLine();
+        }
+
+        /// <summary>Quits and starts the game again on the same save.</summary>
+        public void Restart() { Quit(); Start(); }
+
+        public void Do(params string[] commands) { foreach (string c in commands) game.StandardInput.WriteLine(c); }
+
+        public List<string> Screen()
+        {
+            Do("screen");
+            var lines = new List<string>();
+            string line;
+            while ((line = game.StandardOutput.ReadLine()) != null && !line.StartsWith("screen ")) lines.Add(line);
+            lines.Add(line ?? "screen (ended)");
+            return lines;
+        }
+
+        /// <summary>Taps the enabled button labelled text, or whose texture's name ends with text.</summary>
+        public bool Tap(List<string> s, string text)
+        {
+            foreach (string l in s)
+            {
+                Match m = Regex.Match(l, "^ui text at (-?\\d+ -?\\d+) .*\"\\s*" + text + "\\s*\"$");
+                if (!m.Success || !s.Any(b => b.StartsWith("ui button at " + m.Groups[1].Value + " ")))
+                    m = Regex.Match(l, "^ui button at (-?\\d+ -?\\d+) .*tex \\S*/" + text + "$");
+                if (m.Success)
+                {
+                    Do("tap " + m.Groups[1].Value, "wait 2");
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public List<string> Until(Func<List<string>, bool> done, Func<List<string>, bool> act, int rounds = 150)
+        {
+            for (int i = 0; i < rounds; i++)
+            {
+                List<string> s = Screen();
+                if (done(s)) return s;
+                if (s.Any(l => l.Contains("\"Hide tips \""))) Do("tap 512 120", "wait 1");   // a tip closes on a touch
+                else if (!act(s)) Do("wait 1");
+            }
+            throw new Exception("not reached:\n" + string.Join("\n", Screen()));
+        }
+
+        void Quit()
+        {
+            game.StandardInput.WriteLine("quit");
+            game.StandardInput.Close();
+            if (!game.WaitForExit(60000)) game.Kill();
+        }
+
+        public void Dispose()
+        {
+            Quit();
+            if (Directory.Exists(save)) Directory.Delete(save, true);
+        }
+    }
+
+    static bool Is(List<string> s, string screen) { return s.Last() == "screen " + screen; }
+
+    /// <summary>New game, level 1 won with lightning held over each unit; the hub of level 2 is on.</summary>
+    static List<string> Level1Won(Player p)
+    {
+        p.Do("wait 3", "type Bob", "tap 512 470", "wait 1", "tap 512 539", "wait 3");
+        p.Until(s => Is(s, "GameScreen") && s.Any(l => l.StartsWith("tower ")), s => p.Tap(s, "Skip"));
+        p.Until(s => s.Any(l => Regex.IsMatch(l, "^world (Flawless)?Victory")), s =>
+        {
+            foreach (string[] w in s.Where(l => l.StartsWith("unit ")).Take(3).Select(l => l.Split(' ')))
+                p.Do("down " + w[3] + " " + Math.Min(int.Parse(w[4]), 660), "wait 0.4", "move " + w[3] + " " + w[4], "wait 0.5", "up " + w[3] + " " + w[4]);
+            return s.Any(l => l.StartsWith("unit "));
+        });
+        p.Do("tap 512 300", "wait 3");
+        p.Until(s => p.Tap(s, "Next"), s => { p.Do("tap 512 300", "wait 2"); return true; });
+        return p.Until(s => Is(s, "TransitionMenu") && !s.Any(l => l.Contains("\"Hide tips \"")), s => false);
+    }
+
+    /// <summary>From the hub: the first slot's buy button, then the card of the turret; its info screen.</summary>
+    static List<string> TurretInfo(Player p, List<string> hub, string card)
+    {
+        Assert.True(p.Tap(hub, "turretSetBut"), string.Join("\n", hub));
+        List<string> s = p.Until(x => Is(x, "TurretMenu"), x => false);
+        if (!s.Any(l => l.EndsWith("/" + card)))
+            p.Do("down 900 400", "move 600 400", "move 300 400", "up 300 400", "wait 2");   // a swipe to the second page
+        return p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, card));
+    }
+
+    /// <summary>The tap point of the plus button on an upgrade row (the row's label on its left).</summary>
+    static string Plus(List<string> s, string row)
+    {
+        int y = int.Parse(Regex.Match(s.First(l => l.Contains("\"" + row + " ")), "^ui text at -?\\d+ (\\d+)").Groups[1].Value);
+        return s.Where(l => l.StartsWith("ui button at ") && l.Contains("size 64x64"))
+            .Select(l => l.Split(' ')).Where(w => Math.Abs(int.Parse(w[4]) - y) < 32).Max(w => int.Parse(w[3])) + " " + y;
+    }
+
+    [Fact]
+    public void BoughtGunTurretKillsUnitsInTheNextLevelAndIsSoldAfter()
+    {
+        using var p = new Player();
+        List<string> s = TurretInfo(p, Level1Won(p), "turretGun1");
+        Assert.Contains(s, l => l.Contains("\"$400 (teslars 4)\""));
+        Assert.True(p.Tap(s, "Buy"));                                        // $485 is enough: bought at once
+        s = p.Screen();
+        Assert.Contains(s, l => l.Contains("$85"));
+        p.Do("tap " + Plus(s, "Damage"), "wait 1");
+        s = p.Screen();
+        Assert.True(p.Tap(s, "Buy"));                                        // $120 is not there: 1 teslar is offered
+        s = p.Screen();
+        Assert.Contains(s, l => l.Contains("Buy upgrades for 1 teslars"));
+        p.Tap(s, "Yes");
+        s = p.Screen();
+        Assert.Contains(s, l => l.Contains("\"Damage 1/5\""));
+        p.Tap(s, "Back");
+        s = p.Until(x => Is(x, "GameScreen") && x.Any(l => l.StartsWith("unit ")), x => p.Tap(x, "Next"));
+        Assert.Contains(s, l => Regex.IsMatch(l, "^turret turretGun at .* life 200/200 energy 100/100 Seaching$"));
+        // No lightning: the turret alone fights; its reload button is pressed when it shows.
+        bool fired = false;
+        s = p.Until(x => Is(x, "StatsMenu") || x.Any(l => Regex.IsMatch(l, "^world (Flawless)?Victory")), x =>
+        {
+            fired |= x.Any(l => Regex.IsMatch(l, "^turret turretGun .* Attacking$"));
+            if (x.Any(l => l.StartsWith("turret ") && l.EndsWith(" WaitReload")) && p.Tap(x, "reload1")) return true;
+            p.Do("wait 2");
+            return true;
+        }, 200);
+        Assert.True(fired);
+        p.Do("tap 512 300", "wait 3");
+        s = p.Until(x => p.Tap(x, "Next"), x => { p.Do("tap 512 300", "wait 2"); return true; });
+        Assert.True(s.Any(l => Regex.IsMatch(l, "Vandal \\$\\d+ x [1-9]")), string.Join("\n", s));  // the level's results: its kills
+        s = p.Until(x => Is(x, "TransitionMenu"), x => false);
+        Assert.DoesNotContain(s, l => l.EndsWith("/turretSetBut"));
+        s = p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, "turretUpgradeBut"));
+        Assert.True(p.Tap(s, "Sell"));
+        s = p.Screen();
+        Assert.Contains(s, l => l.Contains("\"Sell turret \""));
+        p.Tap(s, "Yes");
+        s = p.Until(x => Is(x, "TransitionMenu"), x => false);
+        Assert.Contains(s, l => l.EndsWith("/turretSetBut"));               // the slot is empty again
+    }
+
+    [Fact]
+    public void TurretBuyWithoutEnoughMoneyIsRefusedAndNothingTaken()
+    {
+        using var p = new Player();
+        List<string> s = TurretInfo(p, Level1Won(p), "turretImpulse1");
+        Assert.Contains(s, l => l.Contains("\"Impulse cannon\""));
+        Assert.Contains(s, l => l.Contains("\"$1200 (teslars 12)\""));        // $485 and 11 teslars
+        Assert.True(p.Tap(s, "Buy"));
+        s = p.Screen();
+        Assert.Contains(s, l => l.Contains("\"Not enough money. \""));
+        p.Tap(s, "No");
+        p.Tap(p.Screen(), "Back");
+        s = p.Until(x => Is(x, "TurretMenu"), x => false);
+        Assert.Contains(s, l => l.EndsWith("\"485\""));
+        Assert.Contains(s, l => l.EndsWith("\"11\""));
+        p.Tap(s, "Back");
+        s = p.Until(x => Is(x, "TransitionMenu"), x => false);
+        Assert.Contains(s, l => l.EndsWith("/turretSetBut"));               // no turret in the slot
+    }
+
+    [Fact]
+    public void UpgradesBeyondTheMoneyAreRefusedAndTheTurretIsKeptAfterARestart()
+    {
+        using var p = new Player();
+        List<string> s = TurretInfo(p, Level1Won(p), "turretGun1");
+        p.Tap(s, "Buy");
+        s = p.Screen();
+        for (int i = 0; i < 5; i++) p.Do("tap " + Plus(s, "Damage"), "wait 0.3");
+        s = p.Screen();
+        Assert.Contains(s, l => l.Contains("\"Damage 5/5\""));                // planned: $1800, 15 teslars
+        Assert.True(p.Tap(s, "Buy"));
+        s = p.Screen();
+        Assert.Contains(s, l => l.Contains("\"Not enough money. \""));
+        p.Tap(s, "No");
+        p.Restart();
+        p.Do("wait 3");
+        p.Tap(p.Screen(), "Play");
+        s = p.Until(x => Is(x, "TransitionMenu"), x => p.Tap(x, "02"));
+        Assert.Contains(s, l => l.EndsWith("/NewTransitionMenu/turretGun"));  // the slot's turret, from the save
+        Assert.Contains(s, l => l.EndsWith("\"85\""));                        // only the turret was paid
+        Assert.Contains(s, l => l.EndsWith("\"11\""));
+        s = p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, "turretUpgradeBut"));
+        Assert.Contains(s, l => l.Contains("\"Damage 0/5 \""));
+    }
+}
