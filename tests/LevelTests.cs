@@ -96,13 +96,15 @@ public class LevelTests
         p.Until(s => s.Last() == "screen GameScreen" && s.Any(l => l.StartsWith("tower ")), s => p.Tap(s, "Skip"));
     }
 
-    static bool Units(List<string> s) { return s.Any(l => l.StartsWith("unit ")); }
+    static List<string> UnitLines(List<string> s) { return s.Where(l => l.StartsWith("unit ")).ToList(); }
+
+    static bool Units(List<string> s) { return UnitLines(s).Count > 0; }
 
     /// <summary>Holds the lightning over each unit shown: down just under the HUD strip, over it, up.</summary>
     static bool Strike(Player p, List<string> s)
     {
         if (s.Last() != "screen GameScreen") return false;
-        foreach (string u in s.Where(l => l.StartsWith("unit ")).Take(3))
+        foreach (string u in UnitLines(s).Take(3))
         {
             string[] w = u.Split(' ');
             p.Do("down " + w[3] + " " + Math.Min(int.Parse(w[4]), 660), "wait 0.4", "move " + w[3] + " " + w[4], "wait 0.5", "up " + w[3] + " " + w[4]);
@@ -121,14 +123,12 @@ public class LevelTests
         Assert.Contains(s, l => l.Contains("\"10\""));                        // the HUD's kill count
         p.Do("tap 512 300", "wait 3");
         s = p.Until(x => p.Tap(x, "Next"), x => { p.Do("tap 512 300", "wait 2"); return true; });
-        Assert.True(s.Any(l => l.Contains("Vandal $10 x 10")), string.Join("\n", s));  // the level's results
+        Assert.Contains(s, l => l.Contains("\"Vandal $10 x 10 =") && l.Contains("$100"));   // the level's results
         s = p.Until(x => x.Last() == "screen TransitionMenu", x => false);
         Assert.Contains(s, l => l.Contains("\"2 Level \""));                   // progress saved: level 2 is next
         s = p.Until(x => x.Last() == "screen GameScreen" && Units(x), x => p.Tap(x, "Next"));
         Assert.Contains(s, l => Regex.IsMatch(l, "^unit stickVandal at .* life 42/42$"));  // level 2's tougher units
     }
-
-    static List<string> UnitLines(List<string> s) { return s.Where(l => l.StartsWith("unit ")).ToList(); }
 
     [Fact]
     public void PauseHoldsTheLevelAndTheTowerFallsWhenNobodyDefendsItThenRestartPlaysItAgain()
@@ -148,9 +148,8 @@ public class LevelTests
         Assert.Equal("screen GameScreen", s.Last());
         Assert.NotEqual(UnitLines(paused), UnitLines(s));
 
-        s = p.Until(x => x.Any(l => l.Contains("\"Restart \"")), x => { p.Do("wait 10"); return true; });
-        Assert.Contains(s, l => l.Contains("NewStatsMenu/statsMenuDefeat"));
-        p.Tap(s, "Restart");
+        s = p.Until(x => x.Any(l => l.Contains("NewStatsMenu/statsMenuDefeat")), x => { p.Do("wait 10"); return true; });
+        Assert.True(p.Tap(s, "Restart"));
         s = p.Until(x => x.Last() == "screen TransitionMenu", x => false);
         Assert.Contains(s, l => l.Contains("\"1 Level \""));
         p.Until(x => x.Last() == "screen GameScreen", x => p.Tap(x, "Next"));

@@ -118,6 +118,8 @@ public static class Specials
         SpecialShock shock = Array.Find(specials, s => s is SpecialShock) as SpecialShock;
         foreach (Special special in specials)
         {
+            // Its icon on the ready notes and the progress plane of a timed special.
+            special.icon = (Texture2D)Inspector.Art(typeof(Texture2D), "SpecialIcons/" + special.specialName);
             switch (special)
             {
                 case SpecialAirStrike s:
