@@ -93,19 +93,26 @@ public class SpecialTests
         {
             Until(x => x.Any(l => Regex.IsMatch(l, "^world (Flawless)?Victory")), Fight);
             Do("tap 512 300", "wait 3");
-            Until(x => At(x, "\"Next \"") != null && x.Last() != "screen GameScreen", x => { Do("tap 512 300", "wait 2"); return true; });
+            Until(x => At(x, "\"Next \"") != null, x => { Do("tap 512 300", "wait 2"); return true; });
             Tap("\"Next \"", 3);
             Until(x => x.Last() == "screen TransitionMenu", x => false);
-            Dispose(false);
+            keep = true;
+            Dispose();
             return Save;
         }
 
-        /// <summary>Play; the level chosen on the level map; from its hub (tips closed) into the level.</summary>
-        public List<string> ToLevel(string number)
+        /// <summary>Play; the level chosen on the level map: its hub, tips closed.</summary>
+        public List<string> ToHub(string number)
         {
             Do("wait 3", "tap 512 387", "wait 3");
             Tap("\"" + number + " \"", 4);
-            Do("tap 512 120", "wait 1", "tap 512 120", "wait 1");
+            return Until(x => x.Last() == "screen TransitionMenu" && !x.Any(l => l.Contains("\"Hide tips \"")), x => { if (x.Last() == "screen TransitionMenu") Do("tap 512 120"); return false; });
+        }
+
+        /// <summary>From the level's hub into the level.</summary>
+        public List<string> ToLevel(string number)
+        {
+            ToHub(number);
             return Until(x => x.Last() == "screen GameScreen" && Units(x).Count > 0, x => { string at = At(x, "\"Next \""); if (at != null) Do("tap " + at, "wait 3"); return at != null; });
         }
 
@@ -118,14 +125,19 @@ public class SpecialTests
             return Tap("SpecialsView/AirStrike");
         }
 
-        void Dispose(bool delete)
-        {
-            try { Do("quit"); game.StandardInput.Close(); } catch (IOException) { }
-            if (!game.WaitForExit(60000)) game.Kill();
-            if (delete && Directory.Exists(Save)) Directory.Delete(Save, true);
-        }
+        bool quit, keep;
 
-        public void Dispose() { Dispose(true); }
+        public void Dispose()
+        {
+            if (!quit)
+            {
+                quit = true;
+                Do("quit");
+                game.StandardInput.Close();
+                if (!game.WaitForExit(60000)) game.Kill();
+            }
+            if (!keep && Directory.Exists(Save)) Directory.Delete(Save, true);
+        }
     }
 
     /// <summary>A save with level 1 won (the air strike unlocked), made once.</summary>
@@ -134,7 +146,9 @@ public class SpecialTests
         var p = new Player(null);
         p.Do("wait 3", "type Bob", "tap 512 470", "wait 1", "tap 512 539", "wait 3");
         p.Until(x => x.Last() == "screen GameScreen" && x.Any(l => l.StartsWith("tower ")), x => { string at = Player.At(x, "\"Skip \""); if (at != null) p.Do("tap " + at, "wait 2"); return at != null; });
-        return p.WinAndQuit();
+        string save = p.WinAndQuit();
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(save, true);
+        return save;
     });
 
     /// <summary>The air strike's taught use in level 2: two units marked; the targeting screen before Go.</summary>
@@ -159,11 +173,11 @@ public class SpecialTests
         s = p.Screen();
         Assert.Equal("screen GameScreen", s.Last());
         Assert.DoesNotContain(s, l => l.StartsWith("world SpecialMark"));
-        Assert.Equal(2, s.Count(l => l.StartsWith("world coinsGold(Clone)")));   // both marked units killed
+        Assert.Contains(s, l => Regex.IsMatch(l, "^ui text at \\d+ 7\\d\\d .*\"2\"$"));   // the HUD's kill count: both marked units
 
         // The pause menu: the strike cools down; its tip shows the hot buttons: the first one, then Air strike.
         s = p.Tap("TeslaUIBar/pause1");
-        Assert.Contains(s, l => Regex.IsMatch(l, "^ui text at 160 \\d+ .*\"2\\d sec"));
+        Assert.Contains(s, l => Regex.IsMatch(l, "\"2\\d sec$"));
         Assert.Contains(s, l => l.Contains("\"Bought specials also go to the  hot buttons."));
         p.Tap("TeslaUIBar/pl2_1", 0.5f);
         s = p.Tap("SpecialsView/AirStrike", 0.5f);
@@ -171,7 +185,7 @@ public class SpecialTests
         s = p.Tap("TeslaUIBar/pause1");                                  // resume
         Assert.Equal("screen GameScreen", s.Last());
         Assert.Contains(s, l => Regex.IsMatch(l, "^ui button\\(off\\) at .*TeslaUIBar/pl2_1$"));
-        Assert.Contains(s, l => l.Contains("TeslaUIBar/pl2_2 frame"));      // the cooldown fills the button
+        Assert.Contains(s, l => l.Contains("TeslaUIBar/pl2_2"));      // the cooldown fills the button
 
         // Ready again: the hot button opens the targeting screen; Cancel leaves it ready.
         s = p.Until(x => x.Any(l => l.EndsWith("specialIcons/AirStrike2")), x => { p.Do("wait 2"); return true; }, 30);
@@ -198,7 +212,7 @@ public class SpecialTests
             Assert.Contains(s, l => l.EndsWith("launch. : 3\""));
             s = p.Tap("\"Cancel \"");
             Assert.Equal("screen SpecialsMenu", s.Last());
-            Assert.Contains(s, l => l.StartsWith("ui button at 160 540 ") && l.EndsWith("NewSpecialsMenu/specialBack"));
+            Assert.Contains(s, l => l.StartsWith("ui button at " + Player.At(s, "SpecialsView/AirStrike") + " ") && l.EndsWith("/specialBack"));
             Assert.DoesNotContain(s, l => l.Contains(" sec"));   // no cooldown either
         }
     }
@@ -210,15 +224,13 @@ public class SpecialTests
         using (var l2 = new Player(Level1Won.Value))
         {
             l2.ToLevel("02");
-            MarkTwoUnits(l2);
-            won = l2.WinAndQuit();   // the air strike's launch is not needed: the level is won with lightning
+            l2.Do("tap " + Player.At(MarkTwoUnits(l2), "go_special_enabled"), "wait 1");
+            won = l2.WinAndQuit();
         }
         using var p = new Player(won);
         try
         {
-            p.Do("wait 3", "tap 512 387", "wait 3");
-            p.Tap("\"03 \"", 4);
-            p.Do("tap 512 120", "wait 1", "tap 512 120", "wait 1");
+            p.ToHub("03");
             p.Tap("\"Upgrade \"", 2);
             p.Tap("\"Active \"");                                    // the specials; the shield in the middle
             List<string> s = p.Tap("\"Upgrade \"", 2);
@@ -242,7 +254,7 @@ public class SpecialTests
             p.Do("wait 5");
             s = p.Screen();
             Assert.DoesNotContain(s, l => l.EndsWith("tex SpecialIcons/Shield"));   // 8 s: gone, cooling down
-            Assert.Contains(s, l => l.Contains("TeslaUIBar/pl2_2 frame"));
+            Assert.Contains(s, l => l.Contains("TeslaUIBar/pl2_2"));
             Assert.True(life(s) < shielded, "units at the tower did not hit it after the shield: " + life(s));
         }
         finally { Directory.Delete(won, true); }

@@ -124,6 +124,17 @@ public class TurretTests
             .Select(l => l.Split(' ')).Where(w => Math.Abs(int.Parse(w[4]) - y) < 32).Max(w => int.Parse(w[3])) + " " + y;
     }
 
+    /// <summary>The specials' lesson that level 2 gives, step by step as its tips ask; then back to the fight.</summary>
+    static bool Lesson(Player p, List<string> s)
+    {
+        string all = string.Join("\n", s);
+        if (all.Contains("Tap pause")) return p.Tap(s, "pause1");
+        if (all.Contains("Tap a special")) return p.Tap(s, "specialBack");
+        if (all.Contains("Tap the ground")) return p.Tap(s, "Cancel");
+        if (all.Contains("hot button")) return p.Tap(s, "pl2_1") || p.Tap(s, "specialBack");
+        return Is(s, "SpecialsMenu") && p.Tap(s, "pause1");
+    }
+
     [Fact]
     public void BoughtGunTurretKillsUnitsInTheNextLevelAndIsSoldAfter()
     {
@@ -134,31 +145,33 @@ public class TurretTests
         s = p.Screen();
         Assert.Contains(s, l => l.Contains("$85"));
         p.Do("tap " + Plus(s, "Damage"), "wait 1");
+        Assert.True(p.Tap(p.Screen(), "Buy"));                               // $120 is not there: 1 teslar is offered
         s = p.Screen();
-        Assert.True(p.Tap(s, "Buy"));                                        // $120 is not there: 1 teslar is offered
-        s = p.Screen();
-        Assert.Contains(s, l => l.Contains("Buy upgrades for 1 teslars"));
+        Assert.Contains(s, l => l.Contains("for 1 teslars"));
         p.Tap(s, "Yes");
         s = p.Screen();
         Assert.Contains(s, l => l.Contains("\"Damage 1/5\""));
         p.Tap(s, "Back");
         s = p.Until(x => Is(x, "GameScreen") && x.Any(l => l.StartsWith("unit ")), x => p.Tap(x, "Next"));
         Assert.Contains(s, l => Regex.IsMatch(l, "^turret turretGun at .* life 200/200 energy 100/100 Seaching$"));
-        // No lightning: the turret alone fights; its reload button is pressed when it shows.
-        bool fired = false;
-        s = p.Until(x => Is(x, "StatsMenu") || x.Any(l => Regex.IsMatch(l, "^world (Flawless)?Victory")), x =>
+        // A touch on its panel shows its reach: the ring around its slot.
+        p.Do("tap " + string.Join(" ", s.First(l => l.EndsWith("/cannon-scale-background")).Split(' ').Skip(3).Take(2)), "wait 0.5");
+        Assert.Contains(p.Screen(), l => l.StartsWith("world Range at "));
+        // No lightning: the turret fights alone, and once no unit is left a touch brings the
+        // level's results.
+        bool fired = false, reloaded = false;
+        s = p.Until(x => x.Any(l => l.Contains("\"Kills \"")), x =>
         {
             fired |= x.Any(l => Regex.IsMatch(l, "^turret turretGun .* Attacking$"));
-            if (x.Any(l => l.StartsWith("turret ") && l.EndsWith(" WaitReload")) && p.Tap(x, "reload1")) return true;
-            p.Do("wait 2");
+            if (Lesson(p, x)) return true;
+            if (x.Any(l => l.StartsWith("turret ") && l.EndsWith(" WaitReload")) && p.Tap(x, "reload1")) return reloaded = true;
+            p.Do(x.Any(l => l.StartsWith("unit ")) ? "wait 2" : "tap 512 300", "wait 2");
             return true;
-        }, 200);
-        Assert.True(fired);
-        p.Do("tap 512 300", "wait 3");
-        s = p.Until(x => p.Tap(x, "Next"), x => { p.Do("tap 512 300", "wait 2"); return true; });
-        Assert.True(s.Any(l => Regex.IsMatch(l, "Vandal \\$\\d+ x [1-9]")), string.Join("\n", s));  // the level's results: its kills
-        s = p.Until(x => Is(x, "TransitionMenu"), x => false);
-        Assert.DoesNotContain(s, l => l.EndsWith("/turretSetBut"));
+        }, 300);
+        Assert.True(fired && reloaded);
+        Assert.True(s.Any(l => Regex.IsMatch(l, "\"Vandal \\$10 x [1-9]")), string.Join("\n", s));  // the turret's kills
+        s = p.Until(x => Is(x, "TransitionMenu") && !x.Any(l => l.Contains("\"Hide tips \"")), x => p.Tap(x, "Next"));
+        Assert.Contains(s, l => l.EndsWith("/NewTransitionMenu/turretGun"));  // back in the hub, the turret in its slot
         s = p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, "turretUpgradeBut"));
         Assert.True(p.Tap(s, "Sell"));
         s = p.Screen();

@@ -68,7 +68,16 @@ public static class Battle
         }).GetComponent<Detonator>();
     }
 
-    /// <summary>A particle effect that goes away once played.</summary>
+    /// <summary>
+    /// Makes an effect go away by itself the given seconds after it appears (as its particles'
+    /// autodestruct did): an empty Detonator, which only removes its object when it goes off.
+    /// </summary>
+    public static void Fades(GameObject go, float seconds)
+    {
+        go.AddComponent<Detonator>().destroyTime = seconds;
+    }
+
+    /// <summary>A particle effect that its script plays and takes away.</summary>
     static GameObject Effect<T>(string name) where T : Component
     {
         return Prefabs.Get("Effects/" + name, () =>
@@ -122,7 +131,15 @@ public static class Battle
         foreach (string name in new[] { "FlawlessVictory", "Victory", "FlawlessVictoryRu", "VictoryRu" })
         {
             string n = name;
-            Engine.RegisterPrefab("Characters/" + n, () => { GameObject go = new GameObject(n); Script<MeshRenderer>(go); go.AddComponent<Animation>(); go.transform.position = new Vector3(100f, 80f, 100f); return go; });
+            Engine.RegisterPrefab("Characters/" + n, () =>
+            {
+                GameObject go = new GameObject(n);
+                Script<MeshRenderer>(go);
+                go.AddComponent<Animation>();
+                go.transform.position = new Vector3(100f, 80f, 100f);
+                Fades(go, 6f);
+                return go;
+            });
         }
         for (int i = 1; i <= 3; i++)
         {
@@ -212,6 +229,8 @@ public static class Battle
             Script<Combo>(go);
             return go;
         }).GetComponent<Combo>();
+        // The coins a kill throws up, gone once they have fallen.
+        level.coinsGold = Prefabs.Get("Effects/Coins", () => { GameObject go = new GameObject("Coins"); go.AddComponent<ParticleSystem>(); Fades(go, 1.5f); return go; }).GetComponent<ParticleSystem>();
         var locations = new List<GameObject>();
         for (int i = 1; i <= 4; i++) locations.Add(Location("Location" + i));
         level.locations = locations.ToArray();

@@ -17,6 +17,14 @@ public static class Bosses
     {
         Engine.RegisterPrefab("Units/Unit/Boss/BossCyclopTW", () => Units.Build("BossCyclopTW", typeof(BossCyclop), "bossCyclop", 25f, 60f, (go, u) => Cyclop(go, (BossCyclop)u)));
         Engine.RegisterPrefab("Units/Unit/Boss/BossCyborg", () => Units.Build("BossCyborg", typeof(BossCyborg), "bossCyborg", 20f, 50f, (go, u) => Cyborg(go, (BossCyborg)u)));
+        // The end comic's laughter: particles with the laugh texture on their renderer.
+        Engine.RegisterPrefab("NewMenuFinal/Textures/WinComics/laughPS", () =>
+        {
+            GameObject go = new GameObject("laughPS");
+            go.AddComponent<ParticleSystem>();
+            Inspector.Fill(go.GetComponent<ParticleSystemRenderer>());
+            return go;
+        });
         Engine.RegisterPrefab("Units/Unit/Boss/BossCopter", () => Units.Build("BossCopter", typeof(BossCopter), "bossCopter", 30f, 20f, (go, u) => Copter(go, (BossCopter)u)));
     }
 
@@ -25,7 +33,9 @@ public static class Bosses
     {
         Battle.Find<BossHpBar>().colors = new[] { Color.red, Color.yellow, Color.green };
         foreach (var (path, w, h) in new[] { ("BossHP/podlogka", 420, 110), ("BossHP/energy_boss", 300, 200), ("BossHP/bossCyclop", 120, 120),
-            ("BossHP/bossCyborg", 120, 120), ("BossHP/bossCopter", 120, 120), ("BossHP/bossVandal", 120, 120) })
+            ("BossHP/bossCyborg", 120, 120), ("BossHP/bossCopter", 120, 120), ("BossHP/bossVandal", 120, 120),
+            ("WinComics/top", 1024, 280), ("WinComics/left", 420, 300), ("WinComics/bot", 620, 220), ("WinComics/cyclopWin", 420, 420),
+            ("WinComics/emotion", 160, 160), ("WinComics/cloud", 320, 160), ("WinComics/laugh", 64, 64) })
             ((Texture2D)Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + "/" + path, typeof(Texture2D))).Resize(w, h);
     }
 

@@ -156,7 +156,9 @@ public static class Scenes
         for (int i = 0; i < 2; i++)
         {
             GameObject go = Obj("CannonSlot" + (i + 1));
-            go.transform.position = tesla.transform.position + new Vector3(i < 2 ? -40f : 40f, 0f, i % 2 == 0 ? -60f : 60f);
+            // By the middle of the tower's wall, the first left of it and the second right (as the hub
+            // shows them): from there a turret reaches both ends of the wall.
+            go.transform.position = tesla.transform.position + new Vector3(i == 0 ? -20f : 20f, 0f, i == 0 ? -60f : 60f);
             var grades = new List<TurretUpgrade>();
             foreach (var (name, type) in new[] { ("upgradeTurretReload", typeof(TurretReloadUpgrade)), ("upgradeTurretMaxLife", typeof(TurretMaxLifeUpgrade)),
                 ("upgradeTurretMaxEnergy", typeof(TurretMaxEnergyUpgrade)), ("upgradeTurretDamage", typeof(TurretIDamageUpgrade)),

@@ -36,7 +36,8 @@ public static class Units
         Foot("UnitJediChiefNew", typeof(UnitJediChief), "stickJedaiChief", (go, u) =>
         {
             Jedi(u);
-            ((UnitJediChief)u).prefabAuraTaker = Spark("JediAura");
+            // The glow over a buffed unit, which AiControll.AddEffect takes away itself.
+            ((UnitJediChief)u).prefabAuraTaker = Prefabs.Get("Effects/JediAura", () => { GameObject a = new GameObject("JediAura"); a.AddComponent<ParticleSystem>(); return a; });
         });
         Foot("UnitKamikadzeNew", typeof(UnitKamikadze), "stickKam");
         Foot("UnitMinigunNew2", typeof(UnitMinigun), "stickMiniGun", (go, u) =>
@@ -180,8 +181,9 @@ public static class Units
         // controller's skin keeps it in Unity) and never reads as fallen below the tower.
         body.center = new Vector3(0f, height * 0.5f - 0.5f, 0f);
         unit.aiScript = go.AddComponent<MyRunOver>();
-        // A unit that leaves the field (runs away, is carried off) is gone and counted as escaped.
-        if (!(unit is UnitWorker || unit is UnitReloader || unit is UnitPilot)) go.AddComponent<SelfDestruction>();
+        // A unit that leaves the field (runs away, is carried off) is gone and counted as escaped;
+        // a pillbox's crew and the bosses come and go by their own code.
+        if (!(unit is UnitWorker || unit is UnitReloader || unit is UnitPilot || unit is BossParent)) go.AddComponent<SelfDestruction>();
         GameObject view = Battle.Child(go, "view");
         unit.animations = view.AddComponent<Animation>();
         SkinnedMeshRenderer mesh = Battle.Child(view, "mesh").AddComponent<SkinnedMeshRenderer>();
@@ -226,7 +228,7 @@ public static class Units
         float h = size == 1 ? 20f : 22f;
         Engine.RegisterPrefab("Units/Unit/" + path, () => Build(path, script, unitName, r, h, (go, u) =>
         {
-            if (u is UnitTech tech && !(u is UnitMinigun)) tech.gunControls = new[] { Muzzle<MuzzleControl>(go, "gun") };
+            if (u is UnitTech tech) tech.gunControls = new[] { Muzzle<MuzzleControl>(go, "gun") };
             gear?.Invoke(go, u);
         }));
     }
@@ -262,6 +264,7 @@ public static class Units
         {
             GameObject go = new GameObject(name);
             go.AddComponent<ParticleSystem>();
+            Battle.Fades(go, 2f);
             return go;
         });
     }
