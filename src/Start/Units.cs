@@ -186,6 +186,7 @@ public static class Units
         if (!(unit is UnitWorker || unit is UnitReloader || unit is UnitPilot || unit is BossParent)) go.AddComponent<SelfDestruction>();
         GameObject view = Battle.Child(go, "view");
         unit.animations = view.AddComponent<Animation>();
+        unit.animations.clip = new AnimationClip { name = "run", wrapMode = WrapMode.Loop };
         SkinnedMeshRenderer mesh = Battle.Child(view, "mesh").AddComponent<SkinnedMeshRenderer>();
         mesh.materials = new[] { new Material { name = unitName }, new Material { name = unitName + "Tex" } };
         // The body left when it is thrown or carried off (a helper picks a fallen one up); it is
