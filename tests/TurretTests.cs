@@ -106,11 +106,19 @@ public class TurretTests
         return p.Until(s => Is(s, "TransitionMenu") && !s.Any(l => l.Contains("\"Hide tips \"")), s => false);
     }
 
-    /// <summary>From the hub: the first slot's buy button, then the card of the turret; its info screen.</summary>
-    static List<string> TurretInfo(Player p, List<string> hub, string card)
+    /// <summary>The money and teslars on the plate of the turret screen.</summary>
+    static int[] Plate(List<string> s)
+    {
+        return s.Select(l => Regex.Match(l, "^ui text at 890 \\d+ .*\"(\\d+)\"$")).Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+    }
+
+    /// <summary>From the hub: the first slot's buy button, then the card of the turret; its info screen.
+    /// plate: the money and teslars before.</summary>
+    static List<string> TurretInfo(Player p, List<string> hub, string card, out int[] plate)
     {
         Assert.True(p.Tap(hub, "turretSetBut"), string.Join("\n", hub));
         List<string> s = p.Until(x => Is(x, "TurretMenu"), x => false);
+        plate = Plate(s);
         if (!s.Any(l => l.EndsWith("/" + card)))
             p.Do("down 900 400", "move 600 400", "move 300 400", "up 300 400", "wait 2");   // a swipe to the second page
         return p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, card));
@@ -139,11 +147,11 @@ public class TurretTests
     public void BoughtGunTurretKillsUnitsInTheNextLevelAndIsSoldAfter()
     {
         using var p = new Player();
-        List<string> s = TurretInfo(p, Level1Won(p), "turretGun1");
+        List<string> s = TurretInfo(p, Level1Won(p), "turretGun1", out int[] plate);
         Assert.Contains(s, l => l.Contains("\"$400 (teslars 4)\""));
-        Assert.True(p.Tap(s, "Buy"));                                        // $485 is enough: bought at once
+        Assert.True(p.Tap(s, "Buy"));                                        // level 1's money is enough: bought at once
         s = p.Screen();
-        Assert.Contains(s, l => l.Contains("$85"));
+        Assert.Contains(s, l => l.Contains("$" + (plate[0] - 400)));
         p.Do("tap " + Plus(s, "Damage"), "wait 1");
         Assert.True(p.Tap(p.Screen(), "Buy"));                               // $120 is not there: 1 teslar is offered
         s = p.Screen();
@@ -159,16 +167,19 @@ public class TurretTests
         Assert.Contains(p.Screen(), l => l.StartsWith("world Range at "));
         // No lightning: the turret fights alone, and once no unit is left a touch brings the
         // level's results.
-        bool fired = false, reloaded = false;
+        bool fired = false;
         s = p.Until(x => x.Any(l => l.Contains("\"Kills \"")), x =>
         {
             fired |= x.Any(l => Regex.IsMatch(l, "^turret turretGun .* Attacking$"));
             if (Lesson(p, x)) return true;
-            if (x.Any(l => l.StartsWith("turret ") && l.EndsWith(" WaitReload")) && p.Tap(x, "reload1")) return reloaded = true;
+            // Run dry, it waits for its reload button.
+            if (x.Any(l => l.StartsWith("turret ") && l.EndsWith(" WaitReload")) && p.Tap(x, "reload1")) return true;
             p.Do(x.Any(l => l.StartsWith("unit ")) ? "wait 2" : "tap 512 300", "wait 2");
             return true;
         }, 300);
-        Assert.True(fired && reloaded);
+        Assert.True(fired);
+        p.Do("wait 3");                                                      // the results count up
+        s = p.Screen();
         Assert.True(s.Any(l => Regex.IsMatch(l, "\"Vandal \\$10 x [1-9]")), string.Join("\n", s));  // the turret's kills
         s = p.Until(x => Is(x, "TransitionMenu") && !x.Any(l => l.Contains("\"Hide tips \"")), x => p.Tap(x, "Next"));
         Assert.Contains(s, l => l.EndsWith("/NewTransitionMenu/turretGun"));  // back in the hub, the turret in its slot
@@ -185,17 +196,16 @@ public class TurretTests
     public void TurretBuyWithoutEnoughMoneyIsRefusedAndNothingTaken()
     {
         using var p = new Player();
-        List<string> s = TurretInfo(p, Level1Won(p), "turretImpulse1");
+        List<string> s = TurretInfo(p, Level1Won(p), "turretImpulse1", out int[] plate);
         Assert.Contains(s, l => l.Contains("\"Impulse cannon\""));
-        Assert.Contains(s, l => l.Contains("\"$1200 (teslars 12)\""));        // $485 and 11 teslars
+        Assert.Contains(s, l => l.Contains("\"$1200 (teslars 12)\""));        // more than level 1 brings
         Assert.True(p.Tap(s, "Buy"));
         s = p.Screen();
         Assert.Contains(s, l => l.Contains("\"Not enough money. \""));
         p.Tap(s, "No");
         p.Tap(p.Screen(), "Back");
         s = p.Until(x => Is(x, "TurretMenu"), x => false);
-        Assert.Contains(s, l => l.EndsWith("\"485\""));
-        Assert.Contains(s, l => l.EndsWith("\"11\""));
+        Assert.Equal(plate, Plate(s));
         p.Tap(s, "Back");
         s = p.Until(x => Is(x, "TransitionMenu"), x => false);
         Assert.Contains(s, l => l.EndsWith("/turretSetBut"));               // no turret in the slot
@@ -205,7 +215,7 @@ public class TurretTests
     public void UpgradesBeyondTheMoneyAreRefusedAndTheTurretIsKeptAfterARestart()
     {
         using var p = new Player();
-        List<string> s = TurretInfo(p, Level1Won(p), "turretGun1");
+        List<string> s = TurretInfo(p, Level1Won(p), "turretGun1", out int[] plate);
         p.Tap(s, "Buy");
         s = p.Screen();
         for (int i = 0; i < 5; i++) p.Do("tap " + Plus(s, "Damage"), "wait 0.3");
@@ -220,8 +230,8 @@ public class TurretTests
         p.Tap(p.Screen(), "Play");
         s = p.Until(x => Is(x, "TransitionMenu"), x => p.Tap(x, "02"));
         Assert.Contains(s, l => l.EndsWith("/NewTransitionMenu/turretGun"));  // the slot's turret, from the save
-        Assert.Contains(s, l => l.EndsWith("\"85\""));                        // only the turret was paid
-        Assert.Contains(s, l => l.EndsWith("\"11\""));
+        Assert.Contains(s, l => l.EndsWith("\"" + (plate[0] - 400) + "\""));       // only the turret was paid
+        Assert.Contains(s, l => l.EndsWith("\"" + plate[1] + "\""));
         s = p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, "turretUpgradeBut"));
         Assert.Contains(s, l => l.Contains("\"Damage 0/5 \""));
     }

@@ -85,8 +85,10 @@ public static class Scenes
         camera.tag = "MainCamera";
         Camera main = Add<Camera>(camera);
         main.cullingMask = ~(1 << UILayer);
-        camera.transform.position = new Vector3(100f, 360f, 100f);
-        camera.transform.rotation = Quaternion.Euler(90f, -90f, 0f);
+        // Behind the tower and above it, pitched 60 degrees down toward +x, the tower in the middle
+        // of the screen (WeaponForce drags along this pitch).
+        camera.transform.position = new Vector3(-80f, 312f, 100f);
+        camera.transform.rotation = Quaternion.Euler(60f, 90f, 0f);
         Add<CameraQuake>(camera);
         Add<MotionBlur>(camera);
         Add<Vignetting>(camera);
