@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -14,61 +12,6 @@ using Xunit;
 /// </summary>
 public class BossTests
 {
-    sealed class Player : IDisposable
-    {
-        public readonly string Save = Path.Combine(Path.GetTempPath(), "game-boss-" + Guid.NewGuid().ToString("N"));
-        Process game;
-
-        public Player() { Start(); }
-
-        public void Start()
-        {
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
-            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
-            start.Environment["GAME_SAVE_DIR"] = Save;
-            game = Process.Start(start);
-            game.ErrorDataReceived += (s, e) => { };
-            game.BeginErrorReadLine();
-        }
-
-        public void Quit()
-        {
-            Do("quit");
-            game.StandardInput.Close();
-            if (!game.WaitForExit(60000)) game.Kill();
-        }
-
-        public void Do(params string[] commands) { foreach (string c in commands) game.StandardInput.WriteLine(c); }
-
-        public List<string> Screen()
-        {
-            Do("screen");
-            var lines = new List<string>();
-            string line;
-            while ((line = game.StandardOutput.ReadLine()) != null && !line.StartsWith("screen ")) lines.Add(line);
-            lines.Add(line ?? "screen (ended)");
-            return lines;
-        }
-
-        /// <summary>Screens until one satisfies done, acting on the others; the last screen.</summary>
-        public List<string> Until(Func<List<string>, bool> done, Action<List<string>> act, int rounds = 300)
-        {
-            for (int i = 0; i < rounds; i++)
-            {
-                List<string> s = Screen();
-                if (done(s)) return s;
-                act(s);
-            }
-            throw new Exception("not reached:\n" + string.Join("\n", Screen()));
-        }
-
-        public void Dispose()
-        {
-            try { Quit(); } catch (Exception) { }
-            if (Directory.Exists(Save)) Directory.Delete(Save, true);
-        }
-    }
-
     static (int x, int y) At(string line)
     {
         Match m = Regex.Match(line, " at (-?\\d+) (-?\\d+)");
@@ -118,7 +61,7 @@ public class BossTests
     {
         using var p = new Player();
         p.Do("wait 3", "type Bob", "tap 512 470", "wait 1");
-        p.Until(s => s.Last() == "screen MainMenu", s => p.Do("wait 1"));
+        p.Until(s => s.Last() == "screen MainMenu", s => p.Do("wait 1"), 300);
         p.Quit();
         // The profile as it is saved once level 9 is won: the game begun, level 10 next, and the
         // tower's life upgrades bought on the way.
@@ -130,12 +73,12 @@ public class BossTests
         Prefs.SetInt("upgradeTeslaLifeRegen", 5);
         p.Start();
         p.Do("wait 3", "tap 512 387", "wait 3");
-        List<string> select = p.Until(s => s.Last() == "screen LevelSelectMenu" && s.Any(l => l.EndsWith("\"10 \"")), s => p.Do("wait 1"));
+        List<string> select = p.Until(s => s.Last() == "screen LevelSelectMenu" && s.Any(l => l.EndsWith("\"10 \"")), s => p.Do("wait 1"), 300);
         Assert.Contains(select, l => l.StartsWith("ui button(off) ") && l.EndsWith("plashka_level_lock"));   // 11 on are locked
         Tap(p, select, "10");
-        Tap(p, p.Until(s => s.Last() == "screen TransitionMenu", s => p.Do("wait 1")), "Next");
+        Tap(p, p.Until(s => s.Last() == "screen TransitionMenu", s => p.Do("wait 1"), 300), "Next");
         // The boss jumps in and speaks; its bar shows its life.
-        List<string> fight = p.Until(s => s.Any(l => l.StartsWith("boss bossCyclop ")) && s.Last() == "screen BossFight", s => Fight(p, s));
+        List<string> fight = p.Until(s => s.Any(l => l.StartsWith("boss bossCyclop ")) && s.Last() == "screen BossFight", s => Fight(p, s), 300);
         Assert.Contains(fight, l => l.Contains("\"10000/10000\""));
         var said = new HashSet<string>();
         List<string> won = p.Until(s => s.Any(l => l.EndsWith("NewStatsMenu/victory_0")) && s.Any(l => l.EndsWith("\"10 \"")), s =>
@@ -148,7 +91,7 @@ public class BossTests
         Assert.Contains(said, l => l.Contains("How can a tower"));
         Assert.Contains(won, l => l.EndsWith("\"1000 \""));                       // the boss' score bonus
         // A tap, once the bonuses are counted out, goes on to the next level's hub.
-        List<string> next = p.Until(s => s.Last() == "screen TransitionMenu", s => p.Do("tap 512 300", "wait 2"));
+        List<string> next = p.Until(s => s.Last() == "screen TransitionMenu", s => p.Do("tap 512 300", "wait 2"), 300);
         Assert.Contains(next, l => l.Contains("\"11 Level \""));
     }
 
@@ -160,12 +103,11 @@ public class BossTests
         // Level 1's vandals, then level 2's and 3's, tougher each time: a level's units come while
         // the last ones still fight.
         Func<int, Func<List<string>, bool>> vandal = life => s => s.Any(l => Regex.IsMatch(l, "^unit stickVandal .* life \\d+/" + life + "$"));
-        p.Until(vandal(40), s => Fight(p, s));
-        p.Until(vandal(44), s => Fight(p, s));
-        p.Quit();
-        p.Start();
+        p.Until(vandal(40), s => Fight(p, s), 300);
+        p.Until(vandal(44), s => Fight(p, s), 300);
+        p.Restart();
         p.Do("wait 3", "tap 512 239", "wait 3");
-        List<string> again = p.Until(s => s.Any(l => l.StartsWith("unit stickVandal ")), s => Fight(p, s));
+        List<string> again = p.Until(s => s.Any(l => l.StartsWith("unit stickVandal ")), s => Fight(p, s), 300);
         Assert.True(vandal(44)(again), string.Join("\n", again));
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -16,71 +14,38 @@ public class MissionTests : IClassFixture<MissionTests.Story>
 {
     public sealed class Story : IDisposable
     {
-        readonly string save = Path.Combine(Path.GetTempPath(), "game-missions-" + Guid.NewGuid().ToString("N"));
-        Process game;
         /// <summary>Everything each run printed; the level select and briefing screens of run 2.</summary>
         public readonly List<string> Run1 = new List<string>(), Run2 = new List<string>();
         public List<string> Select, Briefing;
-        List<string> seen;
+        readonly Player p = new Player();
 
         public Story()
         {
-            Start(Run1);
-            Do("wait 3", "type Bob", "tap 512 470", "wait 1", "tap 512 539", "wait 3");
-            Until(s => s.Last() == "screen GameScreen" && s.Any(l => l.StartsWith("tower ")), s => Tap(s, "Skip"));
+            p.Log = Run1;
+            p.Do("wait 3", "type Bob", "tap 512 470", "wait 1", "tap 512 539", "wait 3");
+            p.Until(s => s.Last() == "screen GameScreen" && s.Any(l => l.StartsWith("tower ")), s => Tap(s, "Skip"));
             Win();
-            Quit();
-            Start(Run2);
-            Do("wait 3");
-            Tap(Screen(), "Play");
-            Select = Screen();
+            p.Quit();
+            p.Log = Run2;
+            p.Start();
+            p.Do("wait 3");
+            Tap(p.Screen(), "Play");
+            Select = p.Screen();
             Tap(Select, "01");
-            Briefing = Until(s => s.Last() == "screen MissionMenu", s => Tap(s, "Next"));
-            Until(s => s.Last() == "screen GameScreen" && s.Any(l => l.StartsWith("unit ")), s => Tap(s, "Next"));
+            Briefing = p.Until(s => s.Last() == "screen MissionMenu", s => Tap(s, "Next"));
+            p.Until(s => s.Last() == "screen GameScreen" && s.Any(l => l.StartsWith("unit ")), s => Tap(s, "Next"));
             List<string> menu = Win();
             Tap(menu, "Achievements");
             Tap(menu, "Leaders");
-            Screen();
-            Quit();
-        }
-
-        void Start(List<string> log)
-        {
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
-            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
-            start.Environment["GAME_SAVE_DIR"] = save;
-            game = Process.Start(start);
-            game.ErrorDataReceived += (s, e) => { };
-            game.BeginErrorReadLine();
-            seen = log;
-        }
-
-        void Do(params string[] commands) { foreach (string c in commands) game.StandardInput.WriteLine(c); }
-
-        void Quit()
-        {
-            Do("quit");
-            string line;
-            while ((line = game.StandardOutput.ReadLine()) != null) seen.Add(line);
-            game.WaitForExit(60000);
-        }
-
-        List<string> Screen()
-        {
-            Do("screen");
-            var lines = new List<string>();
-            string line;
-            while ((line = game.StandardOutput.ReadLine()) != null && !line.StartsWith("screen ")) lines.Add(line);
-            lines.Add(line ?? "screen -");
-            seen.AddRange(lines);
-            return lines;
+            p.Screen();
+            p.Quit();
         }
 
         /// <summary>Taps the point of the text, if the screen shows it.</summary>
         bool Tap(List<string> s, string text)
         {
             Match m = s.Select(l => Regex.Match(l, "^ui text at (-?\\d+ -?\\d+) .*\"\\s*" + text + "\\s*\"$")).FirstOrDefault(x => x.Success);
-            if (m != null) Do("tap " + m.Groups[1].Value, "wait 2");
+            if (m != null) p.Do("tap " + m.Groups[1].Value, "wait 2");
             return m != null;
         }
 
@@ -88,47 +53,27 @@ public class MissionTests : IClassFixture<MissionTests.Story>
         bool TapLine(List<string> s, string pattern)
         {
             string l = s.FirstOrDefault(x => Regex.IsMatch(x, pattern));
-            if (l != null) Do("tap " + l.Split(' ')[3] + " " + l.Split(' ')[4], "wait 1");
+            if (l != null) p.Do("tap " + l.Split(' ')[3] + " " + l.Split(' ')[4], "wait 1");
             return l != null;
-        }
-
-        List<string> Until(Func<List<string>, bool> done, Func<List<string>, bool> act)
-        {
-            for (int i = 0; i < 150; i++)
-            {
-                List<string> s = Screen();
-                if (done(s)) return s;
-                if (s.Any(l => l.Contains("\"Hide tips \""))) Do("tap 512 120", "wait 1");
-                else if (!act(s)) Do("wait 1");
-            }
-            throw new Exception("not reached:\n" + string.Join("\n", Screen()));
         }
 
         /// <summary>Plays the level to its victory (lightning on the units; the specials tutorial's
         /// steps when it asks), then the score screen's Main menu: the main menu's screen.</summary>
         List<string> Win()
         {
-            Until(s => s.Any(l => Regex.IsMatch(l, "^world (Flawless)?Victory")), s =>
+            p.Until(Player.Victory, s =>
             {
                 if (s.Any(l => l.Contains("Tap pause"))) return TapLine(s, "^ui button at .*pause1$");
                 if (s.Any(l => l.Contains("Tap a special"))) return TapLine(s, "^ui button at .*specialBack$");
                 if (s.Any(l => l.Contains("Tap the ground"))) return TapLine(s, "go_special_enabled$") || TapLine(s, "^unit ");
-                foreach (string u in s.Where(l => l.StartsWith("unit ")).Take(3))
-                {
-                    string[] w = u.Split(' ');
-                    Do("down " + w[3] + " " + Math.Min(int.Parse(w[4]), 660), "wait 0.4", "move " + w[3] + " " + w[4], "wait 0.5", "up " + w[3] + " " + w[4]);
-                }
-                return s.Any(l => l.StartsWith("unit "));
+                return p.Strike(s);
             });
-            Do("tap 512 300", "wait 3");
-            Until(s => Tap(s, "Main menu"), s => { Do("tap 512 300", "wait 2"); return true; });
-            return Until(s => s.Last() == "screen MainMenu" && s.Any(l => l.StartsWith("ui button at")), s => false);
+            p.Do("tap 512 300", "wait 3");
+            p.Until(s => Tap(s, "Main menu"), s => { p.Do("tap 512 300", "wait 2"); return true; });
+            return p.Until(s => s.Last() == "screen MainMenu" && s.Any(l => l.StartsWith("ui button at")), s => false);
         }
 
-        public void Dispose()
-        {
-            if (Directory.Exists(save)) Directory.Delete(save, true);
-        }
+        public void Dispose() { p.Dispose(); }
     }
 
     readonly Story story;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -13,140 +12,77 @@ using Xunit;
 /// </summary>
 public class SpecialTests
 {
-    sealed class Player : IDisposable
+    /// <summary>Taps the first element the pattern matches (it must be on screen) and waits; the screen then.</summary>
+    static List<string> Tap(Player p, string pattern, float wait = 1f)
     {
-        public readonly string Save = Path.Combine(Path.GetTempPath(), "game-special-" + Guid.NewGuid().ToString("N"));
-        readonly Process game;
+        List<string> s = p.Screen();
+        string at = Player.At(s, pattern);
+        Assert.True(at != null, pattern + " not on screen:\n" + string.Join("\n", s));
+        p.Do("tap " + at, "wait " + wait);
+        return p.Screen();
+    }
 
-        /// <summary>The game on a copy of the save folder from (none: a fresh profile).</summary>
-        public Player(string from)
-        {
-            Directory.CreateDirectory(Save);
-            if (from != null)
-                foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(Save, Path.GetFileName(f)));
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
-            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
-            start.Environment["GAME_SAVE_DIR"] = Save;
-            game = Process.Start(start);
-            game.ErrorDataReceived += (s, e) => { };
-            game.BeginErrorReadLine();
-        }
+    /// <summary>Taps the first element the pattern matches, if there is one, and waits; whether there was one.</summary>
+    static bool TapIf(Player p, List<string> s, string pattern, string wait)
+    {
+        string at = Player.At(s, pattern);
+        if (at != null) p.Do("tap " + at, wait);
+        return at != null;
+    }
 
-        public void Do(params string[] commands) { foreach (string c in commands) game.StandardInput.WriteLine(c); }
+    /// <summary>Tips closed, the tower's lightning held over up to three units (when it has the energy).</summary>
+    static bool Fight(Player p, List<string> s)
+    {
+        if (Player.Tips(s)) { p.Do("tap 512 120", "wait 1"); return true; }
+        if (s.Last() != "screen GameScreen") return false;
+        if (int.Parse(Regex.Match(string.Join("\n", s), "^tower .* energy (\\d+)/", RegexOptions.Multiline).Groups[1].Value) < 40) return false;
+        return p.Strike(s);
+    }
 
-        public List<string> Screen()
-        {
-            Do("screen");
-            var lines = new List<string>();
-            string line;
-            while ((line = game.StandardOutput.ReadLine()) != null && !line.StartsWith("screen ")) lines.Add(line);
-            lines.Add(line ?? "screen (ended)");
-            return lines;
-        }
+    /// <summary>Plays on to the victory and through the results to the hub of the next level; quits, the save kept.</summary>
+    static string WinAndQuit(Player p)
+    {
+        p.Until(Player.Victory, x => Fight(p, x), 200, false);
+        p.Do("tap 512 300", "wait 3");
+        p.Until(x => Player.At(x, "\"Next \"") != null, x => p.Do("tap 512 300", "wait 2"), 200);
+        Tap(p, "\"Next \"", 3);
+        p.Until(x => x.Last() == "screen TransitionMenu", x => false, 200, false);
+        p.Keep = true;
+        p.Dispose();
+        return p.Save;
+    }
 
-        /// <summary>The tap point of the first element the pattern matches (a label, "tex .../name"), or null.</summary>
-        public static string At(List<string> s, string pattern)
-        {
-            foreach (string l in s)
-            {
-                Match m = Regex.Match(l, "^ui \\w+ at (-?\\d+ -?\\d+) .*" + pattern);
-                if (m.Success) return m.Groups[1].Value;
-            }
-            return null;
-        }
+    /// <summary>Play; the level chosen on the level map: its hub, tips closed.</summary>
+    static List<string> ToHub(Player p, string number)
+    {
+        p.Do("wait 3", "tap 512 387", "wait 3");
+        Tap(p, "\"" + number + " \"", 4);
+        return p.Until(x => x.Last() == "screen TransitionMenu" && !Player.Tips(x),
+            x => { if (x.Last() == "screen TransitionMenu") p.Do("tap 512 120"); return false; }, 200, false);
+    }
 
-        public List<string> Tap(string pattern, float wait = 1f)
-        {
-            List<string> s = Screen();
-            string at = At(s, pattern);
-            Assert.True(at != null, pattern + " not on screen:\n" + string.Join("\n", s));
-            Do("tap " + at, "wait " + wait);
-            return Screen();
-        }
+    /// <summary>From the level's hub into the level.</summary>
+    static List<string> ToLevel(Player p)
+    {
+        return p.Until(x => x.Last() == "screen GameScreen" && Player.Units(x).Count > 0, x => TapIf(p, x, "\"Next \"", "wait 3"), 200, false);
+    }
 
-        public List<string> Until(Func<List<string>, bool> done, Func<List<string>, bool> act, int rounds = 200)
-        {
-            for (int i = 0; i < rounds; i++)
-            {
-                List<string> s = Screen();
-                if (done(s)) return s;
-                if (!act(s)) Do("wait 1");
-            }
-            throw new Exception("not reached:\n" + string.Join("\n", Screen()));
-        }
-
-        public static List<string[]> Units(List<string> s) { return s.Where(l => l.StartsWith("unit ")).Select(l => l.Split(' ')).ToList(); }
-
-        /// <summary>Tips closed, the tower's lightning held over up to three units (when it has the energy).</summary>
-        public bool Fight(List<string> s)
-        {
-            if (s.Any(l => l.Contains("\"Hide tips \""))) { Do("tap 512 120", "wait 1"); return true; }
-            if (s.Last() != "screen GameScreen") return false;
-            if (int.Parse(Regex.Match(string.Join("\n", s), "^tower .* energy (\\d+)/", RegexOptions.Multiline).Groups[1].Value) < 40) return false;
-            foreach (string[] w in Units(s).Take(3))
-                Do("down " + w[3] + " " + Math.Min(int.Parse(w[4]), 660), "wait 0.4", "move " + w[3] + " " + w[4], "wait 0.5", "up " + w[3] + " " + w[4]);
-            return Units(s).Count > 0;
-        }
-
-        /// <summary>Plays on to the victory and through the results to the hub of the next level; quits.</summary>
-        public string WinAndQuit()
-        {
-            Until(x => x.Any(l => Regex.IsMatch(l, "^world (Flawless)?Victory")), Fight);
-            Do("tap 512 300", "wait 3");
-            Until(x => At(x, "\"Next \"") != null, x => { Do("tap 512 300", "wait 2"); return true; });
-            Tap("\"Next \"", 3);
-            Until(x => x.Last() == "screen TransitionMenu", x => false);
-            keep = true;
-            Dispose();
-            return Save;
-        }
-
-        /// <summary>Play; the level chosen on the level map: its hub, tips closed.</summary>
-        public List<string> ToHub(string number)
-        {
-            Do("wait 3", "tap 512 387", "wait 3");
-            Tap("\"" + number + " \"", 4);
-            return Until(x => x.Last() == "screen TransitionMenu" && !x.Any(l => l.Contains("\"Hide tips \"")), x => { if (x.Last() == "screen TransitionMenu") Do("tap 512 120"); return false; });
-        }
-
-        /// <summary>From the level's hub into the level.</summary>
-        public List<string> ToLevel(string number)
-        {
-            ToHub(number);
-            return Until(x => x.Last() == "screen GameScreen" && Units(x).Count > 0, x => { string at = At(x, "\"Next \""); if (at != null) Do("tap " + at, "wait 3"); return at != null; });
-        }
-
-        /// <summary>Level 2's first pause teaches the air strike: pause, then Air strike, its targeting screen.</summary>
-        public List<string> AirStrikeTaught()
-        {
-            Until(x => x.Any(l => l.Contains("Tap pause")), x => false);
-            List<string> s = Tap("TeslaUIBar/pause1");
-            Assert.Equal("screen SpecialsMenu", s.Last());
-            return Tap("SpecialsView/AirStrike");
-        }
-
-        bool quit, keep;
-
-        public void Dispose()
-        {
-            if (!quit)
-            {
-                quit = true;
-                Do("quit");
-                game.StandardInput.Close();
-                if (!game.WaitForExit(60000)) game.Kill();
-            }
-            if (!keep && Directory.Exists(Save)) Directory.Delete(Save, true);
-        }
+    /// <summary>Level 2's first pause teaches the air strike: pause, then Air strike, its targeting screen.</summary>
+    static List<string> AirStrikeTaught(Player p)
+    {
+        p.Until(x => x.Any(l => l.Contains("Tap pause")), x => false, 200, false);
+        List<string> s = Tap(p, "TeslaUIBar/pause1");
+        Assert.Equal("screen SpecialsMenu", s.Last());
+        return Tap(p, "SpecialsView/AirStrike");
     }
 
     /// <summary>A save with level 1 won (the air strike unlocked), made once.</summary>
     static readonly Lazy<string> Level1Won = new Lazy<string>(() =>
     {
-        var p = new Player(null);
+        var p = new Player();
         p.Do("wait 3", "type Bob", "tap 512 470", "wait 1", "tap 512 539", "wait 3");
-        p.Until(x => x.Last() == "screen GameScreen" && x.Any(l => l.StartsWith("tower ")), x => { string at = Player.At(x, "\"Skip \""); if (at != null) p.Do("tap " + at, "wait 2"); return at != null; });
-        string save = p.WinAndQuit();
+        p.Until(x => x.Last() == "screen GameScreen" && x.Any(l => l.StartsWith("tower ")), x => TapIf(p, x, "\"Skip \"", "wait 2"), 200, false);
+        string save = WinAndQuit(p);
         AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(save, true);
         return save;
     });
@@ -154,9 +90,9 @@ public class SpecialTests
     /// <summary>The air strike's taught use in level 2: two units marked; the targeting screen before Go.</summary>
     static List<string> MarkTwoUnits(Player p)
     {
-        List<string> s = p.AirStrikeTaught();
+        List<string> s = AirStrikeTaught(p);
         Assert.Contains(s, l => l.EndsWith("launch. : 3\""));   // three shots to place
-        foreach (string[] w in Player.Units(s).Take(2)) p.Do("tap " + w[3] + " " + w[4]);   // the first tap also closes the tip
+        foreach (string[] w in Player.Units(s).Take(2).Select(l => l.Split(' '))) p.Do("tap " + w[3] + " " + w[4]);   // the first tap also closes the tip
         p.Do("wait 0.3");
         return p.Screen();
     }
@@ -165,7 +101,8 @@ public class SpecialTests
     public void AirStrikeMarkedOnUnitsKillsThemAndCoolsDownOnItsHotButton()
     {
         using var p = new Player(Level1Won.Value);
-        p.ToLevel("02");
+        ToHub(p, "02");
+        ToLevel(p);
         List<string> s = MarkTwoUnits(p);
         Assert.Contains(s, l => l.EndsWith("launch. : 1\""));
         Assert.Equal(2, s.Count(l => l.StartsWith("world SpecialMark(Clone)")));
@@ -176,22 +113,22 @@ public class SpecialTests
         Assert.Contains(s, l => Regex.IsMatch(l, "^ui text at \\d+ 7\\d\\d .*\"2\"$"));   // the HUD's kill count: both marked units
 
         // The pause menu: the strike cools down; its tip shows the hot buttons: the first one, then Air strike.
-        s = p.Tap("TeslaUIBar/pause1");
+        s = Tap(p, "TeslaUIBar/pause1");
         Assert.Contains(s, l => Regex.IsMatch(l, "\"2\\d sec$"));
         Assert.Contains(s, l => l.Contains("\"Bought specials also go to the  hot buttons."));
-        p.Tap("TeslaUIBar/pl2_1", 0.5f);
-        s = p.Tap("SpecialsView/AirStrike", 0.5f);
+        Tap(p, "TeslaUIBar/pl2_1", 0.5f);
+        s = Tap(p, "SpecialsView/AirStrike", 0.5f);
         Assert.Contains(s, l => l.EndsWith("specialIcons/AirStrike1"));   // in the slot, cooling
-        s = p.Tap("TeslaUIBar/pause1");                                  // resume
+        s = Tap(p, "TeslaUIBar/pause1");                                  // resume
         Assert.Equal("screen GameScreen", s.Last());
         Assert.Contains(s, l => Regex.IsMatch(l, "^ui button\\(off\\) at .*TeslaUIBar/pl2_1$"));
         Assert.Contains(s, l => l.Contains("TeslaUIBar/pl2_2"));      // the cooldown fills the button
 
         // Ready again: the hot button opens the targeting screen; Cancel leaves it ready.
-        s = p.Until(x => x.Any(l => l.EndsWith("specialIcons/AirStrike2")), x => { p.Do("wait 2"); return true; }, 30);
-        s = p.Tap("TeslaUIBar/pl2_4");
+        s = p.Until(x => x.Any(l => l.EndsWith("specialIcons/AirStrike2")), x => p.Do("wait 2"), 30);
+        s = Tap(p, "TeslaUIBar/pl2_4");
         Assert.Contains(s, l => l.EndsWith("launch. : 3\""));
-        s = p.Tap("\"Cancel \"");
+        s = Tap(p, "\"Cancel \"");
         Assert.Equal("screen GameScreen", s.Last());
         Assert.Contains(s, l => Regex.IsMatch(l, "^ui button at .*TeslaUIBar/pl2_4$"));
     }
@@ -200,17 +137,18 @@ public class SpecialTests
     public void CancelGivesTheUseBack()
     {
         using var p = new Player(Level1Won.Value);
-        p.ToLevel("02");
-        p.AirStrikeTaught();
-        List<string> s = p.Tap("\"Cancel \"");                 // back in the menu; its hot button tip
-        p.Tap("TeslaUIBar/pl2_1", 0.5f);
-        p.Tap("SpecialsView/AirStrike", 0.5f);
+        ToHub(p, "02");
+        ToLevel(p);
+        AirStrikeTaught(p);
+        List<string> s = Tap(p, "\"Cancel \"");                 // back in the menu; its hot button tip
+        Tap(p, "TeslaUIBar/pl2_1", 0.5f);
+        Tap(p, "SpecialsView/AirStrike", 0.5f);
         // Three uses a level: each Cancel gives its use back, so a fourth still opens the targeting screen.
         for (int i = 0; i < 4; i++)
         {
-            s = p.Tap("SpecialsView/AirStrike");
+            s = Tap(p, "SpecialsView/AirStrike");
             Assert.Contains(s, l => l.EndsWith("launch. : 3\""));
-            s = p.Tap("\"Cancel \"");
+            s = Tap(p, "\"Cancel \"");
             Assert.Equal("screen SpecialsMenu", s.Last());
             Assert.Contains(s, l => l.StartsWith("ui button at " + Player.At(s, "SpecialsView/AirStrike") + " ") && l.EndsWith("/specialBack"));
             Assert.DoesNotContain(s, l => l.Contains(" sec"));   // no cooldown either
@@ -223,27 +161,28 @@ public class SpecialTests
         string won;
         using (var l2 = new Player(Level1Won.Value))
         {
-            l2.ToLevel("02");
+            ToHub(l2, "02");
+            ToLevel(l2);
             l2.Do("tap " + Player.At(MarkTwoUnits(l2), "go_special_enabled"), "wait 1");
-            won = l2.WinAndQuit();
+            won = WinAndQuit(l2);
         }
         using var p = new Player(won);
         try
         {
-            p.ToHub("03");
-            p.Tap("\"Upgrade \"", 2);
-            p.Tap("\"Active \"");                                    // the specials; the shield in the middle
-            List<string> s = p.Tap("\"Upgrade \"", 2);
+            ToHub(p, "03");
+            Tap(p, "\"Upgrade \"", 2);
+            Tap(p, "\"Active \"");                                    // the specials; the shield in the middle
+            List<string> s = Tap(p, "\"Upgrade \"", 2);
             Assert.Contains(s, l => l.EndsWith("\"Shield \""));
             Assert.Contains(s, l => l.EndsWith("\"Level: 2\""));         // bought: the next level is offered
-            p.Tap("\"Back \"", 2);
+            Tap(p, "\"Back \"", 2);
             p.Do("tap 894 49", "wait 3");
-            p.Until(x => x.Last() == "screen GameScreen" && Player.Units(x).Count > 0, x => { string at = Player.At(x, "\"Next \""); if (at != null) p.Do("tap " + at, "wait 3"); return at != null; });
+            ToLevel(p);
 
             // Units at the tower: its life falls; the shield, bought into the first hot button, stops that.
             Func<List<string>, int> life = x => int.Parse(Regex.Match(string.Join("\n", x), "^tower .* life (\\d+)/", RegexOptions.Multiline).Groups[1].Value);
-            s = p.Until(x => life(x) < 985, x => { if (x.Any(l => l.Contains("\"Hide tips \""))) p.Do("tap 512 120"); p.Do("wait 1"); return true; }, 60);
-            s = p.Tap("specialIcons/Shield2", 0.3f);
+            s = p.Until(x => life(x) < 985, x => { if (Player.Tips(x)) p.Do("tap 512 120"); p.Do("wait 1"); }, 60);
+            s = Tap(p, "specialIcons/Shield2", 0.3f);
             int shielded = life(s);
             Assert.Contains(s, l => l.EndsWith("tex SpecialIcons/Shield"));     // its progress plane
             Assert.Contains(s, l => Regex.IsMatch(l, "^ui button\\(off\\) at .*TeslaUIBar/pl2_1$"));

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -13,97 +11,16 @@ using Xunit;
 /// </summary>
 public class TurretTests
 {
-    sealed class Player : IDisposable
-    {
-        readonly string save = Path.Combine(Path.GetTempPath(), "game-turret-" + Guid.NewGuid().ToString("N"));
-        Process game;
-
-        public Player() { Start(); }
-
-        void Start()
-        {
-            var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
-            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = AppContext.BaseDirectory };
-            start.Environment["GAME_SAVE_DIR"] = save;
-            game = Process.Start(start);
-            game.ErrorDataReceived += (s, e) => { };
-            game.BeginErrorReadLine();
-        }
-
-        /// <summary>Quits and starts the game again on the same save.</summary>
-        public void Restart() { Quit(); Start(); }
-
-        public void Do(params string[] commands) { foreach (string c in commands) game.StandardInput.WriteLine(c); }
-
-        public List<string> Screen()
-        {
-            Do("screen");
-            var lines = new List<string>();
-            string line;
-            while ((line = game.StandardOutput.ReadLine()) != null && !line.StartsWith("screen ")) lines.Add(line);
-            lines.Add(line ?? "screen (ended)");
-            return lines;
-        }
-
-        /// <summary>Taps the enabled button labelled text, or whose texture's name ends with text.</summary>
-        public bool Tap(List<string> s, string text)
-        {
-            foreach (string l in s)
-            {
-                Match m = Regex.Match(l, "^ui text at (-?\\d+ -?\\d+) .*\"\\s*" + text + "\\s*\"$");
-                if (!m.Success || !s.Any(b => b.StartsWith("ui button at " + m.Groups[1].Value + " ")))
-                    m = Regex.Match(l, "^ui button at (-?\\d+ -?\\d+) .*tex \\S*/" + text + "$");
-                if (m.Success)
-                {
-                    Do("tap " + m.Groups[1].Value, "wait 2");
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public List<string> Until(Func<List<string>, bool> done, Func<List<string>, bool> act, int rounds = 150)
-        {
-            for (int i = 0; i < rounds; i++)
-            {
-                List<string> s = Screen();
-                if (done(s)) return s;
-                if (s.Any(l => l.Contains("\"Hide tips \""))) Do("tap 512 120", "wait 1");   // a tip closes on a touch
-                else if (!act(s)) Do("wait 1");
-            }
-            throw new Exception("not reached:\n" + string.Join("\n", Screen()));
-        }
-
-        void Quit()
-        {
-            game.StandardInput.WriteLine("quit");
-            game.StandardInput.Close();
-            if (!game.WaitForExit(60000)) game.Kill();
-        }
-
-        public void Dispose()
-        {
-            Quit();
-            if (Directory.Exists(save)) Directory.Delete(save, true);
-        }
-    }
-
     static bool Is(List<string> s, string screen) { return s.Last() == "screen " + screen; }
 
     /// <summary>New game, level 1 won with lightning held over each unit; the hub of level 2 is on.</summary>
     static List<string> Level1Won(Player p)
     {
-        p.Do("wait 3", "type Bob", "tap 512 470", "wait 1", "tap 512 539", "wait 3");
-        p.Until(s => Is(s, "GameScreen") && s.Any(l => l.StartsWith("tower ")), s => p.Tap(s, "Skip"));
-        p.Until(s => s.Any(l => Regex.IsMatch(l, "^world (Flawless)?Victory")), s =>
-        {
-            foreach (string[] w in s.Where(l => l.StartsWith("unit ")).Take(3).Select(l => l.Split(' ')))
-                p.Do("down " + w[3] + " " + Math.Min(int.Parse(w[4]), 660), "wait 0.4", "move " + w[3] + " " + w[4], "wait 0.5", "up " + w[3] + " " + w[4]);
-            return s.Any(l => l.StartsWith("unit "));
-        });
+        p.NewGame();
+        p.Until(Player.Victory, p.Strike);
         p.Do("tap 512 300", "wait 3");
         p.Until(s => p.Tap(s, "Next"), s => { p.Do("tap 512 300", "wait 2"); return true; });
-        return p.Until(s => Is(s, "TransitionMenu") && !s.Any(l => l.Contains("\"Hide tips \"")), s => false);
+        return p.Until(s => Is(s, "TransitionMenu") && !Player.Tips(s), s => false);
     }
 
     /// <summary>The money and teslars on the plate of the turret screen.</summary>
@@ -181,7 +98,7 @@ public class TurretTests
         p.Do("wait 3");                                                      // the results count up
         s = p.Screen();
         Assert.True(s.Any(l => Regex.IsMatch(l, "\"Vandal \\$10 x [1-9]")), string.Join("\n", s));  // the turret's kills
-        s = p.Until(x => Is(x, "TransitionMenu") && !x.Any(l => l.Contains("\"Hide tips \"")), x => p.Tap(x, "Next"));
+        s = p.Until(x => Is(x, "TransitionMenu") && !Player.Tips(x), x => p.Tap(x, "Next"));
         Assert.Contains(s, l => l.EndsWith("/NewTransitionMenu/turretGun"));  // back in the hub, the turret in its slot
         s = p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, "turretUpgradeBut"));
         Assert.True(p.Tap(s, "Sell"));
