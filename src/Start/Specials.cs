@@ -81,26 +81,6 @@ public static class Specials
         });
     }
 
-    /// <summary>A weapon the tower fires in place of its lightning while the special is on.</summary>
-    static T TowerWeapon<T>(string name, string weaponName, Action<GameObject, T> parts) where T : WeaponTeslaParent
-    {
-        return Prefabs.Get("Specials/" + name, () =>
-        {
-            GameObject go = new GameObject(name);
-            go.tag = "weapon";
-            SphereCollider trigger = go.AddComponent<SphereCollider>();
-            trigger.isTrigger = true;
-            trigger.radius = 5f;
-            go.AddComponent<Rigidbody>().isKinematic = true;
-            T weapon = go.AddComponent<T>();
-            weapon.weaponName = weaponName;
-            weapon.scoll = trigger;
-            parts(go, weapon);
-            Inspector.Fill(weapon);
-            return go;
-        }).GetComponent<T>();
-    }
-
     public static void Configure(Special[] specials, GameObject tesla)
     {
         SpecialTouchManager touch = tesla.GetComponent<SpecialTouchManager>();
@@ -186,7 +166,7 @@ public static class Specials
                     break;
                 case SpecialLaser s:
                     s.concurent = shock;
-                    s.specialContiniousItem = TowerWeapon<WeaponLaser>("Laser", "laser", (go, w) =>
+                    s.specialContiniousItem = Weapons.Weapon<WeaponLaser>("Specials", "Laser", "laser", (go, w) =>
                     {
                         w.special = w.spLaser = s;
                         w.laserEffect = Part<LaserEffect>(go, "beam");
@@ -206,7 +186,7 @@ public static class Specials
                     break;
                 case SpecialShock s:
                     s.concurent = laser;
-                    s.specialContiniousItem = TowerWeapon<WeaponForce>("Shock", "force", (go, w) => w.liftEffectPrefab = Effect("Lift")).gameObject;
+                    s.specialContiniousItem = Weapons.Weapon<WeaponForce>("Specials", "Shock", "force", (go, w) => w.liftEffectPrefab = Effect("Lift")).gameObject;
                     break;
             }
         }

@@ -302,6 +302,12 @@ public static class Units
     {
         GameObject go = Battle.Child(owner, name, new Vector3(0f, 12f, 0f));
         parts?.Invoke(go);
+        return Arm<T>(go, trigger);
+    }
+
+    /// <summary>What a unit's weapon is made of: its script, a renderer and, for one that hits, a trigger.</summary>
+    static T Arm<T>(GameObject go, bool trigger) where T : Component
+    {
         if (trigger)
         {
             go.tag = "AiWeapon";
@@ -325,15 +331,7 @@ public static class Units
 
     static T Weapon<T>(string name) where T : Component
     {
-        GameObject go = new GameObject(name);
-        go.tag = "AiWeapon";
-        go.AddComponent<SphereCollider>().isTrigger = true;
-        go.AddComponent<Rigidbody>().isKinematic = true;
-        Battle.Script<MeshRenderer>(go);
-        T c = Battle.Script<T>(go);
-        Battle.NoNullArrays(c);
-        Sparks(c);
-        return c;
+        return Arm<T>(new GameObject(name), true);
     }
 
     /// <summary>The parachute drop AllEnemies holds: its smoke marker and the parachute a unit rides down on.</summary>

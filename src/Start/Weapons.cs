@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,10 +7,13 @@ using UnityEngine;
 /// </summary>
 public static class Weapons
 {
-    /// <summary>A weapon: its script on a trigger that touches what it hits, with its bolt view.</summary>
-    static T Weapon<T>(string name, string weaponName) where T : WeaponTeslaParent
+    /// <summary>
+    /// A weapon of the tower (folder/name): its script on a trigger that touches what it hits, with
+    /// its bolt view; parts sets what a special's weapon holds besides.
+    /// </summary>
+    public static T Weapon<T>(string folder, string name, string weaponName, Action<GameObject, T> parts = null) where T : WeaponTeslaParent
     {
-        return Prefabs.Get("Weapons/" + name, () =>
+        return Prefabs.Get(folder + "/" + name, () =>
         {
             GameObject go = new GameObject(name);
             go.tag = "weapon";
@@ -20,6 +24,7 @@ public static class Weapons
             T weapon = go.AddComponent<T>();
             weapon.weaponName = weaponName;
             weapon.scoll = trigger;
+            parts?.Invoke(go, weapon);
             Inspector.Fill(weapon);
             if (weapon is WeaponChainLightning chain)
                 chain.boltHitEffectPrefab = Sparks("BoltHit").gameObject;
@@ -66,9 +71,9 @@ public static class Weapons
 
     public static void Configure(GameObject logic, GameObject tesla)
     {
-        WeaponLightning lightning = Weapon<WeaponLightning>("Lightning", "lightning");
-        WeaponChainLightning chain = Weapon<WeaponChainLightning>("ChainLightning", "chainLightning");
-        WeaponSphere sphere = Weapon<WeaponSphere>("SphereLightning", "sphere");
+        WeaponLightning lightning = Weapon<WeaponLightning>("Weapons", "Lightning", "lightning");
+        WeaponChainLightning chain = Weapon<WeaponChainLightning>("Weapons", "ChainLightning", "chainLightning");
+        WeaponSphere sphere = Weapon<WeaponSphere>("Weapons", "SphereLightning", "sphere");
         Settings = new MonoBehaviour[] { lightning, chain, sphere };
         sphere.isControllAble = false;
 
