@@ -334,27 +334,40 @@ public static class Battle
     /// <summary>What is left of a cut or dissolved unit: its script on a body that falls.</summary>
     static GameObject Ragdoll<T>(string name) where T : Component
     {
-        return Prefabs.Get("Effects/" + name, () =>
+        return Prefabs.Get("Effects/" + name, () => Body<T>(name));
+    }
+
+    /// <summary>A falling body; a cut half holds its own ragdoll as its child, let go of when it falls.</summary>
+    static GameObject Body<T>(string name) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<Rigidbody>();
+        go.AddComponent<Animation>();
+        Part<SkinnedMeshRenderer>(go, "mesh");
+        if (typeof(T) == typeof(Legs) || typeof(T) == typeof(UpperBody))
         {
-            GameObject go = new GameObject(name);
-            go.AddComponent<Rigidbody>();
-            go.AddComponent<Animation>();
-            Part<SkinnedMeshRenderer>(go, "mesh");
-            if (typeof(T) == typeof(Legs) || typeof(T) == typeof(UpperBody))
-            {
-                // Cut halves still walk or crawl on.
-                CharacterController cc = go.AddComponent<CharacterController>();
-                cc.radius = 5f;
-                cc.height = 10f;
-                cc.center = new Vector3(0f, 5f, 0f);
-            }
-            T script = Script<T>(go);
-            NoNullArrays(script);
-            if (script is RagDollScript r) r.detonator = Explosion(name + "Blast").gameObject;
-            if (script is Legs legs) legs.ragdoll = Ragdoll<RagDollScript>("LegsFall").GetComponent<RagDollScript>();
-            if (script is UpperBody upper) upper.ragdoll = Ragdoll<RagDollScript>("UpperBodyFall");
-            return go;
-        });
+            // Cut halves still walk or crawl on.
+            CharacterController cc = go.AddComponent<CharacterController>();
+            cc.radius = 5f;
+            cc.height = 10f;
+            cc.center = new Vector3(0f, 5f, 0f);
+        }
+        T script = Script<T>(go);
+        NoNullArrays(script);
+        if (script is RagDollScript r) r.detonator = Explosion(name + "Blast").gameObject;
+        if (script is Legs legs)
+        {
+            legs.ragdoll = Body<RagDollScript>("LegsFall").GetComponent<RagDollScript>();
+            legs.ragdoll.transform.parent = go.transform;
+            legs.ragdoll.gameObject.SetActive(false);
+        }
+        if (script is UpperBody upper)
+        {
+            upper.ragdoll = Body<RagDollScript>("UpperBodyFall");
+            upper.ragdoll.transform.parent = go.transform;
+            upper.ragdoll.SetActive(false);
+        }
+        return go;
     }
 
     /// <summary>A location: the ground plane and the two turning rings around the tower.</summary>

@@ -106,7 +106,7 @@ public static class Units
             var e = (UnitExoVandal)u;
             e.bullets = new[] { Gear<UnitBlasterWeapon>(go, "bullet1"), Gear<UnitBlasterWeapon>(go, "bullet2"), Gear<UnitBlasterWeapon>(go, "bullet3") };
             e.hands = new[] { Battle.Child(go, "handL").transform, Battle.Child(go, "handR").transform };
-            e.exoFlash = new[] { Battle.Explosion("ExoFlash"), Battle.Explosion("ExoFlash") };
+            e.exoFlash = Flashes(go);
             e.flashSpot = Gear<FlashSpot>(go, "flash", false);
             e.effectHitPrefab = Spark("ExoHit");
             e.attackSplashPrefab = Spark("ExoSplash");
@@ -125,7 +125,7 @@ public static class Units
         {
             var d = (UnitDroid)u;
             d.bullets = new[] { Gear<UnitBlasterWeapon>(go, "bullet1"), Gear<UnitBlasterWeapon>(go, "bullet2") };
-            d.exoFlash = new[] { Battle.Explosion("DroidFlash"), Battle.Explosion("DroidFlash") };
+            d.exoFlash = Flashes(go);
             d.hands = new[] { Battle.Child(go, "handL").transform, Battle.Child(go, "handR").transform };
             UnitDroidShield shield = Gear<UnitDroidShield>(go, "shield", false);
             shield.newShield = Battle.Part<MeshRenderer>(shield.gameObject, "new").gameObject;
@@ -305,6 +305,20 @@ public static class Units
         return Arm<T>(go, trigger);
     }
 
+    /// <summary>The flashes at a unit's hands: its own, moved to a hand and set off at each shot.</summary>
+    static Detonator[] Flashes(GameObject unit)
+    {
+        var flashes = new Detonator[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject go = Battle.Child(unit, "flash" + i);
+            flashes[i] = go.AddComponent<Detonator>();
+            flashes[i].explodeOnStart = false;
+            go.AddComponent<DetonatorLight>();
+        }
+        return flashes;
+    }
+
     /// <summary>What a unit's weapon is made of: its script, a renderer and, for one that hits, a trigger.</summary>
     static T Arm<T>(GameObject go, bool trigger) where T : Component
     {
@@ -318,6 +332,14 @@ public static class Units
         T c = Battle.Script<T>(go);
         Battle.NoNullArrays(c);
         Sparks(c);
+        // A bolt parks again in the arm slot it hangs on when it has hit.
+        if (c is UnitBlasterWeapon bolt && go.transform.parent != null)
+        {
+            GameObject slot = Battle.Child(go.transform.parent.gameObject, go.name + "Slot", go.transform.localPosition);
+            go.transform.parent = slot.transform;
+            go.transform.localPosition = Vector3.zero;
+            bolt.backSlot = slot.transform;
+        }
         return c;
     }
 
