@@ -174,6 +174,8 @@ public static class Units
         go.tag = "AiController";
         AiControll unit = (AiControll)go.AddComponent(script);
         unit.unitName = unitName;
+        // The name the prefab was saved with; its settings rewrite it in the player's language.
+        unit.viewName = Localization.GetString("Units", unitName);
         CharacterController body = go.AddComponent<CharacterController>();
         body.radius = radius;
         body.height = height;
