@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -13,8 +11,6 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-    const string MainLevel = "main";
-
     public static int Main(string[] args)
     {
         // The game parses its balance values with float.Parse: numbers are written with '.'.
