@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine's Collider, BoxCollider, SphereCollider, CapsuleCollider and MeshCollider (the engine is not
-// here): each gives its world shape from its transform (position, rotation, lossyScale) for Physics' rays, triggers and
-// collisions. A MeshCollider is treated as its bounds box.
+// Stand-in for UnityEngine's Collider, BoxCollider, SphereCollider and CapsuleCollider (the engine is not here): each
+// gives its world shape from its transform (position, rotation, lossyScale) for Physics' rays, triggers and collisions.
 using System;
 
 namespace UnityEngine
@@ -49,19 +48,6 @@ namespace UnityEngine
     }
 
     public class BoxCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public Vector3 size = Vector3.one;
-
-        internal override PhysicsShape WorldShape()
-        {
-            Transform t = transform;
-            return PhysicsShape.Box(t.TransformPoint(center), t.rotation, Vector3.Scale(size * 0.5f, Abs(t.lossyScale)));
-        }
-    }
-
-    /// <summary>No mesh data here: the shape is the box of the mesh's local bounds (center, size), set by whoever builds it.</summary>
-    public class MeshCollider : Collider
     {
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
