@@ -322,7 +322,7 @@ public class ProfileMenuTW : MenuParentNew, ITextureLoadable, ILocalized
 				bool exist = false;
 				for (int i = 0; i < profile.Count; i++)
 				{
-					if (tempTextPlane.Text == profile[i].GetName())
+					if (tempTextPlane.Text == profile[i].GetName().Trim())
 					{
 						exist = true;
 					}
@@ -338,7 +338,7 @@ public class ProfileMenuTW : MenuParentNew, ITextureLoadable, ILocalized
 						{					
 							ActivateButtons();
 						}, errorCreateString);
-					}, 0.25f);
+					}, 0.5f);
 				}
 				else
 				{

@@ -207,6 +207,7 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
     {
         RemoveTask(defenseTask);
         RemoveTask(attackTask);
+        attackTask = defenseTask = null;
     }
 
     public void GenerateNewTasks()

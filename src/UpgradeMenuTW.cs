@@ -495,7 +495,7 @@ public class UpgradeMenuTW : MenuParentNew, ITextureLoadable, ILocalized
             else if (!YesNoWindow.instance.IsOpen)
             {
                 DisableButtons();
-                PopoutTeslarScoreTW.instanse.Create(new System.Action(this.ActivateButtons), new System.Action(base.DestroyElements), (IBuyAble)this.currentTypeGrades[this.selected], true, new System.Action(base.Create));
+                PopoutTeslarScoreTW.instanse.Create(new System.Action(this.ActivateButtons), new System.Action(this.DestroyElements), (IBuyAble)this.currentTypeGrades[this.selected], true, new System.Action(this.Create));
             }
         }
         else if (!YesNoWindow.instance.IsOpen)
@@ -503,7 +503,7 @@ public class UpgradeMenuTW : MenuParentNew, ITextureLoadable, ILocalized
             DisableButtons();
             // In this path a successful purchase from the popout plays AniUpgrade; the researching
             // path above passes no such callback.
-            PopoutTeslarScoreTW.instanse.Create(new System.Action(this.ActivateButtons), new System.Action(base.DestroyElements), (IBuyAble)this.currentTypeGrades[this.selected], true, new System.Action(base.Create), new System.Action(this.AniUpgrade));
+            PopoutTeslarScoreTW.instanse.Create(new System.Action(this.ActivateButtons), new System.Action(this.DestroyElements), (IBuyAble)this.currentTypeGrades[this.selected], true, new System.Action(this.Create), new System.Action(this.AniUpgrade));
         }
     }
 

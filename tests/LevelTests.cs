@@ -56,4 +56,17 @@ public class LevelTests
         Assert.Contains(s, l => l.StartsWith("unit "));
         Assert.DoesNotContain(s, l => l.Contains("Hide tips"));              // the level's tips show once
     }
+    [Fact]
+    public void SurvivalBegunAfterAStoryLevelInTheSameRunIsPlayed()
+    {
+        using var p = new Player();
+        p.NewGame();
+        List<string> s = p.Until(Units, x => false);
+        p.Do("tap " + Player.At(s, "TeslaUIBar/pause1"), "wait 2", "tap 320 49", "wait 3", "tap 642 278", "wait 5");   // Main menu: Yes
+        Assert.Equal("screen MainMenu", p.Screen().Last());
+        p.Do("tap 512 239", "wait 5");                                                    // Survival
+        // The lightning strikes: the HUD counts the kills.
+        s = p.Until(x => x.Any(l => Regex.IsMatch(l, "size 224x16 \"[1-9]")), x => x.Last() == "screen GameScreen" && p.Strike(x), 60);
+        Assert.Contains(s, l => l.StartsWith("tower at 512 384"));
+    }
 }

@@ -55,12 +55,16 @@ public class ProfileTests
     }
 
     [Fact]
-    public void AnEmptyNameIsHandledAsTheCodeHandlesIt()
+    public void AnEmptyOrTakenNameMakesNoNewProfile()
     {
         using var game = new GameRun();
         // The first start's prompt names an empty profile "player"; the profile screen makes no new one without a name.
-        string run = game.Play("wait 3", "type", "wait 2", Profiles, "wait 3", New, "wait 2", "type", "wait 2", "screen");
-        Assert.True(Shows(run, "player") && !run.Contains("yesnoBack") && run.EndsWith("screen ProfileMenu\n"), run);
-        Assert.Single(run.Split('\n'), l => l.Contains("profileNameButTex"));
+        string[] run = game.Play("wait 3", "type", "wait 2", Profiles, "wait 3", New, "wait 2", "type", "wait 2", "screen",
+            New, "wait 2", "type player", "wait 2", "screen").Split("screen ProfileMenu");
+        Assert.True(Shows(run[0], "player") && !run[0].Contains("yesnoBack"), run[0]);
+        Assert.Single(run[0].Split('\n'), l => l.Contains("profileNameButTex"));
+        // A taken name is refused.
+        Assert.True(Shows(run[1], "A profile with this name already"), run[1]);
+        Assert.Single(run[1].Split('\n'), l => l.Contains("profileNameButTex"));
     }
 }

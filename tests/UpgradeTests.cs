@@ -132,4 +132,21 @@ public class UpgradeTests
         Assert.Contains("OpenIAB: purchase of tw2_inapp_4 not paid", s[1]);
         Assert.Contains("size 166x90 \"10\"", s[1]);
     }
+    [Fact]
+    public void ShopOfferedFromTheUpgradeMenuGoesBackToIt()
+    {
+        using GameRun game = Begun();
+        string[] s = InHub(game,
+            "tap 512 231", "wait 2", "tap 903 472", "wait 1",   // the tower's Upgrade; the card Max life
+            "tap 512 142", "wait 2", "tap 512 142", "wait 2",   // bought for $100, then $200
+            "tap 512 142", "wait 2", "tap 642 278", "wait 3",   // money short: Yes, for 3 teslars
+            "tap 512 142", "wait 2", "tap 642 278", "wait 3",   // and for 4
+            "tap 512 142", "wait 2", "tap 642 278", "wait 3", "screen",   // teslars short too: Yes, the shop
+            "tap 130 49", "wait 3", "screen");                  // its Back
+        Assert.EndsWith("screen Shop", s[0]);
+        Assert.DoesNotContain("\"Upgrades \"", s[0]);
+        Assert.Contains("ui button at 512 142 size 240x70", s[1]);   // the upgrade menu, working again
+        Assert.EndsWith("screen UpgradeMenu", s[1]);
+        Assert.Contains("size 166x90 \"3\"", s[1]);                // nothing granted
+    }
 }
