@@ -16,4 +16,14 @@ public class BootTests
         Assert.Contains("\"New game \"", second);
         Assert.DoesNotContain("Enter your", second);
     }
+
+    [Fact]
+    public void BootUnderARussianLocaleShowsTheMenuInRussian()
+    {
+        using var game = new GameRun { Lang = "ru_RU.UTF-8" };
+        string first = game.Play("wait 3", "screen");
+        Assert.Contains("screen MainMenu", first);
+        Assert.Contains("\"Новая  игра \"", first);
+        Assert.Contains("Введите ваше", first);
+    }
 }

@@ -12,9 +12,11 @@ using System.Text.RegularExpressions;
 public sealed class GameRun : IDisposable
 {
     public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    /// <summary>If set, the LANG the game runs under (the phone's language).</summary>
+    public string Lang;
 
-    /// <summary>The game started on the save folder, its input and output redirected (what it writes to errors dropped).</summary>
-    public static Process Launch(string save)
+    /// <summary>The game started on the save folder (and under lang as LANG if given), its input and output redirected (what it writes to errors dropped).</summary>
+    public static Process Launch(string save, string lang = null)
     {
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
         {
@@ -24,6 +26,7 @@ public sealed class GameRun : IDisposable
             WorkingDirectory = AppContext.BaseDirectory,
         };
         start.Environment["GAME_SAVE_DIR"] = save;
+        if (lang != null) start.Environment["LANG"] = lang;
         Process game = Process.Start(start);
         game.ErrorDataReceived += (s, e) => { };
         game.BeginErrorReadLine();
@@ -32,7 +35,7 @@ public sealed class GameRun : IDisposable
 
     public string Play(params string[] commands)
     {
-        using Process game = Launch(SaveDir);
+        using Process game = Launch(SaveDir, Lang);
         game.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
         game.StandardInput.Close();
         string output = game.StandardOutput.ReadToEnd();

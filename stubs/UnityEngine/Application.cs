@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Application (the engine is not here): reports the platform the game ships for (Android,
-// not the editor), English, a network (the store and sign-in stand-ins answer for what is online); the save folder
-// is settable by the start. What the phone would do outside the game (OpenURL) is printed on standard output.
+// not the editor), the machine's language (Russian when the environment variable LANG starts with "ru", else
+// English), a network (the store and sign-in stand-ins answer for what is online); the save folder is settable by
+// the start. What the phone would do outside the game (OpenURL) is printed on standard output.
 // LoadLevelAsync is run by Engine (see Engine.OnLoadLevel).
 using System;
 using System.IO;
@@ -32,7 +33,7 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static SystemLanguage systemLanguage { get { return (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("ru") ? SystemLanguage.Russian : SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         /// <summary>The save folder: environment variable GAME_SAVE_DIR, else ./save; settable by the start.</summary>
