@@ -12,10 +12,10 @@ using System.Text.RegularExpressions;
 public sealed class GameRun : IDisposable
 {
     public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-    /// <summary>If set, the LANG the game runs under (the phone's language).</summary>
+    /// <summary>The LANG the game runs under (the phone's language); English when not set.</summary>
     public string Lang;
 
-    /// <summary>The game started on the save folder (and under lang as LANG if given), its input and output redirected (what it writes to errors dropped).</summary>
+    /// <summary>The game started on the save folder under lang as LANG (English when not given), its input and output redirected (what it writes to errors dropped).</summary>
     public static Process Launch(string save, string lang = null)
     {
         var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Game.dll") + "\"")
@@ -26,7 +26,7 @@ public sealed class GameRun : IDisposable
             WorkingDirectory = AppContext.BaseDirectory,
         };
         start.Environment["GAME_SAVE_DIR"] = save;
-        if (lang != null) start.Environment["LANG"] = lang;
+        start.Environment["LANG"] = lang ?? "C.UTF-8";
         Process game = Process.Start(start);
         game.ErrorDataReceived += (s, e) => { };
         game.BeginErrorReadLine();
