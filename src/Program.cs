@@ -43,6 +43,7 @@ public static class Program
             case "down": Touch(rest, TouchPhase.Began); Engine.Step(); break;
             case "move": Touch(rest, TouchPhase.Moved); Engine.Step(); break;
             case "up": Touch(rest, TouchPhase.Ended); Engine.Step(); Engine.Step(); break;
+            case "tilt": { float[] a = Numbers(rest); Input.SetAcceleration(new Vector3(a[0], a[1], a[2])); break; }
             case "type": TouchScreenKeyboard.Type(rest); Engine.Step(); break;
             case "screen": ScreenListing.Print(); break;
             default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -50,9 +51,15 @@ public static class Program
         return false;
     }
 
+    /// <summary>X Y and the finger (0 when left out).</summary>
     static void Touch(string xy, TouchPhase phase)
     {
-        string[] p = xy.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        Input.SetTouch(new Vector2(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)), phase);
+        float[] p = Numbers(xy);
+        Input.SetTouch(new Vector2(p[0], p[1]), phase, p.Length > 2 ? (int)p[2] : 0);
+    }
+
+    static float[] Numbers(string s)
+    {
+        return Array.ConvertAll(s.Split(' ', StringSplitOptions.RemoveEmptyEntries), n => float.Parse(n, CultureInfo.InvariantCulture));
     }
 }

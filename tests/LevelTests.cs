@@ -56,4 +56,19 @@ public class LevelTests
         Assert.Contains(s, l => l.StartsWith("unit "));
         Assert.DoesNotContain(s, l => l.Contains("Hide tips"));              // the level's tips show once
     }
+
+    [Fact]
+    public void CameraTiltOptionTurnsTheLevelWithThePhone()
+    {
+        foreach (bool on in new[] { true, false })
+        {
+            using var p = new Player();
+            p.Do("wait 3", "type Bob", "tap 512 470", "wait 1");
+            if (on) p.Do("tap 117 455", "wait 3", "tap 611 250", "wait 1", "tap 130 49", "wait 3");   // Options: Camera tilt; Back
+            p.Do("tap 512 539", "wait 3");
+            p.Until(x => x.Last() == "screen GameScreen" && !Player.Tips(x) && Units(x), x => p.Tap(x, "Skip"));
+            p.Do("tilt 0.5 0 -1", "wait 2");
+            Assert.Equal(on, !p.Screen().Any(l => l.StartsWith("tower at 512 384 ")));   // the tower off the screen's middle
+        }
+    }
 }

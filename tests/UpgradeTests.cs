@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -131,5 +134,36 @@ public class UpgradeTests
         Assert.Contains("ui button at 146 272", s[0]);   // the items can be chosen again
         Assert.Contains("OpenIAB: purchase of tw2_inapp_4 not paid", s[1]);
         Assert.Contains("size 166x90 \"10\"", s[1]);
+    }
+
+    [Fact]
+    public void MultiLightningHoldsALightningOnEachFinger()
+    {
+        using var p = new Player();
+        p.NewGame();
+        int without = TwoFingers(p);   // the second finger fires nothing
+        p.Quit();
+        // The profile as it is saved once the multi-lightning upgrade is bought.
+        Application.persistentDataPath = p.Save;
+        Encryptor.CreateKeysIfNeed();
+        Prefs.SetInt("upgradeMultiLightning", 1);
+        p.Start();
+        p.Do("wait 3", "tap 512 387", "wait 3");
+        int with = TwoFingers(p);
+        Assert.Equal(1, without);
+        Assert.Equal(2, with);
+    }
+
+    /// <summary>Once two units are in the level, a finger held on each; how many units lost life.</summary>
+    static int TwoFingers(Player p)
+    {
+        List<string> s = p.Until(x => x.Last() == "screen GameScreen" && !Player.Tips(x) && Player.Units(x).Count >= 2, x => p.Tap(x, "Next"));
+        string[][] u = Player.Units(s).Take(2).Select(l => l.Split(' ')).ToArray();
+        for (int f = 0; f < 2; f++) p.Do("down " + u[f][3] + " " + Math.Min(int.Parse(u[f][4]), 660) + " " + f);
+        for (int f = 0; f < 2; f++) p.Do("move " + u[f][3] + " " + u[f][4] + " " + f);
+        p.Do("wait 0.3");
+        s = p.Screen();
+        for (int f = 0; f < 2; f++) p.Do("up " + u[f][3] + " " + u[f][4] + " " + f);
+        return Player.Units(s).Count(l => !Regex.IsMatch(l, @"life (\d+)/\1$"));
     }
 }
