@@ -76,7 +76,7 @@ public class BossTests
         List<string> select = p.Until(s => s.Last() == "screen LevelSelectMenu" && s.Any(l => l.EndsWith("\"10 \"")), s => p.Do("wait 1"), 300);
         Assert.Contains(select, l => l.StartsWith("ui button(off) ") && l.EndsWith("plashka_level_lock"));   // 11 on are locked
         Tap(p, select, "10");
-        Tap(p, p.Until(s => s.Last() == "screen TransitionMenu", s => p.Do("wait 1"), 300), "Next");
+        Tap(p, p.Until(s => s.Last() == "screen TransitionMenu" && !Player.Tips(s), s => p.Do("tap 512 120", "wait 1"), 300), "Next");
         // The boss jumps in and speaks; its bar shows its life.
         List<string> fight = p.Until(s => s.Any(l => l.StartsWith("boss bossCyclop ")) && s.Last() == "screen BossFight", s => Fight(p, s), 300);
         Assert.Contains(fight, l => l.Contains("\"10000/10000\""));

@@ -140,6 +140,7 @@ public class SpecialTests
         ToHub(p, "02");
         ToLevel(p);
         AirStrikeTaught(p);
+        p.Do("tap 512 120", "wait 1");                            // the targeting screen's tip closed
         List<string> s = Tap(p, "\"Cancel \"");                 // back in the menu; its hot button tip
         Tap(p, "TeslaUIBar/pl2_1", 0.5f);
         Tap(p, "SpecialsView/AirStrike", 0.5f);

@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -78,6 +81,18 @@ public class UpgradeTests
     }
 
     [Fact]
+    public void HubTipTakesTheFirstTapsOverTheHub()
+    {
+        using GameRun game = Begun();
+        string[] s = Regex.Matches(game.Play("wait 3", "tap 512 387", "wait 10", "tap 344 443", "wait 1", "screen", "tap 130 49", "wait 2", "screen"),
+            @"[\s\S]*?^screen \w+$", RegexOptions.Multiline).Select(m => m.Value).ToArray();
+        Assert.Contains("at 344 443 size 40x40 tex NewMenuFinal/X1024/NewPopoutWindow/x", s[0]);   // its box ticked
+        Assert.EndsWith("screen TransitionMenu", s[0]);
+        Assert.DoesNotContain("Hide tips", s[1]);            // Back's tap closed the tip, not the hub
+        Assert.EndsWith("screen TransitionMenu", s[1]);
+    }
+
+    [Fact]
     public void SkinBoughtWithTeslarsIsWornAndKept()
     {
         using GameRun game = Begun();
@@ -132,6 +147,7 @@ public class UpgradeTests
         Assert.Contains("OpenIAB: purchase of tw2_inapp_4 not paid", s[1]);
         Assert.Contains("size 166x90 \"10\"", s[1]);
     }
+
     [Fact]
     public void ShopOfferedFromTheUpgradeMenuGoesBackToIt()
     {
@@ -148,5 +164,36 @@ public class UpgradeTests
         Assert.Contains("ui button at 512 142 size 240x70", s[1]);   // the upgrade menu, working again
         Assert.EndsWith("screen UpgradeMenu", s[1]);
         Assert.Contains("size 166x90 \"3\"", s[1]);                // nothing granted
+    }
+
+    [Fact]
+    public void MultiLightningHoldsALightningOnEachFinger()
+    {
+        using var p = new Player();
+        p.NewGame();
+        int without = TwoFingers(p);   // the second finger fires nothing
+        p.Quit();
+        // The profile as it is saved once the multi-lightning upgrade is bought.
+        Application.persistentDataPath = p.Save;
+        Encryptor.CreateKeysIfNeed();
+        Prefs.SetInt("upgradeMultiLightning", 1);
+        p.Start();
+        p.Do("wait 3", "tap 512 387", "wait 3");
+        int with = TwoFingers(p);
+        Assert.Equal(1, without);
+        Assert.Equal(2, with);
+    }
+
+    /// <summary>Once two units are in the level, a finger held on each; how many units lost life.</summary>
+    static int TwoFingers(Player p)
+    {
+        List<string> s = p.Until(x => x.Last() == "screen GameScreen" && !Player.Tips(x) && Player.Units(x).Count >= 2, x => p.Tap(x, "Next"));
+        string[][] u = Player.Units(s).Take(2).Select(l => l.Split(' ')).ToArray();
+        for (int f = 0; f < 2; f++) p.Do("down " + u[f][3] + " " + Math.Min(int.Parse(u[f][4]), 660) + " " + f);
+        for (int f = 0; f < 2; f++) p.Do("move " + u[f][3] + " " + u[f][4] + " " + f);
+        p.Do("wait 0.3");
+        s = p.Screen();
+        for (int f = 0; f < 2; f++) p.Do("up " + u[f][3] + " " + u[f][4] + " " + f);
+        return Player.Units(s).Count(l => !Regex.IsMatch(l, @"life (\d+)/\1$"));
     }
 }

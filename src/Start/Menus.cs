@@ -88,6 +88,10 @@ public static class Menus
                 help.fontSizeWideScreenEnglishHelpI5 = help.fontSizeWideScreenRussianHelpI5 = 36;
                 help.headFontSizeScale = 1.4f;
             }
+            // A tip is a popup over the screen that asked for it: its plate, check box and
+            // full-screen close button (the plate plus 10) lie in front of the menus' buttons.
+            TipMenu tip = go.GetComponent<TipMenu>();
+            if (tip != null) tip.backDistanse = -40;
             LevelSelectTW select = go.GetComponent<LevelSelectTW>();
             if (select != null) select.levelNumbersFontSize = 40;
             MessagePlaneMain messages = go.GetComponent<MessagePlaneMain>();
