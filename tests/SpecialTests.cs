@@ -134,6 +134,26 @@ public class SpecialTests
     }
 
     [Fact]
+    public void AirStrikeBlowsUnitsUpInBloodWithItsSplatOrInBlueWithBloodOff()
+    {
+        foreach (bool blood in new[] { true, false })
+        {
+            using var p = new Player(Level1Won.Value);
+            if (!blood) p.Do("wait 3", "tap 117 455", "wait 3", "tap 413 250", "wait 1", "tap 130 49");   // Options: Blood off
+            ToHub(p, "02");
+            ToLevel(p);
+            p.Do("tap " + Player.At(MarkTwoUnits(p), "go_special_enabled"));
+            List<string> s = p.Until(x => x.Any(l => Regex.IsMatch(l, "^world bloods(Blue)?\\d")), x => p.Do("wait 0.05"), 100);
+            if (blood)
+            {
+                Assert.Contains(s, l => Regex.IsMatch(l, "^world bloods\\d"));
+                Assert.Contains(s, l => Regex.IsMatch(l, "^audio CommonResources.effectsAudioClips[01]$"));   // the splat
+            }
+            else Assert.Contains(s, l => Regex.IsMatch(l, "^world bloodsBlue\\d"));
+        }
+    }
+
+    [Fact]
     public void CancelGivesTheUseBack()
     {
         using var p = new Player(Level1Won.Value);

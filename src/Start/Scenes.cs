@@ -181,7 +181,8 @@ public static class Scenes
         }
         logic.GetComponent<TurretsLogic>().slots = slots.ToArray();
 
-        // The Activator's pools of flying body parts and blood, a few pieces each.
+        // The Activator's pools of flying body parts and blood, a few pieces each: a blood piece
+        // bursts from its emitter, a flying part draws a trail.
         Activator pools = logic.GetComponent<Activator>();
         foreach (FieldInfo f in typeof(Activator).GetFields())
             if (f.FieldType == typeof(GameObject[]))
@@ -191,7 +192,13 @@ public static class Scenes
                 {
                     pieces[i] = Child(logic, f.Name + i);
                     Add<MeshRenderer>(pieces[i]);
-                    Add<JointLife>(pieces[i]);
+                    if (f.Name.StartsWith("blood"))
+                        Add<BloodExplosion>(pieces[i]).emmiters = new[] { Add<ParticleEmitter>(Child(pieces[i], "emitter")) };
+                    else
+                    {
+                        Add<TrailRenderer>(Child(pieces[i], "trail"));
+                        Add<BloodParticles>(pieces[i]);
+                    }
                 }
                 f.SetValue(pools, pieces);
             }
