@@ -31,10 +31,13 @@ public static class Battle
         return go;
     }
 
+    /// <summary>A child object holding T, its Inspector filled (for T Transform, the child's transform).</summary>
     public static T Part<T>(GameObject parent, string name, Vector3 local = default(Vector3)) where T : Component
     {
-        T c = Child(parent, name, local).AddComponent<T>();
-        if (c is Renderer r) Inspector.Fill(r);
+        GameObject go = Child(parent, name, local);
+        if (typeof(T) == typeof(Transform)) return (T)(Component)go.transform;
+        T c = go.AddComponent<T>();
+        Inspector.Fill(c);
         return c;
     }
 

@@ -43,7 +43,6 @@ public static class Bosses
     static void Common(GameObject go, BossParent boss)
     {
         go.tag = "Boss";
-        Stay(go);
         boss.bossAim = Aim(go);
         boss.harassUnits = new[] { Unit("UnitVandalTW_2"), Unit("UnitSubgunnerNew2"), Unit("UnitGrenadeNew"), Unit("UnitMinigunNew2"), Unit("UnitBlasterNew2") };
     }
@@ -189,7 +188,7 @@ public static class Bosses
         b.vandalBossPrefab = Prefabs.Get("Units/UnitVandalBoss", () => Units.Build("UnitVandalBoss", typeof(UnitVandalBoss), "bossVandal", 8f, 30f, null)).GetComponent<UnitVandalBoss>();
     }
 
-    /// <summary>Bosses and their illusions jump and fly past the field's edges: the check that removes units gone off the field stays off.</summary>
+    /// <summary>The copter's illusions fly past the field's edges: the check that removes units gone off the field stays off.</summary>
     static void Stay(GameObject go)
     {
         SelfDestruction check = go.GetComponent<SelfDestruction>();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using static Battle;
 
 /// <summary>
 /// Part of the start: the two scenes the game's scene files held, built in code. The splash
@@ -25,14 +26,6 @@ public static class Scenes
         go.SetActive(false);
         foreach (Type t in scripts) Add(go, t);
         pending.Add(go);
-        return go;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = Vector3.zero;
         return go;
     }
 

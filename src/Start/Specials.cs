@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static Battle;
 
 /// <summary>
 /// Part of the start: the prefabs the specials hold (bombs, mines, the satellite's pulse, the bolts
@@ -11,16 +12,6 @@ public static class Specials
 {
     /// <summary>The specials' weapons whose settings Settings.Initiate reads (the others are set by their special).</summary>
     public static MonoBehaviour[] Settings = new MonoBehaviour[0];
-
-    static T Part<T>(GameObject parent, string name, Vector3 local = default(Vector3)) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = local;
-        T c = go.AddComponent<T>();
-        Inspector.Fill(c);
-        return c;
-    }
 
     /// <summary>A particle effect prefab that plays once.</summary>
     static ParticleSystem Effect(string name)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static Battle;
 
 /// <summary>
 /// Part of the start: the turret prefabs (TurretsLogic.cannons) with their views, muzzles and weapons' prefabs, the buy price of each
@@ -9,14 +10,6 @@ using UnityEngine;
 /// </summary>
 public static class Turrets
 {
-    static T Part<T>(GameObject parent, string name, Vector3 local) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = local;
-        return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
-    }
-
     /// <summary>A particle effect: the system with its renderer, so its shown state can be seen.</summary>
     static ParticleSystem Particles(GameObject parent, string name, Vector3 local)
     {
@@ -135,7 +128,7 @@ public static class Turrets
         return Turret<TurretLaser>("turretLaser", (go, laser) =>
         {
             laser.weaponView = Part<LaserEffect>(go, "laser", new Vector3(0f, 5f, 12f));
-            Inspector.Fill(Part<MeshRenderer>(laser.weaponView.gameObject, "laserBeam", Vector3.zero));
+            Part<MeshRenderer>(laser.weaponView.gameObject, "laserBeam");
             laser.weapon = laser.weaponView.gameObject;
             laser.LaserHitPrefab = Effect("LaserHit");
         });

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static Battle;
 
 /// <summary>
 /// Part of the start: the tower's weapon prefabs (the lightning a held touch draws, its chain and
@@ -57,13 +58,6 @@ public static class Weapons
             sparks.flameGorund = Part<ParticleEmitter>(go, "flame");
             return go;
         }).GetComponent<LightningSparksControl>();
-    }
-
-    static T Part<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.AddComponent<T>();
     }
 
     /// <summary>The weapons whose settings Settings.Initiate reads, before the upgrades that start from them.</summary>

@@ -12,12 +12,8 @@ public class FlurryAgent
 	/// <summary>Every event logged so far, in order.</summary>
 	public readonly List<string> Events = new List<string>();
 
-	/// <summary>The API key of the open session, null when no session is open.</summary>
-	public string SessionKey { get; private set; }
-
 	public void onStartSession(string apiKey)
 	{
-		SessionKey = apiKey;
 	}
 
 	public void logEvent(string eventName)
@@ -28,6 +24,5 @@ public class FlurryAgent
 
 	public void onEndSession()
 	{
-		SessionKey = null;
 	}
 }

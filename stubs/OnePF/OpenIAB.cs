@@ -1,7 +1,7 @@
 // Stand-in for the OpenIAB (OnePF) in-app billing plug-in (the plug-in is not here): a store that takes no payment.
 // Every purchase answers "not paid" (purchaseFailedEvent) after the call has returned, at the next Update of the
-// OpenIABEventManager object (this frame or the next), and nothing is granted, unless a test has
-// paid for that SKU with OpenIAB.TestGrant. The answers come like the plug-in's messages from the phone.
+// OpenIABEventManager object (this frame or the next), and nothing is granted; nothing is owned, so a consume fails.
+// The answers come like the plug-in's messages from the phone.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,19 +21,12 @@ namespace OnePF
 
 	public class Purchase
 	{
-		internal Purchase(string sku)
-		{
-			Sku = sku;
-		}
-
 		public string Sku { get; private set; }
 	}
 
 	public static class OpenIAB
 	{
 		static readonly Dictionary<string, string> storeSkus = new Dictionary<string, string>();
-		static readonly HashSet<string> paidSkus = new HashSet<string>();
-		static readonly List<Purchase> owned = new List<Purchase>();
 		static Options options;
 
 		public static void mapSku(string sku, string storeName, string storeSku)
@@ -47,25 +40,16 @@ namespace OnePF
 			OpenIABEventManager.Ensure();
 		}
 
-		/// <summary>Asks the store for sku; the answer (failed unless paid by TestGrant) comes at the manager's next Update.</summary>
+		/// <summary>Asks the store for sku; the answer (not paid) comes at the manager's next Update.</summary>
 		public static void purchaseProduct(string sku, string developerPayload = "")
 		{
 			OpenIABEventManager.Post(() => AnswerPurchase(sku));
 		}
 
-		/// <summary>Consumes a granted purchase; the answer comes at the manager's next Update.</summary>
+		/// <summary>Consumes a purchase; nothing is owned, so the answer (failed) comes at the manager's next Update.</summary>
 		public static void consumeProduct(Purchase purchase)
 		{
-			OpenIABEventManager.Post(() => AnswerConsume(purchase));
-		}
-
-		/// <summary>
-		/// Test hook (not called by the game or its start): the test pays for sku, so the pending or next purchase of
-		/// sku succeeds (purchaseSucceededEvent with a Purchase for sku) instead of failing. One call pays for one purchase.
-		/// </summary>
-		public static void TestGrant(string sku)
-		{
-			paidSkus.Add(sku);
+			OpenIABEventManager.Post(() => OpenIABEventManager.RaiseConsumeFailed("Item not owned: " + (purchase != null ? purchase.Sku : "null")));
 		}
 
 		static void AnswerPurchase(string sku)
@@ -77,26 +61,8 @@ namespace OnePF
 				OpenIABEventManager.RaisePurchaseFailed(6, "Billing is not set up for " + sku);
 				return;
 			}
-			if (!paidSkus.Remove(sku))
-			{
-				Console.WriteLine("OpenIAB: purchase of " + sku + " not paid");
-				OpenIABEventManager.RaisePurchaseFailed(1, "Purchase of " + sku + " was not paid");
-				return;
-			}
-			var purchase = new Purchase(sku);
-			owned.Add(purchase);
-			Console.WriteLine("OpenIAB: purchase of " + sku + " paid");
-			OpenIABEventManager.RaisePurchaseSucceeded(purchase);
-		}
-
-		static void AnswerConsume(Purchase purchase)
-		{
-			if (purchase == null || !owned.Remove(purchase))
-			{
-				OpenIABEventManager.RaiseConsumeFailed("Item not owned: " + (purchase != null ? purchase.Sku : "null"));
-				return;
-			}
-			OpenIABEventManager.RaiseConsumeSucceeded(purchase);
+			Console.WriteLine("OpenIAB: purchase of " + sku + " not paid");
+			OpenIABEventManager.RaisePurchaseFailed(1, "Purchase of " + sku + " was not paid");
 		}
 	}
 
@@ -136,9 +102,7 @@ namespace OnePF
 				answer();
 		}
 
-		internal static void RaisePurchaseSucceeded(Purchase p) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(p); }
 		internal static void RaisePurchaseFailed(int code, string error) { if (purchaseFailedEvent != null) purchaseFailedEvent(code, error); }
-		internal static void RaiseConsumeSucceeded(Purchase p) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(p); }
 		internal static void RaiseConsumeFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
 	}
 }

@@ -170,12 +170,6 @@ namespace UnityEngine
             }
         }
 
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = Find(name, false);
-            return s != null && s.enabled;
-        }
-
         /// <summary>Stops the other clips and plays this one (not rewound when it plays already).</summary>
         public bool Play(string animation)
         {

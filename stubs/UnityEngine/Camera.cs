@@ -20,13 +20,12 @@ namespace UnityEngine
 
         float m_Aspect = -1f;
 
-        /// <summary>Width / height of the pixel rect unless set; ResetAspect goes back to that.</summary>
+        /// <summary>Width / height of the pixel rect unless set.</summary>
         public float aspect
         {
             get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0f ? pixelWidth / pixelHeight : 1f); }
             set { m_Aspect = value; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public Rect pixelRect
         {
@@ -111,8 +110,6 @@ namespace UnityEngine
             Transform t = transform;
             return t.position + t.rotation * local;
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewport(position)); }
 
         /// <summary>Ray from the near clip plane through the viewport point (parallel to forward when orthographic).</summary>
         public Ray ViewportPointToRay(Vector3 position)

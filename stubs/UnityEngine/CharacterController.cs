@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
 
         float fallSpeed;
 
@@ -92,7 +91,6 @@ namespace UnityEngine
             Physics.ForgetBounds(this);
             float dt = Time.deltaTime;
             velocity = dt > 0f ? offset / dt : Vector3.zero;
-            collisionFlags = flags;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             foreach (ControllerColliderHit hit in hits)
             {

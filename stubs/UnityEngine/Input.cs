@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input (the engine is not here): fingers driven by the start through SetTouch/ClearTouch,
+// Stand-in for UnityEngine's Input (the engine is not here): fingers driven by the start through SetTouch,
 // finger 0 mirrored as mouse button 0 and mousePosition, as Unity does on a phone; no keys; a phone lying still and
 // flat until the start tilts it (SetAcceleration).
 using System;
@@ -41,13 +41,6 @@ namespace UnityEngine
             if (phase == TouchPhase.Began) { s_MouseDown = !s_MouseHeld; s_MouseHeld = true; }
             else if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled) { s_MouseUp = s_MouseHeld; s_MouseHeld = false; }
             else s_MouseHeld = true;
-        }
-
-        /// <summary>No finger on the screen (mousePosition stays where it was).</summary>
-        public static void ClearTouch()
-        {
-            s_Touches.Clear();
-            s_MouseHeld = s_MouseDown = s_MouseUp = false;
         }
 
         /// <summary>The phone's tilt, as acceleration reports it.</summary>

@@ -184,26 +184,6 @@ namespace UnityEngine
                 a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
 
-        /// <summary>Spherical interpolation along the short way, t clamped to [0, 1].</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            a = Normalize(a);
-            b = Normalize(b);
-            float dot = Dot(a, b);
-            if (dot < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
-            if (dot > 0.9995f)
-            {
-                return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t,
-                    a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-            }
-            double theta = Math.Acos(dot);
-            double sinTheta = Math.Sin(theta);
-            float wa = (float)(Math.Sin((1 - t) * theta) / sinTheta);
-            float wb = (float)(Math.Sin(t * theta) / sinTheta);
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(

@@ -7,19 +7,11 @@ namespace UnityEngine
     public static class Random
     {
         static uint s0, s1, s2, s3;
-        static int currentSeed;
 
         static Random() { InitState(12345); }
 
-        public static int seed
+        static void InitState(int seedValue)
         {
-            get { return currentSeed; }
-            set { InitState(value); }
-        }
-
-        public static void InitState(int seedValue)
-        {
-            currentSeed = seedValue;
             // Spread the seed over the four words like Unity does (a Mersenne-Twister style initialiser).
             s0 = (uint)seedValue;
             s1 = s0 * 1812433253u + 1u;
@@ -47,36 +39,6 @@ namespace UnityEngine
             if (min == max) return min;
             if (max > min) return min + (int)(NextUInt() % (uint)((long)max - min));
             return min - (int)(NextUInt() % (uint)((long)min - max));
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
-                return v;
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                Vector2 v;
-                do { v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f);
-                return v;
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do { v = insideUnitSphere; } while (v.sqrMagnitude < 1e-6f);
-                return v.normalized;
-            }
         }
     }
 }
