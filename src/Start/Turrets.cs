@@ -10,22 +10,13 @@ using static Battle;
 /// </summary>
 public static class Turrets
 {
-    /// <summary>A particle effect: the system with its renderer, so its shown state can be seen.</summary>
-    static ParticleSystem Particles(GameObject parent, string name, Vector3 local)
-    {
-        ParticleSystem ps = Part<ParticleSystem>(parent, name, local);
-        ps.gameObject.AddComponent<ParticleSystemRenderer>();
-        return ps;
-    }
-
-    /// <summary>A plain effect prefab: a particle system on its own object.</summary>
+    /// <summary>A plain effect prefab: a particle system (with its renderer) on its own object.</summary>
     static GameObject Effect(string name)
     {
         return Prefabs.Get("Turrets/" + name, () =>
         {
             GameObject go = new GameObject(name);
             go.AddComponent<ParticleSystem>();
-            go.AddComponent<ParticleSystemRenderer>();
             return go;
         });
     }
@@ -33,7 +24,7 @@ public static class Turrets
     static MuzzleControl Muzzle(GameObject parent, string name, Vector3 local)
     {
         MuzzleControl muzzle = Part<MuzzleControl>(parent, name, local);
-        muzzle.pSystems = new[] { Particles(muzzle.gameObject, name + "Fire", Vector3.zero) };
+        muzzle.pSystems = new[] { Part<ParticleSystem>(muzzle.gameObject, name + "Fire") };
         return muzzle;
     }
 
@@ -90,8 +81,8 @@ public static class Turrets
             var ps = new List<ParticleSystem>();
             foreach (Transform slot in rocket.slots)
             {
-                ps.Add(Particles(slot.gameObject, slot.name + "Fire", Vector3.zero));
-                ps.Add(Particles(slot.gameObject, slot.name + "Smoke", Vector3.zero));
+                ps.Add(Part<ParticleSystem>(slot.gameObject, slot.name + "Fire"));
+                ps.Add(Part<ParticleSystem>(slot.gameObject, slot.name + "Smoke"));
             }
             rocket.ps = ps.ToArray();
             rocket.weapon = Prefabs.Get("Turrets/TurretRocketWeapon", () =>
@@ -108,7 +99,7 @@ public static class Turrets
     {
         return Turret<TurretFlame>("turretFlame", (go, flame) =>
         {
-            flame.weapon = Particles(go, "flame", new Vector3(0f, 5f, 12f)).gameObject;
+            flame.weapon = Part<ParticleSystem>(go, "flame", new Vector3(0f, 5f, 12f)).gameObject;
         });
     }
 
@@ -116,9 +107,9 @@ public static class Turrets
     {
         return Turret<TurretFreeze>("turretFreeze", (go, freeze) =>
         {
-            freeze.weapon = Particles(go, "frost", new Vector3(0f, 5f, 12f)).gameObject;
+            freeze.weapon = Part<ParticleSystem>(go, "frost", new Vector3(0f, 5f, 12f)).gameObject;
             freeze.effect = Part<FreezeEffect>(go, "freezeEffect", new Vector3(0f, 5f, 12f));
-            freeze.effect.accumulate = Particles(freeze.effect.gameObject, "accumulate", Vector3.zero);
+            freeze.effect.accumulate = Part<ParticleSystem>(freeze.effect.gameObject, "accumulate");
             freeze.effect.splash = Effect("FreezeSplash");
         });
     }
@@ -151,7 +142,7 @@ public static class Turrets
             {
                 GameObject shot = new GameObject("impulseShot");
                 ImpulseShoot shoot = shot.AddComponent<ImpulseShoot>();
-                shoot.ps = Particles(shot, "impulseShotParticles", Vector3.zero);
+                shoot.ps = Part<ParticleSystem>(shot, "impulseShotParticles");
                 shoot.splashViewPrefab = Effect("ImpulseSplash");
                 return shot;
             }).GetComponent<ImpulseShoot>();
