@@ -150,6 +150,10 @@ public class SpecialTests
                 Assert.Contains(s, l => Regex.IsMatch(l, "^audio CommonResources.effectsAudioClips[01]$"));   // the splat
             }
             else Assert.Contains(s, l => Regex.IsMatch(l, "^world bloodsBlue\\d"));
+            // A pool lies where the unit died: a second later it is still there, not thrown off the screen.
+            string pool = s.First(l => Regex.IsMatch(l, "^world bloods(Blue)?\\d"));
+            p.Do("wait 1");
+            Assert.Contains(pool, p.Screen());
         }
     }
 

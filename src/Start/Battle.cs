@@ -263,7 +263,7 @@ public static class Battle
         // The flying body parts of the Activator's pools are thrown by explosions.
         Activator pools = logic.GetComponent<Activator>();
         foreach (var f in typeof(Activator).GetFields())
-            if (f.FieldType == typeof(GameObject[]))
+            if (f.FieldType == typeof(GameObject[]) && !f.Name.StartsWith("blood"))
                 foreach (GameObject piece in (GameObject[])f.GetValue(pools))
                     if (piece.GetComponent<Rigidbody>() == null) piece.AddComponent<Rigidbody>();
 
