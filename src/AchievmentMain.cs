@@ -108,7 +108,13 @@ public class AchievmentMain : MonoBehaviour {
         CheckAuthentificate();
 
 
-        ((PlayGamesPlatform)Social.Active).ShowLeaderboardUI(leaderboardPlayMarket);
+        PlayGamesPlatform playGames = Social.Active as PlayGamesPlatform;
+        if (playGames != null) {
+            playGames.ShowLeaderboardUI(leaderboardPlayMarket);
+        }
+        else {
+            Social.ShowLeaderboardUI();
+        }
             
      
     }

@@ -122,6 +122,13 @@ namespace GooglePlayGames
 				Console.WriteLine("  no scores");
 		}
 
+		/// <summary>Shows every board that holds a score.</summary>
+		public void ShowLeaderboardUI()
+		{
+			foreach (string board in new List<string>(Data.bestScores.Keys))
+				ShowLeaderboardUI(board);
+		}
+
 		sealed class PlayGamesLocalUser : ILocalUser
 		{
 			public const string Name = "Local Player";

@@ -26,6 +26,11 @@ namespace UnityEngine
 		{
 			Active.ShowAchievementsUI();
 		}
+
+		public static void ShowLeaderboardUI()
+		{
+			Active.ShowLeaderboardUI();
+		}
 	}
 }
 
@@ -43,5 +48,6 @@ namespace UnityEngine.SocialPlatforms
 		void ReportProgress(string achievementID, double progress, Action<bool> callback);
 		void ReportScore(long score, string board, Action<bool> callback);
 		void ShowAchievementsUI();
+		void ShowLeaderboardUI();
 	}
 }
