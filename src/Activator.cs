@@ -9,6 +9,7 @@ public class Activator : MonoBehaviour, setSettingsInterFace {
 	public float scaleGravi;
 	public float scaleCyborg;
 	public float scaleTesla;
+	public float scaleSiege;
 	public static Activator instance;
 	public GameObject[] bloods;	
 	public GameObject[] bloodsBlue;
@@ -34,7 +35,7 @@ public class Activator : MonoBehaviour, setSettingsInterFace {
 		scaleGravi = XMLTest.GetFloat(name,"scaleGravi"   + (TextureSelector.IsWideScreen ? "iPhone" : "iPad"));
 		scaleCyborg = XMLTest.GetFloat(name,"scaleCyborg"   + (TextureSelector.IsWideScreen ? "iPhone" : "iPad"));
 		scaleTesla = XMLTest.GetFloat(name,"scaleTesla"   + (TextureSelector.IsWideScreen ? "iPhone" : "iPad"));
-		scaleTesla = XMLTest.GetFloat(name,"scaleSiege"   + (TextureSelector.IsWideScreen ? "iPhone" : "iPad"));
+		scaleSiege = XMLTest.GetFloat(name,"scaleSiege"   + (TextureSelector.IsWideScreen ? "iPhone" : "iPad"));
 
 		// Scales are applied to the pooled objects only when the pools are rebuilt, so the rebuild
 		// must follow reading them.
@@ -66,7 +67,7 @@ public class Activator : MonoBehaviour, setSettingsInterFace {
 		dictionary["gravi"] = new ActivatorParent(instance.graviParticles,instance.scaleGravi);
 		dictionary["cyborg"] = new ActivatorParent(instance.robotParticles,instance.scaleCyborg);
 		dictionary["tesla"] = new ActivatorParent(instance.teslaParticles,instance.scaleTesla);
-		dictionary["siege"] = new ActivatorParent(instance.siegeParticles,instance.scaleTesla);
+		dictionary["siege"] = new ActivatorParent(instance.siegeParticles,instance.scaleSiege);
 	}
 
 	public static GameObject CreateObject(string key, Vector3 position)
