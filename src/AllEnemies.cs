@@ -562,7 +562,7 @@ public class AllEnemies: MonoBehaviour, ITextureLoadable
 					Renderer unitRender = enemies[i].GetComponentInChildren<Renderer>();
 					Resources.UnloadAsset(unitRender.materials[1].GetTexture("_MainTex"));
 					unitRender.materials[1].SetTexture("_MainTex", null);
-					Resources.UnloadAsset(enemies[i]);
+					enemies[i] = null;
 					
 				}
 
@@ -571,7 +571,7 @@ public class AllEnemies: MonoBehaviour, ITextureLoadable
 				for (int i = 0; i < defenses.Length; i++)
 				{
 					
-					Resources.UnloadAsset(defenses[i]);
+					defenses[i] = null;
 					
 				}
 				
@@ -579,7 +579,7 @@ public class AllEnemies: MonoBehaviour, ITextureLoadable
 				
 				for (int i = 0; i < waves.Length; i++)
 				{
-					Resources.UnloadAsset(waves[i]);
+					waves[i] = null;
 				}
 				
 				waves = null;
@@ -592,7 +592,7 @@ public class AllEnemies: MonoBehaviour, ITextureLoadable
 					Renderer unitRender = bosses[i].GetComponentInChildren<Renderer>();
 					Resources.UnloadAsset(unitRender.materials[1].GetTexture("_MainTex"));
 					unitRender.materials[1].SetTexture("_MainTex", null);
-					Resources.UnloadAsset(bosses[i]);
+					bosses[i] = null;
 					
 				}
 				
@@ -601,6 +601,7 @@ public class AllEnemies: MonoBehaviour, ITextureLoadable
 				
 				UnLoadResources();	
 				
+				Resources.UnloadUnusedAssets();
 				loaded = false;
 			}
 		}
