@@ -82,6 +82,7 @@ public class BlackScreen : MonoBehaviour
     {
         if (plane != null && plane.gameObject != null)
         {
+            ThreadAnimationMain.RemoveIAnimation(current);
             plane.Remove();
         }
 
