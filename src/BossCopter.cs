@@ -568,6 +568,11 @@ public class BossCopter : BossParent
 				component.ViewSplashAndDestroy();
 				CameraQuake.instanse.AddQuake(1f, 1f, 0f);
 			}
+			else
+			{
+				this.spots[0].Deactivate();
+				this.DestroyAim();
+			}
 			this.Shaking(delegate()
 			{
 				this.actType = BossCopter.ActionType.None;
