@@ -913,6 +913,9 @@ public class BossCyborg : BossParent {
 			aiScript.Stop ();
 			animations.gameObject.SetActive (false);
 			UIAnimation.StopAllCalls (this);
+			this.CancelInvoke ("SpawnJeday");
+			this.CancelInvoke ("CancelSpawn");
+			this.CancelInvoke ("Step");
 			DestroyAim();
 			
 			if (ragdoll != null) {
