@@ -732,7 +732,7 @@ public class BossCyclop : BossParent, IDamage, IChannelDamageDealer{
 	
 	private void EyeAttackDelay(){
 		animations["eyeAttack"].speed = aniSpeed*0.8f;
-		aniTime = animations["eyeAttack"].length/aniSpeed*0.8f;
+		aniTime = animations["eyeAttack"].length/(aniSpeed*0.8f);
 		animations.CrossFade("eyeAttack");
 		UIAnimation.DoCall(this, CreateLaser, aniTime*0.7f);
 	}
