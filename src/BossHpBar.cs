@@ -203,6 +203,12 @@ public class BossHpBar : UIControllerParent, ITextureLoadable
         if (show)
         {
             gameObject.SetActive(true);
+            if (!isResourcesLoaded)
+            {
+                LoadResources();
+                background.Tex2d = backGroundTex;
+                life.Tex2d = lifeTex;
+            }
             currentTex = iconTex[key];
             icon.Tex2d = currentTex;
             turnOn = true;
