@@ -150,6 +150,7 @@ public class CameraRotate : MonoBehaviour
 			}
 
 			customFollowOn = false;
+			instanse.followCurve = false;
 
 			instanse.follow.position = instanse.startPosition;
 			instanse.follow.rotation = instanse.startRotation;
