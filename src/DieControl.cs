@@ -28,9 +28,12 @@ public class DieControl : MonoBehaviour {
         detIdx = 0; 
         // Callbacks accumulate in deathCall, so each call to Activate keeps the earlier ones.
         deathCall += deathCallBack;
+        float maxDelay = 0f;
         for (int i = 0; i < detonators.Length; i++)
         {
             detonators[i].size = size + Random.Range(-sizeNoise, sizeNoise);
+            float delay = i * delayExplosions * Random.Range(0.1f, 2f);
+            maxDelay = Mathf.Max(maxDelay, delay);
 
             UIAnimation.DoCall(this, delegate {
                 // Delays are random, but the shared detIdx still makes the detonators fire in
@@ -41,12 +44,12 @@ public class DieControl : MonoBehaviour {
                     detonators[detIdx++].Explode();
 				}
 				
-			}, i * delayExplosions * Random.Range(0.1f, 2f));
+			}, delay);
 		}
 		
-		// Destruction is scheduled at delayExplosions times the count. For example, 0.2 with 5
-		// detonators gives 1 second.
-		UIAnimation.DoCall(this, deathCall, delayExplosions * detonators.Length);
+		// Destruction is scheduled at delayExplosions times the count, or one step after the
+		// latest explosion if that is later. For example, 0.2 with 5 detonators gives at least 1 second.
+		UIAnimation.DoCall(this, deathCall, Mathf.Max(delayExplosions * detonators.Length, maxDelay + delayExplosions));
 		
 		if (smokeSystem != null)
 			smokeSystem.enabled = true;
