@@ -475,6 +475,7 @@ public class LevelUIController : MenuParentNew, ITextureLoadable, ILocalized
 		{
 			background.Remove();
 			skullBack.Remove();
+			pauseButton.Remove();
 			
 			if(createBar)
 			{
