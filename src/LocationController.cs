@@ -9,7 +9,7 @@ public class LocationController : MonoBehaviour, IMatTexSetable
     public Renderer planeMainRenderer;
 
     /// <summary>
-    /// Inner ring (index 1) turns at 25 and outer ring at 10 degrees per fixed step, both
+    /// Inner ring (index 1) turns at 25 and outer ring at 10 degrees per second, both
     /// clockwise, and only while visible.
     /// </summary>
     private float speedRotate = 25f;
@@ -44,11 +44,13 @@ public class LocationController : MonoBehaviour, IMatTexSetable
 
     void OnGUI()
     {
+        if (Event.current.type != EventType.Repaint)
+            return;
         for (int i = 0; i < locRenderer.Length; i++)
         {
             if (locRenderer[i].enabled)
             {
-                locRenderer[i].transform.Rotate(0, 0, (i == 1 ? speedRotate : speedRotateOuter) * Time.fixedDeltaTime * -1);
+                locRenderer[i].transform.Rotate(0, 0, (i == 1 ? speedRotate : speedRotateOuter) * Time.deltaTime * -1);
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's immediate-mode GUI, GUIStyle, GUIStyleState and GUISkin (the engine is not here):
+// Stand-in for UnityEngine's immediate-mode GUI, Event, GUIStyle, GUIStyleState and GUISkin (the engine is not here):
 // nothing is drawn; each call is recorded for the screen listing, and a Button answers a tap.
 using System;
 using System.Collections.Generic;
@@ -88,6 +88,16 @@ namespace UnityEngine
 
         public static void FocusControl(string name) { s_FocusedControl = name; }
     }
+
+    /// <summary>The GUI event being handled: the engine loop's one OnGUI pass a frame is the repaint.</summary>
+    public class Event
+    {
+        public static Event current { get; } = new Event();
+
+        public EventType type { get { return EventType.Repaint; } }
+    }
+
+    public enum EventType { Repaint }
 
     [Serializable]
     public class GUIStyleState
