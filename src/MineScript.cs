@@ -36,11 +36,13 @@ public class MineScript : SpecialDamageParent
 
                 if (!ac.flyable)
                 {
+                    triggered = false;
                     DoDamage();
                 }
             }
             else if (obj.CompareTag("AiControllerWounded"))
             {
+                triggered = false;
                 DoDamage();
             }
         }
