@@ -28,6 +28,7 @@ public class MusicScript : MonoBehaviour {
 	public void TurnOffMusic()
 	{
 		musicOn = false;
+		this.CancelInvoke("NextTrackGenerate");
 		musicSource[indexCurrentPlay].Stop();
 	}
 
