@@ -269,6 +269,7 @@ public class PillBoxUIController : UIControllerParent
                 build.Remove();
                 top.Remove();
                 Destroy(parentGO);
+                show = false;
         }
 
     }
