@@ -28,6 +28,7 @@ public class RailGunSimple : MonoBehaviour {
 	public void ShootTo(float dist) {
 		// Pending Grow and Death calls are cancelled, so a repeated shot restarts its timing.
 		CancelInvoke();
+		grow = 1;
 		Debug.Log("ShootTo " + Time.realtimeSinceStartup);
 		gameObject.SetActive(true);
 		target = new Vector3(0,0,dist);
