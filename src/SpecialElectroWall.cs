@@ -207,6 +207,7 @@ public class SpecialElectroWall : SpecialContinious
         }
     }
 
+#if UNITY_EDITOR
     private void OnGUI()
     {
         if (GUI.Button(new Rect(300, 100, 100, 100), "Electro"))
@@ -215,4 +216,5 @@ public class SpecialElectroWall : SpecialContinious
             UseSpecial();
         }
     }
+#endif
 }
