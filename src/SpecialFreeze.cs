@@ -114,6 +114,8 @@ public class SpecialFreeze : Special
         {
             UIAnimation.StopAllCalls(freezeScreen);
             freezeScreen.Remove();
+            freezeScreen = null;
+            isActive = false;
         }
     }
 
@@ -127,10 +129,12 @@ public class SpecialFreeze : Special
 
     private void OnGUI()
     {
+#if UNITY_EDITOR
         if (GUI.Button(new Rect(200, 100, 100, 100), "Freeze"))
         {
             Reset();
             UseSpecial();
         }
+#endif
     }
 }
