@@ -119,10 +119,12 @@ public class SpecialStorm : SpecialContinious
 
     void OnGUI()
     {
+#if UNITY_EDITOR
         if (GUI.Button(new Rect(300, 200, 100, 100), "Use"))
         {
             Reset();
             UseSpecial();
         }
+#endif
     }
 }
