@@ -19,12 +19,14 @@ public class SpecialTouchMark : MonoBehaviour
 
     /// <summary>
     /// Sways back and forth by rotateAngle, flipping direction near each end, at 60 degrees per
-    /// fixed step.
+    /// second of real time, so it also sways while the game is paused for targeting.
     /// </summary>
     void OnGUI()
     {
-        selfTransform.Rotate(new Vector3(0, 0, speedRotate * Time.fixedDeltaTime));
-        angle += speedRotate * Time.fixedDeltaTime;
+        if (Event.current.type != EventType.Repaint)
+            return;
+        selfTransform.Rotate(new Vector3(0, 0, speedRotate * ThreadAnimationMain.XDeltaTime));
+        angle += speedRotate * ThreadAnimationMain.XDeltaTime;
         if (Mathf.Abs(angle - angleTo) < 10)
         {
             NewAngleTo();
