@@ -952,7 +952,7 @@ public class SpecialsMenu3d : MenuParentNew, ITextureLoadable, ILocalized
 				specialsTex[i] = Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder +
 				                                "/NewSpecialsMenu/SpecialsView/" + SpecialsLogic.instance.specials[i].specialName) as Texture2D;
 				iconsTex[i] = Resources.Load("NewMenuFinal/" + TextureSelector.TextureFolder + 
-				                             "/NewSpecialsMenu/icons/iconUpgrade" + SpecialsLogic.instance.specials[i].specialName + "2.png") as Texture2D;
+				                             "/NewSpecialsMenu/icons/iconUpgrade" + SpecialsLogic.instance.specials[i].specialName + "2") as Texture2D;
 			}
 			isResourceLoaded = true;
 			
