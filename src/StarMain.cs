@@ -154,13 +154,14 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
     public void RemoveTask(StarTask task)
     {
 
+        if (task != null)
+            OnMainUpdate -= task.Proccess;
         if (task != null && taskDict.ContainsKey(task.Name))
         {
             // Unsubscribing and dropping from the dictionary here means SendTaskEvent no longer
             // reaches this task.
             task.Remove();
             taskDict.Remove(task.Name);
-            OnMainUpdate -= task.Proccess;
         }
     }
 
@@ -248,7 +249,10 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
             if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
             {
                 if (attackTask.Name == "Boss")
+                {
+                    RemoveTask(attackTask);
                     attackTask = AttackTask.GetRandomTask();
+                }
                 else
                     attackTask.Reset();
             }
@@ -269,7 +273,10 @@ public class StarMain : MonoBehaviour, ITextureLoadable, ILocalized{
             if (StatsLogic.GetLevelType == StatsLogic.LevelType.Normal)
             {
                 if (defenseTask.Name == "Boss")
+                {
+                    RemoveTask(defenseTask);
                     defenseTask = DefenseTask.GetRandomTask();
+                }
                 else
                     defenseTask.Reset();
             }
