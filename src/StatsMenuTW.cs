@@ -581,12 +581,13 @@ public class StatsMenuTW : MenuParentNew,ITextureLoadable,ILocalized,setSettings
 	private void OnSwipe(Vector2 dir)
 	{
 		// Clamps the scroll. It blocks moving past the top (offset above 0) and past the point
-		// where the last row is about half a screen-row past the bottom limit.
+		// where the last row reaches the bottom visible slot.
+		float rowHeight=popoutBack.GetCurrentRect.height*0.9f/rowsMax;
 		if(swipeDir-dir.y>0)
 		{
 			dir=Vector2.zero;
 		}
-		else if(swipeDir-dir.y<-(rows.Length-rowsMax-1)*(Screen.height/rowsMax)+(Screen.height/rowsMax*0.5f))
+		else if(swipeDir-dir.y<-(rows.Length-rowsMax)*rowHeight)
 		{
 			dir=Vector2.zero;
 		}
