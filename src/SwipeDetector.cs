@@ -101,12 +101,13 @@ public class SwipeDetector : IProccess
                     firstTouch = Input.touches[0];
                     firstTouchPress = true;
                     touchType = TouchType.Finger;
-                    // Slots 1 to 4 are filled with the start point so the first per-frame delta
+                    // All five slots are filled with the start point so the first per-frame delta
                     // and release vector start at zero.
                     lastPos[4] = firstTouch.position;
                     lastPos[3] = firstTouch.position;
                     lastPos[2] = firstTouch.position;
                     lastPos[1] = firstTouch.position;
+                    lastPos[0] = firstTouch.position;
                 }
 		    }
             else
