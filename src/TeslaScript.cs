@@ -405,6 +405,10 @@ public class TeslaScript : LifeParent, ILife, IDamageTaker, IChannelDamageTaker,
 				lifeLow = true;
 				lifeDown = true;
 			}
+			else if (life > lifeMax * 0.2f)
+			{
+				lifeDown = false;
+			}
 		}
 		else if (life > lifeMax * 0.2f)
 		{
