@@ -168,8 +168,8 @@ public class TeslaShopTW : MenuParentNew, ITextureLoadable, setSettingsInterFace
 			circles = new GUIPlaneController[shopItems.Length];
 			inAppText = new Text3D[shopItems.Length];
 
-			// Columns needed for two rows, rounded up: 6 items give 6/2 + 6%2 = 3. This count only
-			// sizes the horizontal gaps. Item positions below always step by i % 4.
+			// Columns needed for two rows, rounded up: 6 items give 6/2 + 6%2 = 3. This count
+			// sizes the horizontal gaps and sets the column step of the item positions below.
 			int stolbs = inappItems.Length / 2 + inappItems.Length % 2;
 
 			Debug.Log("Stolbs = " + stolbs);
@@ -197,10 +197,10 @@ public class TeslaShopTW : MenuParentNew, ITextureLoadable, setSettingsInterFace
 
 			for (int i = 0; i < shopItems.Length; i++)
 			{
-				// Items fill rows of four: x uses i % 4 and y uses i / 4. The touch-down and
+				// Items fill rows of stolbs: x uses i % stolbs and y uses i / stolbs. The touch-down and
 				// touch-up delegates swap the circle under the item to its pressed or normal
 				// texture.
-				shopItems[i] = UIButtonPressAble.Create(new Rect(rowSpace + sw * 0.5f + (sw + rowSpace) * (i % 4), columnSpace + sh * 0.5f + (i / 4) * (columnSpace * 0.5f + sh), sw, sh), shopButtonTex[0], Shop, shopButtonTex[1], delegate(int obj) { circles[obj].Tex2d = circleTex[1]; }, delegate(int obj) { circles[obj].Tex2d = circleTex[0];});
+				shopItems[i] = UIButtonPressAble.Create(new Rect(rowSpace + sw * 0.5f + (sw + rowSpace) * (i % stolbs), columnSpace + sh * 0.5f + (i / stolbs) * (columnSpace * 0.5f + sh), sw, sh), shopButtonTex[0], Shop, shopButtonTex[1], delegate(int obj) { circles[obj].Tex2d = circleTex[1]; }, delegate(int obj) { circles[obj].Tex2d = circleTex[0];});
 				shopItems[i].Transform3D.parent = transform;
 				shopItems[i].Z = UICamera.distanseUI + buttonDistanse;
 				shopItems[i].Index = i;
@@ -496,7 +496,7 @@ public class TeslaShopTW : MenuParentNew, ITextureLoadable, setSettingsInterFace
 			UIAnimation.DoRealDelayCall(this,
 			                            delegate
 			                            {
-				shopItems[aniSelected].Enabled = true;
+				if (!createConnect) shopItems[aniSelected].Enabled = true;
 			}, scaleBuyButtonTime * 2);
 			
 			
