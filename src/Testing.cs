@@ -235,6 +235,7 @@ public class Testing : MonoBehaviour {
                 // menu is rebuilt.
                 this.enabled = false;
                 show = false;
+                UIAnimation.StopAllCalls(this);
                 turrets.SetActive(false);
                 SpecialsLogic.ClearSpecials();
                 Clear();
