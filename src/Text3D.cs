@@ -7,6 +7,7 @@ public class Text3D : MonoBehaviour, IUITransform, IUIDrawAble
     private Vector3 rot;
     private float z;
     private Rect screenRect;
+    private string rawText;
 
     /// <summary>
     /// These members do not apply to text. The getters return fixed values and the setters ignore
@@ -96,7 +97,7 @@ public class Text3D : MonoBehaviour, IUITransform, IUIDrawAble
         mesh.renderer.material = font.material;
         mesh.fontStyle = fontStyle;
         mesh.fontSize = fontSize;
-        SetTextToRect(Text, screenRect);
+        SetTextToRect(rawText ?? Text, screenRect);
     }
 
     public static Text3D CreateText(Rect rect, string text)
@@ -116,6 +117,7 @@ public class Text3D : MonoBehaviour, IUITransform, IUIDrawAble
         // while the text is unrotated.
         transform.rotation = Quaternion.identity;
         screenRect = to;
+        rawText = text;
 
         string textGen = string.Empty;
         mesh.text = textGen;
@@ -149,7 +151,7 @@ public class Text3D : MonoBehaviour, IUITransform, IUIDrawAble
         }
     }
 
-    public string Text { get { return mesh.text; } set { mesh.text = value; } }
+    public string Text { get { return mesh.text; } set { rawText = value; mesh.text = value; } }
 
     public TextAnchor Anchor { get { return mesh.anchor; } set { mesh.anchor = value; } }
 
