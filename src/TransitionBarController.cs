@@ -106,10 +106,12 @@ public class TransitionBarController {
 			output.Text = FormatValues(val , valMax);
 			// Below 30% the red overlay starts blinking from transparent.
 			if(val /valMax < 0.3f) {
-				redBar.Visible = true;
-				redBar.Alpha = 0;
-				alphaSwitch = true;
-				AlphaSwitchRedBar();
+				if(!redBar.Visible) {
+					redBar.Visible = true;
+					redBar.Alpha = 0;
+					alphaSwitch = true;
+					AlphaSwitchRedBar();
+				}
 			} else {
 				redBar.Visible = false;
 			}
