@@ -530,9 +530,9 @@ public class TransitionMenuTW2 : MenuParentNew, ITextureLoadable, ILocalized, se
 				}
 			}
 			
-			// This reads turretRomb[0], which is assigned only when showTurrets is true, so this
-			// line depends on that flag.
-			MoneyInfo.instance.Create(new Vector2(Screen.width * 0.1f, turretRomb[0].ScreenPosition.y - turretRomb[0].Height * 0.5f), buttonDistanse, false, true);
+			// The position matches the top of the first turret rhomb, computed from the tesla
+			// rhomb so it does not depend on showTurrets.
+			MoneyInfo.instance.Create(new Vector2(Screen.width * 0.1f, teslaRomb.ScreenPosition.y - teslaRomb.Height * 0.45f - turretRombTex.height * TextureSelector.ScaleTextureSize.y * 0.5f), buttonDistanse, false, true);
 			
 			if(state == State.OutGame)
 				GUIMain.instance.CheckTime();
@@ -669,7 +669,7 @@ public class TransitionMenuTW2 : MenuParentNew, ITextureLoadable, ILocalized, se
 				
 				showTutorialBuyTurret	= false;
 			}
-			else if(showTutorialBuyUpgrade && !TipMenu.instance.IsOpen)
+			else if(showTutorialBuyUpgrade && state == State.OutGame && !TipMenu.instance.IsOpen)
 			{
 				// The pref is checked again because another path may have marked this tip as seen
 				// after Create.
@@ -719,7 +719,7 @@ public class TransitionMenuTW2 : MenuParentNew, ITextureLoadable, ILocalized, se
 				else
 					showTeslars	= false;
 			}
-			else if(tutorialSkinCheck && !TipMenu.instance.IsOpen)
+			else if(tutorialSkinCheck && state == State.OutGame && !TipMenu.instance.IsOpen)
 			{
 				if(Prefs.GetInt("tutorialGoToSkin") == 0)
 				{
