@@ -257,6 +257,7 @@ public class TurretFreeze : TurretParent, IDamage, IFreezer {
 	{
 		base.DropTarget ();
 		CancelInvoke("BeginDamage");
+		CancelInvoke("FreezeComplete");
 		unitToFreeze = null;
 		doDamage = false;
 		freezeTarget = null;
