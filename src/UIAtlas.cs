@@ -18,7 +18,7 @@ public class UIAtlas : MonoBehaviour
 		
 		float x, y, w, h;
 		string searchString = whatString + "X = ";
-		string resString = uv.Substring(uv.LastIndexOf(searchString) + searchString.Length, lenRead);
+		string resString = uv.Substring(LastEntryIndex(uv, searchString) + searchString.Length, lenRead);
 		// Keeps only the text before the semicolon; an empty value gives 0.
 		resString = resString.Remove(resString.IndexOf(';'));
 		
@@ -30,7 +30,7 @@ public class UIAtlas : MonoBehaviour
 		}
 		
 		searchString = whatString + "Y = ";
-		resString = uv.Substring(uv.LastIndexOf(searchString) + searchString.Length, lenRead);
+		resString = uv.Substring(LastEntryIndex(uv, searchString) + searchString.Length, lenRead);
 		resString = resString.Remove(resString.IndexOf(';'));
 		
 		if(resString != string.Empty)
@@ -41,7 +41,7 @@ public class UIAtlas : MonoBehaviour
 		}
 		
 		searchString = whatString + "Width = ";
-		resString = uv.Substring(uv.LastIndexOf(searchString) + searchString.Length, lenRead);
+		resString = uv.Substring(LastEntryIndex(uv, searchString) + searchString.Length, lenRead);
 		resString = resString.Remove(resString.IndexOf(';'));
 		
 		if(resString != string.Empty)
@@ -52,7 +52,7 @@ public class UIAtlas : MonoBehaviour
 		}
 
 		searchString = whatString + "Height = ";
-		resString = uv.Substring(uv.LastIndexOf(searchString) + searchString.Length, lenRead);
+		resString = uv.Substring(LastEntryIndex(uv, searchString) + searchString.Length, lenRead);
 		resString = resString.Remove(resString.IndexOf(';'));
 		
 		if(resString != string.Empty)
@@ -63,6 +63,14 @@ public class UIAtlas : MonoBehaviour
 		}
 		
 		return new Rect(x, y, w, h);
+	}
+	
+	private static int LastEntryIndex(string uv, string searchString)
+	{
+		int i = uv.LastIndexOf(searchString);
+		while (i > 0 && (char.IsLetterOrDigit(uv[i - 1]) || uv[i - 1] == '_'))
+			i = uv.LastIndexOf(searchString, i + searchString.Length - 2);
+		return i;
 	}
 		
 	/// <summary>
