@@ -325,7 +325,7 @@ public class UnitDroid : UnitTech
 		public override void TakeLaser (ILaserDealer dealer)
 		{
 				// Laser damage scales with frame time, so it drains life per second of exposure.
-				life -= dealer.Damage * XTime.DeltaTime;
+				Life -= dealer.Damage * XTime.DeltaTime;
 				base.TakeLaser (dealer);
 		}
 	
