@@ -335,11 +335,11 @@ public class UnitExoVandal : UnitTech {
 	{
 		SplashDamage splash = ((GameObject)Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
 		SplashDamage splash2 = ((GameObject)Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-		// Two splashes are created; with any view splash set, at least two entries are needed.
+		// Two splashes are created; with a single view splash set, both use that entry.
 		// Only the first deals damage, the second is only shown.
 		if (viewSplashes.Length > 0) {
 			splash.explosionPreFab = viewSplashes[0];
-			splash2.explosionPreFab = viewSplashes[1];
+			splash2.explosionPreFab = viewSplashes[Mathf.Min(1, viewSplashes.Length - 1)];
 		}
 		splash.SetScale(TextureSelector.IsWideScreen ? scaleIphone : scaleIpad);
 		splash2.SetScale(TextureSelector.IsWideScreen ? scaleIphone : scaleIpad);
