@@ -86,8 +86,10 @@ public class UnitGrenadeWeapon : DamageParent, IDamage, IDamageDealer {     //ha
         }
         ready = false;
         gameObject.SetActive (false);
-        // Reads launcher.slot before the null check below, so launcher must be set by then.
-        transform.parent = launcher.slot;
+        // Reparents to launcher.slot only while the launcher still exists.
+        if (launcher != null) {
+            transform.parent = launcher.slot;
+        }
         trail.enabled = false;
         // Reload only while the launcher is still attacking; with no launcher the grenade is
         // destroyed.
