@@ -117,14 +117,14 @@ public class UnitRocketLauncher : UnitTech
         { rand = 1; }
         else
         { rand = 0; }
-        if (rand == 1)
+        if (weapon != null && rand == 1)
         {
             weapon.time = 2f;
             weapon.Disable();
             weapon.gameObject.SetActive(true);
             weapon.transform.parent = null;
         }
-        else
+        else if (weapon != null)
         {
             weapon.time = 2f;
             weapon.TriggerIn(2f);
