@@ -87,10 +87,11 @@ public class UnitSubgunner : UnitVandal , IDamage, IChannelDamageDealer{
 			int a = UnityEngine.Random.Range (1, 3);
 			animations ["attack" + a].speed = aniSpeed;
 			aniTime = animations ["attack" + a].length / aniSpeed;
-			// Fire lasts 20% of the animation plus 90% of the gun sound clip.
+			// The attack lasts 20% of the animation plus 90% of the gun sound clip.
 			secondsAttack = aniTime * 0.2f + audioClips [0].length * 0.9f;
-			Invoke ("TurnOffFire", secondsAttack);
 			Invoke ("StartFire", aniTime*0.4f);
+			// The fire ends with the attack, but never before it starts.
+			Invoke ("TurnOffFire", Mathf.Max(secondsAttack, aniTime*0.4f));
 			animations.Play ("attack" + a);
 			Invoke ("BeginReSearch", secondsAttack);
 		} else {
