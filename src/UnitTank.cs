@@ -156,7 +156,7 @@ public class UnitTank : UnitTech {
 		if (viewSplashes.Length > 0) {
 			// Chooses one of the first two view effects at random; only the first is scaled for
 			// screen aspect.
-			if (UnityEngine.Random.Range (0, 2) > 0) {
+			if (viewSplashes.Length < 2 || UnityEngine.Random.Range (0, 2) > 0) {
 				splash.explosionPreFab = viewSplashes[0];
 				splash.SetScale (TextureSelector.IsWideScreen ? scaleIphone : scaleIpad);
 			}else {
