@@ -747,7 +747,7 @@ public class UnitVandal : AiControll
 		{
 			// Leaving the collision border in z starts a new fall the other way at 150, bouncing
 			// the unit back inside.
-			this.Fall((UnitVandal.FallTo)((int)this.fallType * -1), 0f, 150f);
+			this.Fall((UnitVandal.FallTo)((int)this.fallType * -1 * this.runAway), 0f, 150f);
 		}
 	}
 
