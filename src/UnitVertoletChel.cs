@@ -109,6 +109,10 @@ public class UnitVertoletChel : UnitTechFly
 				Invoke("GoAway", waitBeforeAttacks);
 			}
 		}
+		else
+		{
+			GoAway();
+		}
 	}
 	private void AttackRandomUpDown()
 	{
