@@ -68,9 +68,9 @@ public class UnitWasp : UnitTechFly, IDamage, IChannelDamageDealer {
                 curveTime += Time.deltaTime;
                 selfTransform.position = new Vector3(positionCurves[0].Evaluate(curveTime), positionCurves[1].Evaluate(curveTime), positionCurves[2].Evaluate(curveTime));
                 Debug.Log("Curvetime = " + curveTime);
-                // A fall that carries the unit outside the collision border is cut short and
+                // A backward fall that carries the unit outside the collision border is cut short and
                 // replaced by a forward fall of 50.
-                if(selfTransform.position.z<Level.CollisionBorder.zMin || selfTransform.position.z>Level.CollisionBorder.zMax)
+                if(fallBack && (selfTransform.position.z<Level.CollisionBorder.zMin || selfTransform.position.z>Level.CollisionBorder.zMax))
                 {
                     // Pending calls are cleared first so the interrupted fall's own Stand call
                     // cannot fire as well.
