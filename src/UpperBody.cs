@@ -101,6 +101,10 @@ public class UpperBody : LifeParent, IDamage, ILife, IDamageDealer, IChannelDama
 			ice.transform.position = base.transform.position;
 			ice.transform.localScale = base.transform.localScale;
 			base.enabled = false;
+			if (state == State.RunAway)
+			{
+				base.transform.Rotate(0f, 180f, 0f);
+			}
 			state = State.Idle;
 			ice.transform.parent = base.transform;
 			AniSpeed = 0f;
