@@ -128,7 +128,7 @@ public class WeaponForce : WeaponTeslaParent, IForceDealer
                 // Height is clamped to a minimum of 5 so the unit never sinks into the ground.
                 if (newTaker.y < 5)
                 {
-                    taker.Position = new Vector3(newTaker.x + newTaker.y, 5, newTaker.z);
+                    taker.Position = new Vector3(newTaker.x, 5, newTaker.z);
                     {
                         if (lastY < newTaker.y)
                         {
