@@ -216,7 +216,8 @@ public class WeaponLightning : WeaponTeslaParent, IDamage, IChannelDamageDealer 
     }
 
     private void OnTriggerExit(Collider col) {
-        if (col.CompareTag("AiController") || col.CompareTag("AiDefense") || col.CompareTag("Boss")) {
+        if (col.CompareTag("AiController") || col.CompareTag("AiDefense") || col.CompareTag("Boss") ||
+        col.CompareTag("AiControllerWounded")) {
             if(taker != null) {
                 if (Time.timeScale > 0) {
                     StopChannelDamage(taker, (Time.time - stTime) / Time.timeScale);
