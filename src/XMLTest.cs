@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 
 /// <summary>
@@ -18,14 +19,14 @@ public class XMLTest
     {
         string attrb = GetString(key, attr);
 
-        // float.Parse follows the current culture, so the decimal separator in the file must suit
-        // it; a missing key gives an empty string and the parse throws.
-        return float.Parse(attrb);
+        // float.Parse uses the invariant culture, so the decimal separator in the file is a dot
+        // on every device; a missing key gives an empty string and the parse throws.
+        return float.Parse(attrb, CultureInfo.InvariantCulture);
     }
 
     public static int GetInt(string key, string attr)
     {
-        return int.Parse(GetString(key, attr));
+        return int.Parse(GetString(key, attr), CultureInfo.InvariantCulture);
     }
 
     public static string GetString(string key, string attr)
