@@ -26,6 +26,9 @@ public class YesNoWindow : MenuParentNew,ITextureLoadable,ILocalized
     bool yesBut = false;
     bool yesCenter = false;
 
+    bool closing = false;
+    bool closingYesBut = false;
+
     Vector2 positionCenter;
     float aniTime = 0.4f;
 
@@ -77,8 +80,8 @@ public class YesNoWindow : MenuParentNew,ITextureLoadable,ILocalized
     }
 
     /// <summary>
-    /// Empty delegates let Yes(0) and No(0) run even when no handler was added. DoDestroy sets both
-    /// to null, and the next Create adds to null, which is allowed.
+    /// Empty delegates let Yes(0) and No(0) run even when no handler was added. Closing resets both
+    /// to empty delegates, and the next Create adds to them.
     /// </summary>
     public Action<int> Yes = delegate { };
     public Action<int> No = delegate { };
@@ -145,25 +148,52 @@ public class YesNoWindow : MenuParentNew,ITextureLoadable,ILocalized
 
     public void NoButton(int idx)
     {
-        // The handler always gets 0, whatever index the button passed in.
-        No(0);
+        Action<int> handler = No;
+
+        // The buttons are disabled straight away so a second tap during the closing animation cannot
+        // call a handler again.
+        noButton.Enabled = false;
+        if (yesBut)
+        {
+            yesButton.Enabled = false;
+        }
         DestroyElements();
 
-        // The button is disabled straight away so a second tap during the closing animation cannot
-        // call No again.
-        noButton.Enabled = false;
+        // The handler always gets 0, whatever index the button passed in.
+        handler(0);
     }
 
     public void YesButton(int idx)
     {
-        Yes(0);
-        DestroyElements();
+        Action<int> handler = Yes;
 
         yesButton.Enabled = false;
+        noButton.Enabled = false;
+        DestroyElements();
+
+        handler(0);
     }
 
     public override void Create()
     {
+        // A window that is still closing is removed at once so the new one can be built.
+        if (create && closing)
+        {
+            Action<int> newYes = Yes;
+            Action<int> newNo = No;
+            bool newYesBut = yesBut;
+            bool newCenter = yesCenter;
+
+            yesBut = closingYesBut;
+            UIAnimation.StopAllCalls(this);
+            DoDestroy();
+
+            Yes = newYes;
+            No = newNo;
+            yesBut = newYesBut;
+            yesCenter = newCenter;
+        }
+
         // A second Create while the window is open does nothing. The callbacks and text added by
         // the overload still stay in place.
         if (!create)
@@ -309,6 +339,12 @@ public class YesNoWindow : MenuParentNew,ITextureLoadable,ILocalized
 
     public override void DestroyElements()
     {
+        closing = true;
+        closingYesBut = yesBut;
+        yesCenter = false;
+        Yes = delegate { };
+        No = delegate { };
+
         SoundTW.CreateSound(audioClips[0], false, audioClips[0].length);
         
         // Resets the pressed texture so the button does not show as pressed while the window
@@ -367,9 +403,10 @@ public class YesNoWindow : MenuParentNew,ITextureLoadable,ILocalized
             noButton.Remove();
             black.Remove();
 
-            Yes = null;
-            No = null;
+            Yes = delegate { };
+            No = delegate { };
 
+            closing = false;
             create = false;
             enabled = false;
 
