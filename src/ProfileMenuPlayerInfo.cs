@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class ProfileMenuPlayerInfo
 {
@@ -26,7 +27,7 @@ public class ProfileMenuPlayerInfo
         levelText = Text3D.CreateText(levelPod.GetCurrentRect, (int.Parse(Encryptor.Decrypt(PlayerPrefs.GetString("playerLevel" + idx.ToString()))) + int.Parse(Encryptor.Decrypt(PlayerPrefs.GetString("difficulty" + idx.ToString()))) *StatsLogic.LevelsCount).ToString());
         // float.Parse throws on a missing or malformed score, which aborts construction of this
         // entry.
-        scoreText = Text3D.CreateText(scorePod.GetCurrentRect, "$" + GUIMain.GetFormatValue(float.Parse(Encryptor.Decrypt(PlayerPrefs.GetString("playerScore" + idx.ToString())))));
+        scoreText = Text3D.CreateText(scorePod.GetCurrentRect, "$" + GUIMain.GetFormatValue(float.Parse(Encryptor.Decrypt(PlayerPrefs.GetString("playerScore" + idx.ToString())), CultureInfo.InvariantCulture)));
     }
 
     public void Rename(string newName)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class UIAtlas : MonoBehaviour
 {
@@ -24,7 +25,7 @@ public class UIAtlas : MonoBehaviour
 		
 		if(resString != string.Empty)
 		{
-			x = float.Parse(resString);
+			x = float.Parse(resString, CultureInfo.InvariantCulture);
 		}else{
 			x = 0;
 		}
@@ -35,7 +36,7 @@ public class UIAtlas : MonoBehaviour
 		
 		if(resString != string.Empty)
 		{
-			y = float.Parse(resString);
+			y = float.Parse(resString, CultureInfo.InvariantCulture);
 		}else{
 			y = 0;
 		}
@@ -46,7 +47,7 @@ public class UIAtlas : MonoBehaviour
 		
 		if(resString != string.Empty)
 		{
-			w = float.Parse(resString);
+			w = float.Parse(resString, CultureInfo.InvariantCulture);
 		}else{
 			w = 0;
 		}
@@ -57,7 +58,7 @@ public class UIAtlas : MonoBehaviour
 		
 		if(resString != string.Empty)
 		{
-			h = float.Parse(resString);	
+			h = float.Parse(resString, CultureInfo.InvariantCulture);	
 		}else{
 			h = 0;
 		}
