@@ -114,8 +114,6 @@ public static class Scenes
         {
             Special special = (Special)Add(Obj(sp.Name), sp);
             special.specialName = sp.Name.Substring("Special".Length);
-            // SpecialsLogic drives the specials; their scripts stay disabled, so their debug OnGUI buttons never show.
-            special.enabled = false;
             specials.Add(special);
         }
         logic.GetComponent<SpecialsLogic>().specials = specials.ToArray();
