@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -222,5 +223,38 @@ public class SpecialTests
             Assert.True(life(s) < shielded, "units at the tower did not hit it after the shield: " + life(s));
         }
         finally { Directory.Delete(won, true); }
+    }
+
+    [Fact]
+    public void FreezeEndedEarlyByARestartLetsTheNextWaveCome()
+    {
+        using var p = new Player();
+        p.Do("wait 3", "type Bob", "tap 512 470", "wait 1");
+        p.Until(x => x.Last() == "screen MainMenu", x => p.Do("wait 1"), 300);
+        p.Quit();
+        // The profile as it is once level 4 is won and the freeze bought, its lesson seen (written by the game's own Prefs).
+        Application.persistentDataPath = p.Save;
+        Encryptor.CreateKeysIfNeed();
+        Prefs.SetInt("beginPlay", 1);
+        Prefs.SetInt("playerLevel", 5);
+        Prefs.SetInt("upgradeFreeze", 1);
+        Prefs.SetInt("tutorialUseSpecialShow", 1);
+        Prefs.SetInt("tutorialUseSpecialHotkeyShow", 1);
+        p.Start();
+        ToHub(p, "05");
+        Func<List<string>, bool> level = x => x.Last() == "screen GameScreen" && Player.Units(x).Count > 0;
+        List<string> s = p.Until(level, x => TapIf(p, x, "\"Next \"", "wait 3"));
+        Assert.DoesNotContain(s, l => Regex.IsMatch(l, "^gui .*\"(Freeze|Use|Electro)\"$"));   // no test button over the level
+        Tap(p, "TeslaUIBar/pause1");
+        s = Tap(p, "SpecialsView/Freeze");
+        Assert.Contains(s, l => l.EndsWith("tex SpecialFreeze.specialFreezeTexture"));
+        // Restarted while the units are still frozen: in the new level a wave's arrow counts down its meters.
+        Tap(p, "TeslaUIBar/pause1");
+        Tap(p, "\"Restart \"", 3);
+        p.Until(level, x => TapIf(p, x, "\"Next \"", "wait 3"));
+        Func<List<string>, int> meters = x => int.Parse(Regex.Match(string.Join("\n", x), "^gui .*\"(\\d+) m\\.\"$", RegexOptions.Multiline).Groups[1].Value);
+        int first = meters(p.Until(x => x.Any(l => l.EndsWith(" m.\"")), x => false, 200));
+        p.Do("wait 2");
+        Assert.True(meters(p.Screen()) < first, "the wave's meters stand still");
     }
 }
