@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-// Token: 0x020002EE RID: 750
 public class BossCopter : BossParent
 {
-	// Token: 0x06001292 RID: 4754
 	public override void EnterScreen()
 	{
 		// The starting collider radius is stored because ActivateRocket enlarges it and Hitted and
@@ -29,7 +27,6 @@ public class BossCopter : BossParent
 		this.parashutsCount *= 1 + (int)Level.instance.difficulty;
 	}
 
-	// Token: 0x06001296 RID: 4758
 	protected override void Explosion()
 	{
 		// This guard makes a repeated explosion start the crash sequence only once.
@@ -66,7 +63,6 @@ public class BossCopter : BossParent
 			vandalBossPrefab.setSettings(vandalBossPrefab.SettingsName);
 		}		
 	}
-    // Token: 0x06001297 RID: 4759
     private void ActionEnd()
 	{
 		this.actType = BossCopter.ActionType.None;
@@ -117,7 +113,6 @@ public class BossCopter : BossParent
 		}
 	}
 
-	// Token: 0x0600129A RID: 4762 RVA: 0x00056460 File Offset: 0x00054660
 	public void JumpIn(Vector3 whereJump, BossCopter.ActionType act)
 	{
 		this.JumpIn(whereJump, act, delegate()
@@ -167,7 +162,6 @@ public class BossCopter : BossParent
 		print("wher =" + whereJump);
 	}
 
-	// Token: 0x0600129C RID: 4764 RVA: 0x000571E8 File Offset: 0x000553E8
 	public void JumpIn(Vector3 whereJump, BossCopter.ActionType act, Action jumpAct)
 	{
 		this.actType = act;
@@ -388,7 +382,6 @@ public class BossCopter : BossParent
 		}
 	}
 
-	// Token: 0x0600129D RID: 4765 RVA: 0x000577F4 File Offset: 0x000559F4
 	private void MovingInAir(float time)
 	{
 		// Sets random waypoints up to movingInAirRange away on every axis, including height. The
@@ -409,7 +402,6 @@ public class BossCopter : BossParent
 	}
 	#endregion
 
-	// Token: 0x0600129F RID: 4767 RVA: 0x00057A18 File Offset: 0x00055C18
 	public override void Search()
 	{
 		if (this.moveState == BossCopter.MoveState.Jumping)
@@ -455,7 +447,6 @@ public class BossCopter : BossParent
 	}
 
     #region CALLS
-	// Token: 0x060012A0 RID: 4768 RVA: 0x00057CE4 File Offset: 0x00055EE4
 	private void StartShootGun()
 	{
 		// The copter drifts through both the aiming phase and the firing phase. Firing starts
@@ -470,7 +461,6 @@ public class BossCopter : BossParent
 		}, this.gunTime + this.preGunFlyTime * 1.5f);
 	}
 
-	// Token: 0x060012A1 RID: 4769 RVA: 0x00057D60 File Offset: 0x00055F60
 	private void StartShootDelayed()
 	{
 		this.gunControl.Enable(true);
@@ -483,7 +473,6 @@ public class BossCopter : BossParent
 		}
 	}
 
-	// Token: 0x060012A2 RID: 4770 RVA: 0x00057DF0 File Offset: 0x00055FF0
 	private void DelayShoot()
 	{
 		CameraRotate.SetCustomFollow(this.spots[0].transform.position, 0.3f, 4f, 4, 15f);
@@ -494,7 +483,6 @@ public class BossCopter : BossParent
 		UIAnimation.DoCall(this, new Action(this.StartShootDelayed), this.preGunFlyTime * 0.5f);
 	}
 
-	// Token: 0x060012A3 RID: 4771 RVA: 0x00057E70 File Offset: 0x00056070
 	private void StopGun()
 	{
 		// Repeated calls do nothing, because the flag ensures the spot, aim and sound are released
@@ -512,7 +500,6 @@ public class BossCopter : BossParent
 		}
 	}
 
-	// Token: 0x060012A5 RID: 4773 RVA: 0x00057F28 File Offset: 0x00056128
 	private Vector3 MinesFindNewTarget()
 	{
 		// Picks a random x edge of the playing area and a z that is 60% of zDif before or behind
@@ -522,7 +509,6 @@ public class BossCopter : BossParent
 		return new Vector3(x, TeslaScript.instance.transform.position.y, z);
 	}
 
-	// Token: 0x060012A6 RID: 4774 RVA: 0x00057FCC File Offset: 0x000561CC
 	private void DropDroid()
 	{
 		UnitDroid component = ((GameObject)UnityEngine.Object.Instantiate(this.unitDroidPrefab.gameObject)).GetComponent<UnitDroid>();
@@ -532,7 +518,6 @@ public class BossCopter : BossParent
 		component.SetCopterParent();
 	}
 
-	// Token: 0x060012A7 RID: 4775 RVA: 0x00058074 File Offset: 0x00056274
 	private void SpawnMine()
 	{
 		BossCopterMine component = ((GameObject)UnityEngine.Object.Instantiate(this.minePreFab.gameObject)).GetComponent<BossCopterMine>();
@@ -547,7 +532,6 @@ public class BossCopter : BossParent
 		component.audioClips[1] = this.audioClips[9];
 	}
 
-	// Token: 0x060012A9 RID: 4777 RVA: 0x00058278 File Offset: 0x00056478
 	public override void Hitted()
 	{
 		base.Hitted();
@@ -594,7 +578,6 @@ public class BossCopter : BossParent
 		}
 	}
 
-	// Token: 0x060012AB RID: 4779 RVA: 0x0005835C File Offset: 0x0005655C
 	private void CreateRocket()
 	{
 		this.rocket = ((GameObject)UnityEngine.Object.Instantiate(this.rocketPreFab.gameObject)).GetComponent<BossCopterRocket>();
@@ -610,7 +593,6 @@ public class BossCopter : BossParent
 		this.rocket.audioClips[2] = this.audioClips[9];
 	}
 
-	// Token: 0x060012AC RID: 4780 RVA: 0x00058488 File Offset: 0x00056688
 	private void ActivateRocket()
 	{
 		BossCopterRocketSpot rocketSpot = this.rocket.GetComponent<BossCopterRocketSpot>();
@@ -640,7 +622,6 @@ public class BossCopter : BossParent
 		}, this.rocketDropTime + this.rocketFlyTime);
 	}
 
-	// Token: 0x060012AD RID: 4781 RVA: 0x00058560 File Offset: 0x00056760
 	private void SpawnParashuts()
 	{
 		ParachuteWave component = ((GameObject)UnityEngine.Object.Instantiate(this.pwPrefab.gameObject)).GetComponent<ParachuteWave>();
@@ -656,7 +637,6 @@ public class BossCopter : BossParent
 	}
 	#endregion
 
-	// Token: 0x060012B0 RID: 4784 RVA: 0x000587A4 File Offset: 0x000569A4
 	public override void RageSwitch()
 	{
 		base.RageSwitch();
@@ -677,14 +657,12 @@ public class BossCopter : BossParent
 		this.shakeTime *= num;
 	}
 
-	// Token: 0x060012B3 RID: 4787 RVA: 0x00058A23 File Offset: 0x00056C23
 	public override void TeslaDieReaction()
 	{
 		base.TeslaDieReaction();
 		this.StopGun();
 	}
 
-	// Token: 0x060012B4 RID: 4788 RVA: 0x00058B30 File Offset: 0x00056D30
 	private void DeathAnimation()
 	{
 		// Removing the tag and stopping every timer and attack first keeps any old callbacks from
@@ -794,7 +772,6 @@ public class BossCopter : BossParent
 		Level.instance.boss = this.bossLast;
 	}
 
-	// Token: 0x060012B5 RID: 4789 RVA: 0x000590FC File Offset: 0x000572FC
 	private void CheckIllusions()
 	{
 		if (this.illusion != null && this.illusion.IsLive)
@@ -866,7 +843,6 @@ public class BossCopter : BossParent
 		this.illusionCountCreated = 2;
 	}
 
-	// Token: 0x060012B6 RID: 4790 RVA: 0x00059549 File Offset: 0x00057749
 	private void IllusionKilled()
 	{
 		this.illusionCountCreated--;
@@ -877,16 +853,12 @@ public class BossCopter : BossParent
 	}
 	#endregion
 
-	// Token: 0x04000D81 RID: 3457
 	public float heightUp;
 
-	// Token: 0x04000D82 RID: 3458
 	public float jumpTime = 3f;
 
-	// Token: 0x04000D83 RID: 3459
 	private float jumpSpeed;
 
-	// Token: 0x04000D84 RID: 3460
 	[HideInInspector]
 	public float shakeTime = 1f;
 
@@ -896,29 +868,22 @@ public class BossCopter : BossParent
     [HideInInspector]
 	public float waitInAirTime = 4f;
 
-	// Token: 0x04000D88 RID: 3464
 	[HideInInspector]
 	public float waitInAirParachuteTime = 9f;
 
-	// Token: 0x04000D89 RID: 3465
 	[HideInInspector]
 	public float movingInAirRange = 10f;
 
-	// Token: 0x04000D8A RID: 3466
 	public float preJumpSlidingTime = 2f;
 
-	// Token: 0x04000D8B RID: 3467
 	[HideInInspector]
 	public float rotateAngle = 15f;
 
-	// Token: 0x04000D8C RID: 3468
 	[HideInInspector]
 	public float freqMineSpawn = 1.5f;
 
-	// Token: 0x04000D90 RID: 3472
 	private float preGunFlyTime = 2f;
 
-	// Token: 0x04000D91 RID: 3473
 	[HideInInspector]
 	public int parashutsCount = 5;
 
@@ -933,150 +898,100 @@ public class BossCopter : BossParent
 
 	public float illusionDelay = 1f;
 
-	// Token: 0x04000D9F RID: 3487
 	private float globalAnimationTime;
 
-	// Token: 0x04000DA0 RID: 3488
 	private float flyTime;
 
-	// Token: 0x04000DA1 RID: 3489
 	private float currentAnimationTime;
 
-	// Token: 0x04000DA2 RID: 3490
 	private AnimationCurve[] positionCurves;
 
-	// Token: 0x04000DA3 RID: 3491
 	private AnimationCurve[] angleCurves;
 
-	// Token: 0x04000DA4 RID: 3492
 	public BossCopterMine minePreFab;
 
-	// Token: 0x04000DA5 RID: 3493
 	public MuzzleControl gunControl;
 
-	// Token: 0x04000DA6 RID: 3494
 	[HideInInspector]
 	public float gunTime;
 
 	private AudioSourceTW gunSource;
 
-	// Token: 0x04000DA7 RID: 3495
 	private bool shootGun;
 
-	// Token: 0x04000DA9 RID: 3497
 	public BossCopterRocket rocketPreFab;
 
-	// Token: 0x04000DAA RID: 3498
 	private BossCopterRocket rocket;
 
-	// Token: 0x04000DAB RID: 3499
 	[HideInInspector]
 	public float rocketDropTime;
 
-	// Token: 0x04000DAC RID: 3500
 	[HideInInspector]
 	public float rocketFlyTime;
 
-	// Token: 0x04000DAD RID: 3501
 	[HideInInspector]
 	public float rocketDropH;
 
-	// Token: 0x04000DAE RID: 3502
 	public Transform rocketTransform;
 
-	// Token: 0x04000DB0 RID: 3504
 	public ParachuteWave pwPrefab;
 
-	// Token: 0x04000DB5 RID: 3509
 	private CharacterController cc;
 
-	// Token: 0x04000DB6 RID: 3510
 	private float startRadius;
 
-	// Token: 0x04000DB7 RID: 3511
 	private float bossRagePercent;
 
-	// Token: 0x04000DBC RID: 3516
 	[HideInInspector]
 	public float freqDroidSpawn;
 
-	// Token: 0x04000DBE RID: 3518
 	public UnitDroid unitDroidPrefab;
 
-	// Token: 0x04000DC2 RID: 3522
 	public BossCopter.ActionType actType;
 
-	// Token: 0x04000DC3 RID: 3523
 	private BossCopter.MoveState moveState;
 
-	// Token: 0x04000DC6 RID: 3526
 	public ParticleRenderer smoke;
 
-	// Token: 0x04000DC7 RID: 3527
 	public BossCopterIllusionControll illusionPrefab;
 
-	// Token: 0x04000DC8 RID: 3528
 	private BossCopterIllusionControll illusion;
 
-	// Token: 0x04000DC9 RID: 3529
 	private BossCopterIllusionControll illusion2;
 
-	// Token: 0x04000DCA RID: 3530
 	public Material illusionMaterial;
 
-	// Token: 0x04000DCB RID: 3531
 	private Material selfMaterial;
 
-	// Token: 0x04000DCC RID: 3532
 	public Renderer switchRenderer;
 
-	// Token: 0x04000DCD RID: 3533
 	public UnitVandalBoss vandalBossPrefab;
 
-	// Token: 0x04000DCF RID: 3535
 	private UnitVandalBoss bossLast;
 
-	// Token: 0x04000DD0 RID: 3536
 	public GameObject illusionCreateEffect;
 
-	// Token: 0x04000DD1 RID: 3537
 	private int illusionCountCreated;
 
-	// Token: 0x020002EF RID: 751
 	public enum ActionType
 	{
-		// Token: 0x04000DD3 RID: 3539
 		None,
-		// Token: 0x04000DD4 RID: 3540
 		MiniGun,
-		// Token: 0x04000DD5 RID: 3541
 		Mines,
-		// Token: 0x04000DD6 RID: 3542
 		Spawn,
-		// Token: 0x04000DD7 RID: 3543
 		Rocket,
-		// Token: 0x04000DD8 RID: 3544
 		DropDroids,
-		// Token: 0x04000DD9 RID: 3545
 		Illusions
 	}
 
-	// Token: 0x020002F0 RID: 752
 	public enum MoveState
 	{
-		// Token: 0x04000DDB RID: 3547
 		None,
-		// Token: 0x04000DDC RID: 3548
 		RotatingToAngle,
-		// Token: 0x04000DDD RID: 3549
 		Moving,
-		// Token: 0x04000DDE RID: 3550
 		Jumping,
-		// Token: 0x04000DDF RID: 3551
 		Falling,
-		// Token: 0x04000DE0 RID: 3552
 		Shaking,
-		// Token: 0x04000DE1 RID: 3553
 		Deading
 	}
 }
