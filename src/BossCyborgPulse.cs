@@ -33,7 +33,7 @@ public class BossCyborgPulse : UnitBlasterWeapon
             if (this.taker != null)
                 this.MakeDamage(this.taker);
         }
-        SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+        SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
         component.NeedMark = false;
         component.DoDamage(this.damage, this.range, this.selfTransform.position);
         SoundTW.CreateSound(this.clip, false, this.clip.length);
@@ -41,12 +41,12 @@ public class BossCyborgPulse : UnitBlasterWeapon
         this.gameObject.SetActive(false);
         // With a back slot the shot is parked and reused on the next fire; without one it is
         // destroyed.
-        if ((UnityEngine.Object)this.backSlot != (UnityEngine.Object)null)
+        if (this.backSlot != null)
         {
             this.selfTransform.position = this.backSlot.position;
             this.selfTransform.parent = this.backSlot;
         }
         else
-            UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+            UnityEngine.Object.Destroy(this.gameObject);
     }
 }

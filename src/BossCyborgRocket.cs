@@ -120,7 +120,7 @@ public class BossCyborgRocket : DamageParent, IDamage, IDamageDealer
 
     private void Explosion()
     {
-        SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+        SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
         component.NeedMark = false;
         component.DoDamage(this.Damage, this.Radius, this.selfTransform.position);
         this.aim.StopWork();

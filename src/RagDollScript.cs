@@ -79,7 +79,7 @@ public class RagDollScript : MonoBehaviour, IDeathView
 
 	public void OnCollisionEnter(Collision col)
 	{
-		if (!done && (((Component)col.collider).CompareTag("Ground") || ((Component)col.collider).CompareTag("Wall")))
+		if (!done && (col.collider.CompareTag("Ground") || col.collider.CompareTag("Wall")))
 		{
 			EndRagDoll();
 		}
@@ -110,7 +110,7 @@ public class RagDollScript : MonoBehaviour, IDeathView
 	{
 		if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.Computer)
 		{
-			if ((UnityEngine.Object)rnd != (UnityEngine.Object)null)
+			if (rnd != null)
 			{
 				float alpha = 1f;
 				UIAnimation.NewUpdate(this, delegate
@@ -141,7 +141,7 @@ public class RagDollScript : MonoBehaviour, IDeathView
 			component.explosionPreFab = detonator;
 			component.SetScale(base.transform.localScale.x);
 			component.NeedVibro = false;
-			component.DoDamage(100f, 100f, ((UnityEngine.Object)whereDetonator == (UnityEngine.Object)null) ? base.transform.position : whereDetonator.position);
+			component.DoDamage(100f, 100f, (whereDetonator == null) ? base.transform.position : whereDetonator.position);
 			SoundTW.CreateSound(CommonResources.instance.effectsAudioClips[6], false, CommonResources.instance.effectsAudioClips[6].length);
 		}
 		if (bloodExplosion)

@@ -42,10 +42,10 @@ public class RailgunEffect : MonoBehaviour
 		UnityEngine.Object.Instantiate(splash, base.transform.position, Quaternion.identity);
 		for (int i = 0; i < countOfCircles; i++)
 		{
-			ParticleSystem component = ((GameObject)UnityEngine.Object.Instantiate(((Component)circles).gameObject)).GetComponent<ParticleSystem>();
+			ParticleSystem component = ((GameObject)UnityEngine.Object.Instantiate(circles.gameObject)).GetComponent<ParticleSystem>();
 			component.startDelay = 0.05f * (float)i;
-			((Component)component).transform.rotation = base.transform.rotation;
-			((Component)component).transform.position = base.transform.TransformPoint(0f, 0f, 700 / countOfCircles * (i + 1));
+			component.transform.rotation = base.transform.rotation;
+			component.transform.position = base.transform.TransformPoint(0f, 0f, 700 / countOfCircles * (i + 1));
 			component.Play();
 		}
 		lr.SetWidth(startW, endW);
@@ -73,7 +73,7 @@ public class RailgunEffect : MonoBehaviour
 
 	public void CreateHitEffect(Vector3 target)
 	{
-		ParticleSystem component = ((GameObject)UnityEngine.Object.Instantiate(((Component)hitEffect).gameObject, target, Quaternion.identity)).GetComponent<ParticleSystem>();
+		ParticleSystem component = ((GameObject)UnityEngine.Object.Instantiate(hitEffect.gameObject, target, Quaternion.identity)).GetComponent<ParticleSystem>();
 		component.Play();
 	}
 }

@@ -29,15 +29,15 @@ public class UnitVandalFlyAway : MonoBehaviour, IDeathView
 	{
 		((Renderer)smoke).enabled = false;
 		((Renderer)fire).enabled = false;
-		((Component)fire).particleEmitter.useWorldSpace = true;
-		((Component)smoke).particleEmitter.useWorldSpace = true;
+		fire.particleEmitter.useWorldSpace = true;
+		smoke.particleEmitter.useWorldSpace = true;
 	}
 
 	public void ShowDeath()
 	{
 		base.transform.parent = null;
 		isStart = true;
-		float num = Mathf.Sign(base.transform.position.z - ((Component)TeslaScript.instance).transform.position.z);
+		float num = Mathf.Sign(base.transform.position.z - TeslaScript.instance.transform.position.z);
 		base.rigidbody.AddForce(new Vector3(0f, 0f, num) * force, ForceMode.Impulse);
 		int num2 = Random.Range(0, 3);
 		((Renderer)smoke).enabled = (num2 == 0 || num2 == 1);
@@ -53,14 +53,14 @@ public class UnitVandalFlyAway : MonoBehaviour, IDeathView
 
 	private void StopEmit()
 	{
-		((Component)fire).GetComponent<ParticleEmitter>().emit = false;
-		((Component)smoke).GetComponent<ParticleEmitter>().emit = false;
+		fire.GetComponent<ParticleEmitter>().emit = false;
+		smoke.GetComponent<ParticleEmitter>().emit = false;
 	}
 
 	private void BeginPhase()
 	{
 		rnd = base.GetComponentInChildren<SkinnedMeshRenderer>();
-		if ((UnityEngine.Object)rnd != (UnityEngine.Object)null)
+		if (rnd != null)
 		{
 			float alpha = 1f;
 			UIAnimation.NewUpdate(this, delegate
@@ -108,8 +108,8 @@ public class UnitVandalFlyAway : MonoBehaviour, IDeathView
 	public void Scale()
 	{
 		emitters = new ParticleEmitter[2];
-		emitters[0] = ((Component)fire).GetComponent<ParticleEmitter>();
-		emitters[1] = ((Component)smoke).GetComponent<ParticleEmitter>();
+		emitters[0] = fire.GetComponent<ParticleEmitter>();
+		emitters[1] = smoke.GetComponent<ParticleEmitter>();
 		ParticleEmitter[] array = emitters;
 		foreach (ParticleEmitter particleEmitter in array)
 		{
@@ -120,7 +120,7 @@ public class UnitVandalFlyAway : MonoBehaviour, IDeathView
 			particleEmitter.rndVelocity *= particleScale;
 			particleEmitter.angularVelocity *= particleScale;
 			particleEmitter.rndAngularVelocity *= particleScale;
-			((Component)particleEmitter).GetComponent<ParticleAnimator>().force *= particleScale;
+			particleEmitter.GetComponent<ParticleAnimator>().force *= particleScale;
 		}
 	}
 }

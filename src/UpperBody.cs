@@ -117,7 +117,7 @@ public class UpperBody : LifeParent, IDamage, ILife, IDamageDealer, IChannelDama
 		if (ice != null)
 		{
 			IceExplosion component = ice.GetComponent<IceExplosion>();
-			if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+			if (component != null)
 			{
 				component.Phase(delegate
 				{
@@ -218,7 +218,7 @@ public class UpperBody : LifeParent, IDamage, ILife, IDamageDealer, IChannelDama
 		SceneTag.AddWounded(this);
 		cc = base.gameObject.GetComponent<CharacterController>();
 		preAniSpeed = animationSpeed;
-		if ((UnityEngine.Object)ragdoll != (UnityEngine.Object)null)
+		if (ragdoll != null)
 		{
 			ragdoll.SetActive(false);
 		}
@@ -284,7 +284,7 @@ public class UpperBody : LifeParent, IDamage, ILife, IDamageDealer, IChannelDama
 
 	private void OnControllerColliderHit(ControllerColliderHit hit)
 	{
-		if (((Component)hit.collider).CompareTag("Wall"))
+		if (hit.collider.CompareTag("Wall"))
 		{
 			Attack();
 		}
@@ -307,15 +307,11 @@ public class UpperBody : LifeParent, IDamage, ILife, IDamageDealer, IChannelDama
 	private void Attack()
 	{
 		attackName = ((state != State.Crawl) ? "attack" : "attackCrawl");
-		Transform transform = ((Component)blood).transform;
-		Transform transform2 = bloodAttach;
-		((Component)toxicBlood).transform.parent = transform2;
-		transform.parent = transform2;
-		Transform transform3 = ((Component)blood).transform;
-		Vector3 position = bloodAttach.position;
-		((Component)toxicBlood).transform.position = position;
-		transform3.position = position;
-		((Component)psHit).transform.position = base.transform.TransformPoint((state != State.Run) ? new Vector3(15f, 30f, 0f) : new Vector3(0f, 45f, 0f));
+		toxicBlood.transform.parent = bloodAttach;
+		blood.transform.parent = bloodAttach;
+		toxicBlood.transform.position = bloodAttach.position;
+		blood.transform.position = bloodAttach.position;
+		psHit.transform.position = base.transform.TransformPoint((state != State.Run) ? new Vector3(15f, 30f, 0f) : new Vector3(0f, 45f, 0f));
 		state = State.Attack;
 		AttackAni();
 	}
