@@ -868,11 +868,11 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 							Debug.Log("Need first unit after = " + Prefs.GetInt("tutorialFirstUnit"));
 							GUIMain.SetPause();
 							TipMenu.instance.Create(TextureSelector.IsWideScreen ? 3 : 2, Localization.GetString("IntroTutorial", "tutorialFirstUnit"));
-							Vector2 vector = Camera.main.WorldToScreenPoint(firstUnitTutorialAi.transform.position);
+							Vector2 screenPos = Camera.main.WorldToScreenPoint(firstUnitTutorialAi.transform.position);
 							// Screen y runs up from the bottom, while the GUI places from the top,
 							// so y is flipped.
-							vector = new Vector2(vector.x, (float)Screen.height - vector.y);
-							TipMenu.instance.CreateAim(vector);
+							screenPos = new Vector2(screenPos.x, (float)Screen.height - screenPos.y);
+							TipMenu.instance.CreateAim(screenPos);
 							TipMenu.instance.onClose += delegate
 							{
 								TouchManager.instanse.enabled = true;
@@ -956,32 +956,32 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		if (countOfDefenses > 0 && defMonstersGo % defFreq == 0)
 		{
 			defMonstersGo = 0;
-			GameObject[] array = SceneTag.FindActivePillBoxes();
-			if (array.Length < 5)
+			GameObject[] pillBoxes = SceneTag.FindActivePillBoxes();
+			if (pillBoxes.Length < 5)
 			{
-				GameObject gameObject = enemiesScript.defenses[UnityEngine.Random.Range(0, enemiesScript.defenses.Length)];
-				bool flag = true;
-				GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
-				int num = 0;
+				GameObject defensePrefab = enemiesScript.defenses[UnityEngine.Random.Range(0, enemiesScript.defenses.Length)];
+				bool positionFree = true;
+				GameObject bunker = (GameObject)UnityEngine.Object.Instantiate(defensePrefab);
+				int attempts = 0;
 				// A random spot is tried up to six times. The spot is spread in x over the spawn
 				// depth and set at 40% of widthSpawn on either side. The last spot tried is kept
 				// even if it is still within defenseDist of another bunker.
 				do
 				{
-					Vector3 vector = new Vector3(TeslaScript.instance.transform.position.x + (float)((UnityEngine.Random.Range(0, 2) != 0) ? 1 : (-1)) * instance.spawnDepth * UnityEngine.Random.Range(0f, 1f), 0f, TeslaScript.instance.transform.position.z + (float)((UnityEngine.Random.Range(0, 2) != 0) ? 1 : (-1)) * instance.widthSpawn * 0.4f);
-					gameObject2.transform.position = vector;
-					foreach (GameObject gameObject3 in array)
+					Vector3 candidatePos = new Vector3(TeslaScript.instance.transform.position.x + (float)((UnityEngine.Random.Range(0, 2) != 0) ? 1 : (-1)) * instance.spawnDepth * UnityEngine.Random.Range(0f, 1f), 0f, TeslaScript.instance.transform.position.z + (float)((UnityEngine.Random.Range(0, 2) != 0) ? 1 : (-1)) * instance.widthSpawn * 0.4f);
+					bunker.transform.position = candidatePos;
+					foreach (GameObject pillBox in pillBoxes)
 					{
-						if (Vector3.Distance(vector, gameObject3.transform.position) <= defenseDist)
+						if (Vector3.Distance(candidatePos, pillBox.transform.position) <= defenseDist)
 						{
-							flag = false;
+							positionFree = false;
 						}
 					}
-					num++;
+					attempts++;
 				}
-				while (!flag && num <= 5);
+				while (!positionFree && attempts <= 5);
 				// The bunker faces along z toward the tesla row, keeping its own height.
-				gameObject2.transform.LookAt(new Vector3(gameObject2.transform.position.x, gameObject2.transform.position.y, TeslaScript.instance.transform.position.z));
+				bunker.transform.LookAt(new Vector3(bunker.transform.position.x, bunker.transform.position.y, TeslaScript.instance.transform.position.z));
 				countOfDefenses--;
 			}
 		}
@@ -996,33 +996,33 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		if (countOfWaves > 0 && waveMonstersGo % waveFreq == 0)
 		{
 			waveMonstersGo = 0;
-			WaveGenerator component = ((GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.waves[0])).GetComponent<WaveGenerator>();
-			component.Size = UnityEngine.Random.Range(5, 10);
-			// At most the first unit is the jedi chief; flag is cleared after one use.
-			bool flag = component.NeedJediLeader(difficultyCurrentLevel, (byte)difficulty);
-			GameObject[] array = new GameObject[component.Size];
-			for (int i = 0; i < component.Size; i++)
+			WaveGenerator waveGenerator = ((GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.waves[0])).GetComponent<WaveGenerator>();
+			waveGenerator.Size = UnityEngine.Random.Range(5, 10);
+			// At most the first unit is the jedi chief; needJedi is cleared after one use.
+			bool needJedi = waveGenerator.NeedJediLeader(difficultyCurrentLevel, (byte)difficulty);
+			GameObject[] waveUnits = new GameObject[waveGenerator.Size];
+			for (int i = 0; i < waveGenerator.Size; i++)
 			{
-				GameObject gameObject;
-				if (flag)
+				GameObject unitPrefab;
+				if (needJedi)
 				{
-					gameObject = component.unitJediChiefPrefab.gameObject;
-					flag = false;
+					unitPrefab = waveGenerator.unitJediChiefPrefab.gameObject;
+					needJedi = false;
 				}
 				else
 				{
-					gameObject = ChooseRandomEnemy();
+					unitPrefab = ChooseRandomEnemy();
 				}
-				GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
-				gameObject2.SetActive(false);
-				gameObject2.transform.parent = parentUnits.transform;
-				array[i] = gameObject2;
+				GameObject unit = (GameObject)UnityEngine.Object.Instantiate(unitPrefab);
+				unit.SetActive(false);
+				unit.transform.parent = parentUnits.transform;
+				waveUnits[i] = unit;
 			}
-			component.CreateWave(array);
-			component.transform.parent = parentUnits.transform;
+			waveGenerator.CreateWave(waveUnits);
+			waveGenerator.transform.parent = parentUnits.transform;
 			// The wave starts at the tesla x, one unit to either side in z.
-			component.transform.position = new Vector3(TeslaScript.instance.transform.position.x, TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? (TeslaScript.instance.transform.position.z - 1f) : (TeslaScript.instance.transform.position.z + 1f));
-			component.Activate();
+			waveGenerator.transform.position = new Vector3(TeslaScript.instance.transform.position.x, TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? (TeslaScript.instance.transform.position.z - 1f) : (TeslaScript.instance.transform.position.z + 1f));
+			waveGenerator.Activate();
 			countOfWaves--;
 		}
 	}
@@ -1036,21 +1036,21 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		if (countOfGroups > 0 && groupMonstersGo % groupFreq == 0)
 		{
 			groupMonstersGo = 0;
-			GroupGenerator component = ((GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.group)).GetComponent<GroupGenerator>();
-			component.Size = UnityEngine.Random.Range(3, 6);
-			GameObject[] array = new GameObject[component.Size];
-			for (int i = 0; i < component.Size; i++)
+			GroupGenerator groupGenerator = ((GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.group)).GetComponent<GroupGenerator>();
+			groupGenerator.Size = UnityEngine.Random.Range(3, 6);
+			GameObject[] groupUnits = new GameObject[groupGenerator.Size];
+			for (int i = 0; i < groupGenerator.Size; i++)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
-				gameObject.SetActive(false);
-				gameObject.transform.parent = parentUnits.transform;
-				array[i] = gameObject;
+				GameObject unit = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
+				unit.SetActive(false);
+				unit.transform.parent = parentUnits.transform;
+				groupUnits[i] = unit;
 			}
-			component.CreateGroup(array);
-			component.transform.parent = parentUnits.transform;
+			groupGenerator.CreateGroup(groupUnits);
+			groupGenerator.transform.parent = parentUnits.transform;
 
-			component.transform.position = new Vector3(UnityEngine.Random.Range(instance.PlayingBorderLevel.xMin, instance.PlayingBorderLevel.xMax), TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? instance.PlayingBorderLevel.zMin : instance.PlayingBorderLevel.zMax);
-			component.StartSpawn();
+			groupGenerator.transform.position = new Vector3(UnityEngine.Random.Range(instance.PlayingBorderLevel.xMin, instance.PlayingBorderLevel.xMax), TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? instance.PlayingBorderLevel.zMin : instance.PlayingBorderLevel.zMax);
+			groupGenerator.StartSpawn();
 			countOfGroups--;
 		}
 	}
@@ -1063,9 +1063,9 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		if (countOfParachutes > 0 && parachuteMonstersGo % parachuteFreq == 0)
 		{
 			parachuteMonstersGo = 0;
-			ParachuteWave component = ((GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.parachuteWave.gameObject)).GetComponent<ParachuteWave>();
-			component.SetCount(UnityEngine.Random.Range(5, 10));
-			component.BeginDrop();
+			ParachuteWave parachuteWave = ((GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.parachuteWave.gameObject)).GetComponent<ParachuteWave>();
+			parachuteWave.SetCount(UnityEngine.Random.Range(5, 10));
+			parachuteWave.BeginDrop();
 			countOfParachutes--;
 		}
 	}
@@ -1086,15 +1086,15 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 				parachuteMonstersGo++;
 				groupMonstersGo++;
 				bossMonstersGo++;
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
+				GameObject unit = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
 				// The draw of 1 to 199 against the tesla z picks which side the unit enters from.
 				// The split is even only when the tesla z is near 100.
-				float num = UnityEngine.Random.Range(1, 200);
-				AiControll component = gameObject.GetComponent<AiControll>();
-				num = ((!(num > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
+				float spawnZ = UnityEngine.Random.Range(1, 200);
+				AiControll unitAi = unit.GetComponent<AiControll>();
+				spawnZ = ((!(spawnZ > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
 				float x = UnityEngine.Random.Range(tesla.transform.position.x - spawnDepth, tesla.transform.position.x + spawnDepth);
-				gameObject.transform.position = new Vector3(x, component.HeightSpawn, num);
-				gameObject.transform.parent = parentUnits.transform;
+				unit.transform.position = new Vector3(x, unitAi.HeightSpawn, spawnZ);
+				unit.transform.parent = parentUnits.transform;
 			}
 			else
 			{
@@ -1167,9 +1167,9 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		{
 			UnityEngine.Object.Destroy(location);
 		}
-		int num = levelNumber / 10;
-		num = ((num < locations.Length) ? num : (locations.Length - 1));
-		location = (GameObject)UnityEngine.Object.Instantiate(locations[num]);
+		int locationIndex = levelNumber / 10;
+		locationIndex = ((locationIndex < locations.Length) ? locationIndex : (locations.Length - 1));
+		location = (GameObject)UnityEngine.Object.Instantiate(locations[locationIndex]);
 		location.transform.position = tesla.transform.position;
 		location.GetComponent<LocationController>().SetTexturesToMat();
 		Debug.Log("New location loaded");
@@ -1205,14 +1205,14 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			{
 				// Example: 100 units with percentOfUnitsInWaves 0.4 gives 40 wave units. With
 				// minimum 10, the division 40/10 is an integer division giving 4; times 0.5 gives
-				// 2; so there are 1 or 2 waves, because the int Range leaves out num + 1.
+				// 2; so there are 1 or 2 waves, because the int Range leaves out maxWaves + 1.
 				unitsInWaves = (int)((float)countOfMonsters * percentOfUnitsInWaves);
 				// Wave units must be strictly above the minimum. Exactly minimumWaveCount gives no
-				// waves, which also keeps num from being 0.
+				// waves, which also keeps maxWaves from being 0.
 				if (unitsInWaves > minimumWaveCount)
 				{
-					int num = (int)((float)(unitsInWaves / minimumWaveCount) * percentWavePercent);
-					countOfWaves = UnityEngine.Random.Range(1, num + 1);
+					int maxWaves = (int)((float)(unitsInWaves / minimumWaveCount) * percentWavePercent);
+					countOfWaves = UnityEngine.Random.Range(1, maxWaves + 1);
 				}
 				else
 				{
@@ -1228,8 +1228,8 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 				unitsInParachutes = (int)((float)countOfMonsters * percentOfUnitsInParachutes);
 				if (unitsInParachutes > minimumParachutesCount)
 				{
-					int num2 = (int)((float)(unitsInParachutes / minimumParachutesCount) * percentParachutes);
-					countOfParachutes = UnityEngine.Random.Range(1, num2 + 1);
+					int maxParachutes = (int)((float)(unitsInParachutes / minimumParachutesCount) * percentParachutes);
+					countOfParachutes = UnityEngine.Random.Range(1, maxParachutes + 1);
 				}
 				else
 				{
@@ -1245,10 +1245,10 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 				unitsInGroups = (int)((float)countOfMonsters * percentOfUnitsInGroups);
 				if (unitsInGroups > minimumGroupsCount)
 				{
-					int num3 = (int)((float)(unitsInGroups / minimumGroupsCount) * percentGroups);
+					int groupCount = (int)((float)(unitsInGroups / minimumGroupsCount) * percentGroups);
 					// Unlike waves and parachutes, the group count is fixed, not random. It can
 					// still be 0 when the product rounds down, for example 6/5 = 1 times 0.5.
-					countOfGroups = num3;
+					countOfGroups = groupCount;
 				}
 				else
 				{
@@ -1261,8 +1261,8 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			}
 			// Example: 100 units with pillboxUnitDiv 20 gives 5 bunkers. pillboxUnitDiv must not
 			// be 0.
-			int num4 = countOfMonsters / pillboxUnitDiv;
-			countOfDefenses = num4;
+			int defenseCount = countOfMonsters / pillboxUnitDiv;
+			countOfDefenses = defenseCount;
 			spawnFrequencyMax = SpawnFreqCurve.Evaluate(level + DifficultyLevelAdd);
 			spawnFrequencyMin = MinFreqCurve.Evaluate(level + DifficultyLevelAdd);
 			randomSelector.Clear();
@@ -1270,12 +1270,12 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			// pool.
 			difficultyCurrentLevel = (int)difficultyLevelCurve.Evaluate(level + DifficultyLevelAdd);
 			GameObject[] enemies = enemiesScript.enemies;
-			foreach (GameObject gameObject in enemies)
+			foreach (GameObject enemyPrefab in enemies)
 			{
-				int difficultyLevel = gameObject.GetComponent<AiControll>().DifficultyLevel;
+				int difficultyLevel = enemyPrefab.GetComponent<AiControll>().DifficultyLevel;
 				if (difficultyLevel <= difficultyCurrentLevel)
 				{
-					randomSelector.AddAiControll(gameObject.GetComponent<AiControll>());
+					randomSelector.AddAiControll(enemyPrefab.GetComponent<AiControll>());
 				}
 			}
 			// The selection weights are rebuilt after the pool changes; ChooseRandomEnemy depends
@@ -1322,26 +1322,26 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 	/// </summary>
 	private void CreateTeslaModel()
 	{
-		int num = 0;
-		num = teslaMaxLife.level / 5 + 1;
-		string text = ((num >= 10) ? "10" : ("0" + num));
+		int towerTier = 0;
+		towerTier = teslaMaxLife.level / 5 + 1;
+		string towerTierText = ((towerTier >= 10) ? "10" : ("0" + towerTier));
 		// Unity adds "(Clone)" to instantiated names. Comparing against this tells whether the
 		// current model already has the right tier.
-		string text2 = "TowerLevel" + text + "(Clone)";
-		Debug.Log(string.Format("[1]={0}\r\n[2]={1}", text2, tesla.viewTesla.name));
-		if (tesla.viewTesla.name != text2)
+		string towerCloneName = "TowerLevel" + towerTierText + "(Clone)";
+		Debug.Log(string.Format("[1]={0}\r\n[2]={1}", towerCloneName, tesla.viewTesla.name));
+		if (tesla.viewTesla.name != towerCloneName)
 		{
 			tesla.viewTesla.GetComponent<TeslaModelLoad>().UnLoadTexture();
 			UnityEngine.Object.Destroy(tesla.viewTesla);
-			GameObject gameObject = (GameObject)Resources.Load("Tesla/TowerLevel" + ((num >= 10) ? "10" : ("0" + num)));
-			TeslaModelLoad component = ((GameObject)UnityEngine.Object.Instantiate(gameObject)).GetComponent<TeslaModelLoad>();
-			tesla.viewTesla = component.gameObject;
-			component.Scale();
-			component.transform.position = tesla.transform.position;
-			component.transform.parent = tesla.transform;
-			component.LoadTexture();
-			tesla.lightningSource = component.lightningSource;
-			tesla.TeslaGlowEffect = component.glowEffect;
+			GameObject towerPrefab = (GameObject)Resources.Load("Tesla/TowerLevel" + ((towerTier >= 10) ? "10" : ("0" + towerTier)));
+			TeslaModelLoad towerModel = ((GameObject)UnityEngine.Object.Instantiate(towerPrefab)).GetComponent<TeslaModelLoad>();
+			tesla.viewTesla = towerModel.gameObject;
+			towerModel.Scale();
+			towerModel.transform.position = tesla.transform.position;
+			towerModel.transform.parent = tesla.transform;
+			towerModel.LoadTexture();
+			tesla.lightningSource = towerModel.lightningSource;
+			tesla.TeslaGlowEffect = towerModel.glowEffect;
 			// A new model plays the spawn animation; an unchanged one only spins
 			// (SpawnTeslaAnimation).
 			needTeslaSpawnAnimation = true;
@@ -1351,13 +1351,13 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			tesla.viewTesla.GetComponent<TeslaModelLoad>().CheckSkin(SkinMenu.CurrentSkin);
 			needTeslaSpawnAnimation = false;
 		}
-		int num2 = teslaMaxLife.level / 5 + 1;
-		num2 = ((num2 <= 5) ? num2 : 5);
-		if (tesla.wall.name != "WallLevel" + num2 + "(Clone)")
+		int wallTier = teslaMaxLife.level / 5 + 1;
+		wallTier = ((wallTier <= 5) ? wallTier : 5);
+		if (tesla.wall.name != "WallLevel" + wallTier + "(Clone)")
 		{
 			UnityEngine.Object.Destroy(tesla.wall);
-			GameObject gameObject2 = (GameObject)Resources.Load("Wall/PreFabs/WallLevel" + num2);
-			tesla.wall = (GameObject)UnityEngine.Object.Instantiate(gameObject2);
+			GameObject wallPrefab = (GameObject)Resources.Load("Wall/PreFabs/WallLevel" + wallTier);
+			tesla.wall = (GameObject)UnityEngine.Object.Instantiate(wallPrefab);
 			tesla.wall.transform.position = tesla.transform.position;
 			tesla.wall.GetComponent<WallScript>().Scale();
 		}
@@ -1420,7 +1420,7 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		{
 			countOfMonsters -= groups[l].Size;
 		}
-		int num = 0;
+		int builtCount = 0;
 		parachutesWaves = new ParachuteWave[countOfParachutes];
 		for (int m = 0; m < countOfParachutes; m++)
 		{
@@ -1433,18 +1433,18 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			countOfMonsters -= parachutesWaves[n].Count;
 		}
 		curLevel = new List<GameObject>();
-		for (int num2 = 0; num2 < countOfMonsters; num2++)
+		for (int unitIndex = 0; unitIndex < countOfMonsters; unitIndex++)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
-			gameObject.SetActive(false);
-			curLevel.Add(gameObject);
-			float num3 = UnityEngine.Random.Range(1, 200);
-			AiControll component = gameObject.GetComponent<AiControll>();
-			num3 = ((!(num3 > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
+			GameObject unit = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
+			unit.SetActive(false);
+			curLevel.Add(unit);
+			float spawnZ = UnityEngine.Random.Range(1, 200);
+			AiControll unitAi = unit.GetComponent<AiControll>();
+			spawnZ = ((!(spawnZ > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
 			float x = UnityEngine.Random.Range(tesla.transform.position.x - spawnDepth, tesla.transform.position.x + spawnDepth);
-			gameObject.transform.position = new Vector3(x, component.HeightSpawn, num3);
-			gameObject.transform.parent = parentUnits.transform;
-			num++;
+			unit.transform.position = new Vector3(x, unitAi.HeightSpawn, spawnZ);
+			unit.transform.parent = parentUnits.transform;
+			builtCount++;
 		}
 		StarMain.SendTaskEvent(StarMain.StarTasks.SpecialKillUnit, new object[] { "LevelGenerate", 0 });
 		// maxCountOfMonsters counts only foot units; the progress bar and needMonsters are based
@@ -1454,50 +1454,50 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		// The frequencies must be worked out after the subtraction, because they divide the
 		// foot-unit count.
 		RecalcFreqs();
-		for (int num4 = 0; num4 < countOfWaves; num4++)
+		for (int waveIndex = 0; waveIndex < countOfWaves; waveIndex++)
 		{
-			GameObject[] array = new GameObject[waves[num4].Size];
-			for (int num5 = 0; num5 < waves[num4].Size; num5++)
+			GameObject[] waveUnits = new GameObject[waves[waveIndex].Size];
+			for (int waveUnitIndex = 0; waveUnitIndex < waves[waveIndex].Size; waveUnitIndex++)
 			{
 				// NeedJediLeader is asked again for every unit. A wave can therefore get more than
 				// one chief, depending on what it returns.
-				bool flag = waves[num4].NeedJediLeader(difficultyCurrentLevel, (byte)difficulty);
-				GameObject gameObject2;
-				if (flag)
+				bool needJedi = waves[waveIndex].NeedJediLeader(difficultyCurrentLevel, (byte)difficulty);
+				GameObject unitPrefab;
+				if (needJedi)
 				{
-					gameObject2 = waves[num4].unitJediChiefPrefab.gameObject;
-					flag = false;
+					unitPrefab = waves[waveIndex].unitJediChiefPrefab.gameObject;
+					needJedi = false;
 				}
 				else
 				{
-					gameObject2 = ChooseRandomEnemy();
+					unitPrefab = ChooseRandomEnemy();
 				}
-				GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(gameObject2);
-				gameObject3.SetActive(false);
-				gameObject3.transform.parent = parentUnits.transform;
-				array[num5] = gameObject3;
+				GameObject waveUnit = (GameObject)UnityEngine.Object.Instantiate(unitPrefab);
+				waveUnit.SetActive(false);
+				waveUnit.transform.parent = parentUnits.transform;
+				waveUnits[waveUnitIndex] = waveUnit;
 			}
-			waves[num4].CreateWave(array);
-			waves[num4].transform.parent = parentUnits.transform;
-			waves[num4].transform.position = new Vector3(TeslaScript.instance.transform.position.x, TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? (TeslaScript.instance.transform.position.z - 1f) : (TeslaScript.instance.transform.position.z + 1f));
+			waves[waveIndex].CreateWave(waveUnits);
+			waves[waveIndex].transform.parent = parentUnits.transform;
+			waves[waveIndex].transform.position = new Vector3(TeslaScript.instance.transform.position.x, TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? (TeslaScript.instance.transform.position.z - 1f) : (TeslaScript.instance.transform.position.z + 1f));
 			// Built waves stay inactive until Spawn activates them.
-			waves[num4].gameObject.SetActive(false);
-			num++;
+			waves[waveIndex].gameObject.SetActive(false);
+			builtCount++;
 		}
-		for (int num6 = 0; num6 < countOfGroups; num6++)
+		for (int groupIndex = 0; groupIndex < countOfGroups; groupIndex++)
 		{
-			GameObject[] array2 = new GameObject[groups[num6].Size];
-			for (int num7 = 0; num7 < groups[num6].Size; num7++)
+			GameObject[] groupUnits = new GameObject[groups[groupIndex].Size];
+			for (int groupUnitIndex = 0; groupUnitIndex < groups[groupIndex].Size; groupUnitIndex++)
 			{
-				GameObject gameObject4 = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
-				gameObject4.SetActive(false);
-				gameObject4.transform.parent = parentUnits.transform;
-				array2[num7] = gameObject4;
+				GameObject groupUnit = (GameObject)UnityEngine.Object.Instantiate(ChooseRandomEnemy());
+				groupUnit.SetActive(false);
+				groupUnit.transform.parent = parentUnits.transform;
+				groupUnits[groupUnitIndex] = groupUnit;
 			}
-			groups[num6].CreateGroup(array2);
-			groups[num6].transform.parent = parentUnits.transform;
+			groups[groupIndex].CreateGroup(groupUnits);
+			groups[groupIndex].transform.parent = parentUnits.transform;
 
-			groups[num6].transform.position = new Vector3(UnityEngine.Random.Range(instance.PlayingBorderLevel.xMin, instance.PlayingBorderLevel.xMax), TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? instance.PlayingBorderLevel.zMin : instance.PlayingBorderLevel.zMax);
+			groups[groupIndex].transform.position = new Vector3(UnityEngine.Random.Range(instance.PlayingBorderLevel.xMin, instance.PlayingBorderLevel.xMax), TeslaScript.instance.transform.position.y, (UnityEngine.Random.Range(0, 2) != 0) ? instance.PlayingBorderLevel.zMin : instance.PlayingBorderLevel.zMax);
 		}
 		// Level type 0 is the normal level. It may spawn mid-level bosses and ends with the win
 		// check. Any other type is a boss fight.
@@ -1744,8 +1744,8 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			float totalTime = 3f;
 			orthoCurvePosition.AddKey(0f, CameraRotate.instanse.GetOrthoSize * 1.25f);
 			orthoCurvePosition.AddKey(totalTime, CameraRotate.instanse.GetOrthoSize);
-			float num = orthoCurvePosition.Evaluate(0.7f * totalTime);
-			orthoCurvePosition.AddKey(0.5f * totalTime, num);
+			float orthoMidSize = orthoCurvePosition.Evaluate(0.7f * totalTime);
+			orthoCurvePosition.AddKey(0.5f * totalTime, orthoMidSize);
 			float orthoTime = 0f;
 			UIAnimation.NewUpdate(this, delegate
 			{
@@ -1795,8 +1795,8 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			{
 				GUIMain.SetPause();
 				TipMenu.instance.Create(TextureSelector.IsWideScreen ? 4 : 3, new Vector2((float)Screen.width * 0.72f, (float)Screen.height * 0.81f), Localization.GetString("IntroTutorial", "tutorialTesla"));
-				Vector3 vector = Camera.main.WorldToScreenPoint(TeslaScript.instance.transform.position);
-				Vector2 pos = new Vector2(vector.x, (float)Screen.height - vector.y);
+				Vector3 screenPoint = Camera.main.WorldToScreenPoint(TeslaScript.instance.transform.position);
+				Vector2 pos = new Vector2(screenPoint.x, (float)Screen.height - screenPoint.y);
 				TipMenu.instance.CreateArrowFromTo(new Vector2(pos.x + TipMenu.SizeArrow.x * 2f, pos.y), new Vector2(pos.x + TipMenu.SizeArrow.x, pos.y), 0.5f);
 				TipMenu.instance.onClose = delegate
 				{
@@ -1813,8 +1813,8 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 							TipMenu.instance.Create(TextureSelector.IsWideScreen ? 4 : 3, Localization.GetString("IntroTutorial", "tutorialTurrets"));
 							// The turret arrow points at slot 1, so at least two turret slots must
 							// exist.
-							vector = Camera.main.WorldToScreenPoint(TurretsLogic.instance.slots[1].transform.position);
-							pos = new Vector2(vector.x, (float)Screen.height - vector.y);
+							screenPoint = Camera.main.WorldToScreenPoint(TurretsLogic.instance.slots[1].transform.position);
+							pos = new Vector2(screenPoint.x, (float)Screen.height - screenPoint.y);
 							TipMenu.instance.CreateArrowFromTo(new Vector2(pos.x + TipMenu.SizeArrow.x * 2f, pos.y), new Vector2(pos.x + TipMenu.SizeArrow.x, pos.y), 0.5f);
 							TipMenu.instance.onClose = delegate
 							{
@@ -1899,15 +1899,15 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 	{
 		for (int i = 0; i < countTask; i++)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(go);
-			gameObject.SetActive(false);
-			curLevel.Add(gameObject);
-			float num = UnityEngine.Random.Range(1, 200);
-			AiControll component = gameObject.GetComponent<AiControll>();
-			num = ((!(num > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
+			GameObject unit = (GameObject)UnityEngine.Object.Instantiate(go);
+			unit.SetActive(false);
+			curLevel.Add(unit);
+			float spawnZ = UnityEngine.Random.Range(1, 200);
+			AiControll unitAi = unit.GetComponent<AiControll>();
+			spawnZ = ((!(spawnZ > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
 			float x = UnityEngine.Random.Range(tesla.transform.position.x - spawnDepth, tesla.transform.position.x + spawnDepth);
-			gameObject.transform.position = new Vector3(x, component.HeightSpawn, num);
-			gameObject.transform.parent = parentUnits.transform;
+			unit.transform.position = new Vector3(x, unitAi.HeightSpawn, spawnZ);
+			unit.transform.parent = parentUnits.transform;
 		}
 		countOfMonsters += countTask;
 	}
@@ -2158,41 +2158,41 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 		TurretsLogic.DropTargets();
 		SpecialsLogic.ClearSpecials();
 		LightController.SetDefault();
-		GameObject[] array = GameObject.FindGameObjectsWithTag("AiController");
-		foreach (GameObject obj in array)
+		GameObject[] aiControllers = GameObject.FindGameObjectsWithTag("AiController");
+		foreach (GameObject aiController in aiControllers)
 		{
-			UnityEngine.Object.Destroy(obj);
+			UnityEngine.Object.Destroy(aiController);
 		}
-		GameObject[] array2 = GameObject.FindGameObjectsWithTag("Wave");
-		foreach (GameObject obj2 in array2)
+		GameObject[] waveObjects = GameObject.FindGameObjectsWithTag("Wave");
+		foreach (GameObject waveObject in waveObjects)
 		{
-			UnityEngine.Object.Destroy(obj2);
+			UnityEngine.Object.Destroy(waveObject);
 		}
-		GameObject[] array3 = GameObject.FindGameObjectsWithTag("AiDefense");
-		foreach (GameObject gameObject in array3)
+		GameObject[] aiDefenses = GameObject.FindGameObjectsWithTag("AiDefense");
+		foreach (GameObject aiDefense in aiDefenses)
 		{
-			gameObject.GetComponent<PillBoxParent>().controller.Remove();
-			UnityEngine.Object.Destroy(gameObject);
+			aiDefense.GetComponent<PillBoxParent>().controller.Remove();
+			UnityEngine.Object.Destroy(aiDefense);
 		}
-		GameObject[] array4 = GameObject.FindGameObjectsWithTag("AiWeapon");
-		foreach (GameObject obj3 in array4)
+		GameObject[] aiWeapons = GameObject.FindGameObjectsWithTag("AiWeapon");
+		foreach (GameObject aiWeapon in aiWeapons)
 		{
-			UnityEngine.Object.Destroy(obj3);
+			UnityEngine.Object.Destroy(aiWeapon);
 		}
-		GameObject[] array5 = GameObject.FindGameObjectsWithTag("Boss");
-		foreach (GameObject obj4 in array5)
+		GameObject[] bossObjects = GameObject.FindGameObjectsWithTag("Boss");
+		foreach (GameObject bossObject in bossObjects)
 		{
-			UnityEngine.Object.Destroy(obj4);
+			UnityEngine.Object.Destroy(bossObject);
 		}
-		GameObject[] array6 = GameObject.FindGameObjectsWithTag("weapon");
-		foreach (GameObject obj5 in array6)
+		GameObject[] weapons = GameObject.FindGameObjectsWithTag("weapon");
+		foreach (GameObject weapon in weapons)
 		{
-			UnityEngine.Object.Destroy(obj5);
+			UnityEngine.Object.Destroy(weapon);
 		}
-		GameObject[] array7 = GameObject.FindGameObjectsWithTag("AiControllerWounded");
-		foreach (GameObject obj6 in array7)
+		GameObject[] woundedAis = GameObject.FindGameObjectsWithTag("AiControllerWounded");
+		foreach (GameObject woundedAi in woundedAis)
 		{
-			UnityEngine.Object.Destroy(obj6);
+			UnityEngine.Object.Destroy(woundedAi);
 		}
 		if ((bool)instance.boss)
 		{
@@ -2220,14 +2220,14 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 	private void CreateBoss()
 	{
 		int bossIndex = StatsLogic.GetBossIndex;
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.bosses[bossIndex].gameObject);
-		float num = UnityEngine.Random.Range(1, 200);
-		AiControll component = gameObject.GetComponent<AiControll>();
-		num = ((!(num > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
+		GameObject bossObject = (GameObject)UnityEngine.Object.Instantiate(AllEnemies.instance.bosses[bossIndex].gameObject);
+		float spawnZ = UnityEngine.Random.Range(1, 200);
+		AiControll bossAi = bossObject.GetComponent<AiControll>();
+		spawnZ = ((!(spawnZ > TeslaScript.instance.transform.position.z)) ? (TeslaScript.instance.transform.position.z - widthSpawn) : (TeslaScript.instance.transform.position.z + widthSpawn));
 		float x = UnityEngine.Random.Range(TeslaScript.instance.transform.position.x - spawnDepth, TeslaScript.instance.transform.position.x + spawnDepth);
-		gameObject.transform.position = new Vector3(x, component.HeightSpawn, num);
-		gameObject.transform.parent = parentUnits.transform;
-		boss = gameObject.GetComponent<BossParent>();
+		bossObject.transform.position = new Vector3(x, bossAi.HeightSpawn, spawnZ);
+		bossObject.transform.parent = parentUnits.transform;
+		boss = bossObject.GetComponent<BossParent>();
 		boss.gameObject.SetActive(true);
 	}
 
@@ -2381,8 +2381,8 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 	private void CreateMoney(float val, Vector3 position)
 	{
 		AudioClip clip;
-		Vector3 vector = Camera.main.WorldToScreenPoint(position);
-		GUIPlaneController txtHolder = GUIPlaneController.Create(new Rect(vector.x, (float)Screen.height - vector.y, 1f, 1f));
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(position);
+		GUIPlaneController txtHolder = GUIPlaneController.Create(new Rect(screenPos.x, (float)Screen.height - screenPos.y, 1f, 1f));
 		txtHolder.Z = UICamera.distanseUI + 100f;
 		// The shown amount is truncated: 29.9 shows as "+$29".
 		Text3D text3D = Text3D.CreateText(new Rect(txtHolder.GetCurrentRect.x, txtHolder.GetCurrentRect.y, 500f, 100f), "+$" + ((int)val).ToString());
@@ -2401,12 +2401,12 @@ public class Level : MonoBehaviour, ILocalized, setSettingsInterFace
 			txtHolder.Remove();
 		});
 		UIAnimation.ScreenPositionTo(txtHolder, new Vector2(txtHolder.GetCurrentRect.x, txtHolder.GetCurrentRect.y - 70f), 0.7f, UIAnimation.GUIType.Normal);
-		ParticleSystem particleSystem = (ParticleSystem)UnityEngine.Object.Instantiate(coinsGold, position, coinsGold.transform.rotation);
+		ParticleSystem coinParticles = (ParticleSystem)UnityEngine.Object.Instantiate(coinsGold, position, coinsGold.transform.rotation);
 		// Picks one of the first two coin sounds; coinSounds needs at least two.
-		int num = UnityEngine.Random.Range(0, 2);
-		clip = coinSounds[num];
-		SoundTW.CreateSound(clip, false, coinSounds[num].length);
-		particleSystem.Play();
+		int soundIndex = UnityEngine.Random.Range(0, 2);
+		clip = coinSounds[soundIndex];
+		SoundTW.CreateSound(clip, false, coinSounds[soundIndex].length);
+		coinParticles.Play();
 	}
 
 	public void AddPoints(int pts, string unitName, Vector3 position)
