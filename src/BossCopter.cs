@@ -82,15 +82,15 @@ public class BossCopter : BossParent
 			// The roll is a number from 0 to 99. Values below gunPercent lead to Illusions, which
 			// go on to MiniGun, and values below gunPercent + minesPercent lead to Mines. The rest
 			// lead to DropDroids, so the two percentages should add up to 100 or less.
-			int num = UnityEngine.Random.Range(0, 100);
-			if (num < this.gunPercent)
+			int roll = UnityEngine.Random.Range(0, 100);
+			if (roll < this.gunPercent)
 			{
 				this.JumpInWithMovingBefore(this.FindNewTarget(),
 											 BossCopter.ActionType.Illusions,
 											 new Action(this.SpawnParashuts),
 											 this.preJumpSlidingTime);
 			}
-			else if (num < this.gunPercent + this.minesPercent)
+			else if (roll < this.gunPercent + this.minesPercent)
 			{
 				this.JumpInWithMovingBefore(this.MinesFindNewTarget(),
 											 BossCopter.ActionType.Mines,
@@ -179,7 +179,7 @@ public class BossCopter : BossParent
 					// temporarily swaps in the parachute wait and restores it at the end of this
 					// case; an exception before then would leave the parachute wait in place for
 					// later jumps.
-					float num = this.waitInAirTime;	
+					float savedWaitInAirTime = this.waitInAirTime;	
 					if (this.actType == BossCopter.ActionType.MiniGun)
 					{
 						this.waitInAirTime = this.waitInAirParachuteTime;
@@ -314,7 +314,7 @@ public class BossCopter : BossParent
 					}
 					// Restores the wait time saved at the top of this case, after every curve and
 					// delayed call has already captured the value it needs.
-					this.waitInAirTime = num;
+					this.waitInAirTime = savedWaitInAirTime;
 					break;
 				}
 			case BossCopter.ActionType.Mines:
@@ -511,25 +511,25 @@ public class BossCopter : BossParent
 
 	private void DropDroid()
 	{
-		UnitDroid component = ((GameObject)UnityEngine.Object.Instantiate(this.unitDroidPrefab.gameObject)).GetComponent<UnitDroid>();
-		component.transform.position = this.selfTransform.position;
-		component.transform.LookAt(new Vector3(component.transform.position.x, component.transform.position.y, TeslaScript.instance.transform.position.z));
+		UnitDroid droid = ((GameObject)UnityEngine.Object.Instantiate(this.unitDroidPrefab.gameObject)).GetComponent<UnitDroid>();
+		droid.transform.position = this.selfTransform.position;
+		droid.transform.LookAt(new Vector3(droid.transform.position.x, droid.transform.position.y, TeslaScript.instance.transform.position.z));
 		SoundTW.CreateSound(this.audioClips[4], false, this.audioClips[4].length);
-		component.SetCopterParent();
+		droid.SetCopterParent();
 	}
 
 	private void SpawnMine()
 	{
-		BossCopterMine component = ((GameObject)UnityEngine.Object.Instantiate(this.minePreFab.gameObject)).GetComponent<BossCopterMine>();
-		component.damage = this.damage;
-		component.viewSplash = this.viewSplashes[1];
-		component.taker = TeslaScript.instance;
-		component.transform.position = this.selfTransform.position;
-		component.ShootToTarget(new Vector3(this.selfTransform.position.x, this.selfTransform.position.y, this.target.z));
+		BossCopterMine mine = ((GameObject)UnityEngine.Object.Instantiate(this.minePreFab.gameObject)).GetComponent<BossCopterMine>();
+		mine.damage = this.damage;
+		mine.viewSplash = this.viewSplashes[1];
+		mine.taker = TeslaScript.instance;
+		mine.transform.position = this.selfTransform.position;
+		mine.ShootToTarget(new Vector3(this.selfTransform.position.x, this.selfTransform.position.y, this.target.z));
 		SoundTW.CreateSound(this.audioClips[4], false, this.audioClips[4].length);
-		component.audioClips = new AudioClip[2];
-		component.audioClips[0] = this.audioClips[5];
-		component.audioClips[1] = this.audioClips[9];
+		mine.audioClips = new AudioClip[2];
+		mine.audioClips[0] = this.audioClips[5];
+		mine.audioClips[1] = this.audioClips[9];
 	}
 
 	public override void Hitted()
@@ -546,10 +546,10 @@ public class BossCopter : BossParent
 			if (this.shootGun)
 			{
 				StopGun();
-				SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-				component.NeedMark = false;
-				component.transform.position = this.spots[0].transform.position;
-				component.ViewSplashAndDestroy();
+				SplashDamage splash = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+				splash.NeedMark = false;
+				splash.transform.position = this.spots[0].transform.position;
+				splash.ViewSplashAndDestroy();
 				CameraQuake.instanse.AddQuake(1f, 1f, 0f);
 			}
 			else
@@ -562,8 +562,8 @@ public class BossCopter : BossParent
 				this.actType = BossCopter.ActionType.None;
 				this.moveState = BossCopter.MoveState.None;
 				this.switchRenderer.material = this.selfMaterial;
-				Vector3 vector = this.FindNewTarget();
-				this.JumpInWithMovingBefore(new Vector3(TeslaScript.instance.transform.position.x, vector.y, vector.z), BossCopter.ActionType.Rocket, delegate ()
+				Vector3 newTarget = this.FindNewTarget();
+				this.JumpInWithMovingBefore(new Vector3(TeslaScript.instance.transform.position.x, newTarget.y, newTarget.z), BossCopter.ActionType.Rocket, delegate ()
 				{
 					this.CreateRocket();
 				}, this.preJumpSlidingTime);
@@ -624,12 +624,12 @@ public class BossCopter : BossParent
 
 	private void SpawnParashuts()
 	{
-		ParachuteWave component = ((GameObject)UnityEngine.Object.Instantiate(this.pwPrefab.gameObject)).GetComponent<ParachuteWave>();
+		ParachuteWave wave = ((GameObject)UnityEngine.Object.Instantiate(this.pwPrefab.gameObject)).GetComponent<ParachuteWave>();
 		// The count varies randomly by up to half of itself either way. For example, a base of 10
 		// gives a number from 5 to 15, truncated toward zero.
-		int num = this.parashutsCount + (int)UnityEngine.Random.Range((float)this.parashutsCount * -0.5f, (float)this.parashutsCount * 0.5f);
-		component.SetCount(num);
-		component.BeginDrop();
+		int dropCount = this.parashutsCount + (int)UnityEngine.Random.Range((float)this.parashutsCount * -0.5f, (float)this.parashutsCount * 0.5f);
+		wave.SetCount(dropCount);
+		wave.BeginDrop();
 		if (this.bossAppearance == BossAppearance.JustSpawn)
 		{
 			this.countOfCycles--;
@@ -650,11 +650,11 @@ public class BossCopter : BossParent
 		this.freqMineSpawn = XMLTest.GetFloat(this.SettingsName, "RageMineFreqSpawn");
 		// One factor scales all of the pacing times. A value below 1 makes the raged boss act
 		// faster.
-		float num = XMLTest.GetFloat(this.SettingsName, "RageTimeKoefs");
-		this.jumpTime *= num;
-		this.waitInAirTime *= num;
-		this.preJumpSlidingTime *= num;
-		this.shakeTime *= num;
+		float rageTimeKoef = XMLTest.GetFloat(this.SettingsName, "RageTimeKoefs");
+		this.jumpTime *= rageTimeKoef;
+		this.waitInAirTime *= rageTimeKoef;
+		this.preJumpSlidingTime *= rageTimeKoef;
+		this.shakeTime *= rageTimeKoef;
 	}
 
 	public override void TeslaDieReaction()
@@ -676,22 +676,22 @@ public class BossCopter : BossParent
 		this.switchRenderer.material = this.selfMaterial;
 		UIAnimation.MakeCallsDelay(this, delegate()
 		{
-			SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-			component.explosionPreFab = this.viewSplashes[0];
-			component.transform.position = this.selfTransform.position;
-			component.ViewSplashAndDestroy();
+			SplashDamage crashSplash = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+			crashSplash.explosionPreFab = this.viewSplashes[0];
+			crashSplash.transform.position = this.selfTransform.position;
+			crashSplash.ViewSplashAndDestroy();
 		}, 1f, 3f);
 		this.smoke.enabled = true;
-		// The crash lasts num + num2 = 8 seconds. The copter climbs by HeightSpawn over 3.5
+		// The crash lasts crashMoveTime + hangTime = 8 seconds. The copter climbs by HeightSpawn over 3.5
 		// seconds, hangs for 3 seconds and falls to the ground by the end. At the same time it
 		// drifts toward a point near the player, up to 200 units off on x and z.
-		float num = 5f;
-		float num2 = 3f;
-		float num3 = 200f;
-		float num4 = 30f;
+		float crashMoveTime = 5f;
+		float hangTime = 3f;
+		float driftRange = 200f;
+		float tiltRange = 30f;
 		this.positionCurves = new AnimationCurve[3];
 		this.angleCurves = new AnimationCurve[3];
-		float num5 = 0.7f;
+		float climbFraction = 0.7f;
 		this.moveState = BossCopter.MoveState.Deading;
 		this.state = AiControll.States.Dead;
 		this.actType = BossCopter.ActionType.None;
@@ -699,21 +699,21 @@ public class BossCopter : BossParent
 		Vector3 position = TeslaScript.instance.transform.position;
 		this.positionCurves[1] = new AnimationCurve();
 		this.positionCurves[1].AddKey(0f, this.selfTransform.position.y);
-		this.positionCurves[1].AddKey(num * num5, this.selfTransform.position.y + this.HeightSpawn);
-		this.positionCurves[1].AddKey(num * num5 + num2, this.selfTransform.position.y + this.HeightSpawn);
-		this.positionCurves[1].AddKey(num + num2, 0f);
+		this.positionCurves[1].AddKey(crashMoveTime * climbFraction, this.selfTransform.position.y + this.HeightSpawn);
+		this.positionCurves[1].AddKey(crashMoveTime * climbFraction + hangTime, this.selfTransform.position.y + this.HeightSpawn);
+		this.positionCurves[1].AddKey(crashMoveTime + hangTime, 0f);
 		this.positionCurves[0] = new AnimationCurve();
 		this.positionCurves[0].AddKey(0f, this.selfTransform.position.x);
-		this.positionCurves[0].AddKey(num * num5, (this.selfTransform.position.x + position.x) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * num3);
-		this.positionCurves[0].AddKey(num * num5 + num2 * 0.5f, (this.selfTransform.position.x + position.x) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * num3);
-		this.positionCurves[0].AddKey(num * num5 + num2, position.x + UnityEngine.Random.Range(-1f, 1f) * num3);
-		this.positionCurves[0].AddKey(num + num2, position.x + UnityEngine.Random.Range(-1f, 1f) * num3);
+		this.positionCurves[0].AddKey(crashMoveTime * climbFraction, (this.selfTransform.position.x + position.x) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * driftRange);
+		this.positionCurves[0].AddKey(crashMoveTime * climbFraction + hangTime * 0.5f, (this.selfTransform.position.x + position.x) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * driftRange);
+		this.positionCurves[0].AddKey(crashMoveTime * climbFraction + hangTime, position.x + UnityEngine.Random.Range(-1f, 1f) * driftRange);
+		this.positionCurves[0].AddKey(crashMoveTime + hangTime, position.x + UnityEngine.Random.Range(-1f, 1f) * driftRange);
 		this.positionCurves[2] = new AnimationCurve();
 		this.positionCurves[2].AddKey(0f, this.selfTransform.position.z);
-		this.positionCurves[2].AddKey(num * num5, (this.selfTransform.position.z + position.z) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * num3);
-		this.positionCurves[2].AddKey(num * num5 + num2 * 0.5f, (this.selfTransform.position.z + position.z) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * num3);
-		this.positionCurves[2].AddKey(num * num5 + num2, position.z + UnityEngine.Random.Range(-1f, 1f) * num3);
-		this.positionCurves[2].AddKey(num + num2, position.z + UnityEngine.Random.Range(-1f, 1f) * num3);
+		this.positionCurves[2].AddKey(crashMoveTime * climbFraction, (this.selfTransform.position.z + position.z) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * driftRange);
+		this.positionCurves[2].AddKey(crashMoveTime * climbFraction + hangTime * 0.5f, (this.selfTransform.position.z + position.z) * 0.5f + UnityEngine.Random.Range(-1f, 1f) * driftRange);
+		this.positionCurves[2].AddKey(crashMoveTime * climbFraction + hangTime, position.z + UnityEngine.Random.Range(-1f, 1f) * driftRange);
+		this.positionCurves[2].AddKey(crashMoveTime + hangTime, position.z + UnityEngine.Random.Range(-1f, 1f) * driftRange);
 		this.angleCurves = new AnimationCurve[3];
 		this.angleCurves[1] = new AnimationCurve();
 		this.angleCurves[1].AddKey(0f, this.selfTransform.eulerAngles[1]);
@@ -721,26 +721,26 @@ public class BossCopter : BossParent
 		// and forth.
 		for (int i = 0; i < 5; i++)
 		{
-			this.angleCurves[1].AddKey(num * 0.25f * (float)(i + 1) * 0.2f, this.selfTransform.eulerAngles[1] + (float)i * 30f);
+			this.angleCurves[1].AddKey(crashMoveTime * 0.25f * (float)(i + 1) * 0.2f, this.selfTransform.eulerAngles[1] + (float)i * 30f);
 		}
 		for (int j = 0; j < 5; j++)
 		{
-			this.angleCurves[1].AddKey(num * 0.25f + (num * 0.25f + num2 * 0.5f) * (float)(j + 1) * 0.2f, this.selfTransform.eulerAngles[1] + 150f - (float)j * 30f);
+			this.angleCurves[1].AddKey(crashMoveTime * 0.25f + (crashMoveTime * 0.25f + hangTime * 0.5f) * (float)(j + 1) * 0.2f, this.selfTransform.eulerAngles[1] + 150f - (float)j * 30f);
 		}
 		for (int k = 0; k < 5; k++)
 		{
-			this.angleCurves[1].AddKey(num * num5 + num2 * 0.5f + (num * (1f - num5) + num2 * 0.5f) * (float)(k + 1) * 0.2f, this.selfTransform.eulerAngles[1] + (float)k * 30f);
+			this.angleCurves[1].AddKey(crashMoveTime * climbFraction + hangTime * 0.5f + (crashMoveTime * (1f - climbFraction) + hangTime * 0.5f) * (float)(k + 1) * 0.2f, this.selfTransform.eulerAngles[1] + (float)k * 30f);
 		}
 		this.angleCurves[0] = new AnimationCurve();
 		this.angleCurves[0].AddKey(0f, this.selfTransform.eulerAngles[0]);
-		this.angleCurves[0].AddKey(num * num5, this.selfTransform.eulerAngles[0] + UnityEngine.Random.Range(-1f, 1f) * num4);
-		this.angleCurves[0].AddKey(num * num5 + num2, this.selfTransform.eulerAngles[0] + UnityEngine.Random.Range(-1f, 1f) * num4);
-		this.angleCurves[0].AddKey(num + num2, this.selfTransform.eulerAngles[0] + UnityEngine.Random.Range(-1f, 1f) * num4);
+		this.angleCurves[0].AddKey(crashMoveTime * climbFraction, this.selfTransform.eulerAngles[0] + UnityEngine.Random.Range(-1f, 1f) * tiltRange);
+		this.angleCurves[0].AddKey(crashMoveTime * climbFraction + hangTime, this.selfTransform.eulerAngles[0] + UnityEngine.Random.Range(-1f, 1f) * tiltRange);
+		this.angleCurves[0].AddKey(crashMoveTime + hangTime, this.selfTransform.eulerAngles[0] + UnityEngine.Random.Range(-1f, 1f) * tiltRange);
 		this.angleCurves[2] = new AnimationCurve();
 		this.angleCurves[2].AddKey(0f, this.selfTransform.eulerAngles[2]);
-		this.angleCurves[2].AddKey(num * num5, this.selfTransform.eulerAngles[2] + UnityEngine.Random.Range(-1f, 1f) * num4);
-		this.angleCurves[2].AddKey(num * num5 + num2, this.selfTransform.eulerAngles[2] + UnityEngine.Random.Range(-1f, 1f) * num4);
-		this.angleCurves[2].AddKey(num + num2, this.selfTransform.eulerAngles[2] + UnityEngine.Random.Range(-1f, 1f) * num4);
+		this.angleCurves[2].AddKey(crashMoveTime * climbFraction, this.selfTransform.eulerAngles[2] + UnityEngine.Random.Range(-1f, 1f) * tiltRange);
+		this.angleCurves[2].AddKey(crashMoveTime * climbFraction + hangTime, this.selfTransform.eulerAngles[2] + UnityEngine.Random.Range(-1f, 1f) * tiltRange);
+		this.angleCurves[2].AddKey(crashMoveTime + hangTime, this.selfTransform.eulerAngles[2] + UnityEngine.Random.Range(-1f, 1f) * tiltRange);
 		// At the end of the crash the engine sound is stopped and the final explosion is played.
 		// The copter is then marked dead and the follow-up boss is told it may begin.
 		UIAnimation.DoCall(this, delegate()
@@ -750,20 +750,20 @@ public class BossCopter : BossParent
 				this.audioSource.Destroy();
 			}
 			SoundTW.CreateSound(this.audioClips[9], false, this.audioClips[9].length);
-			SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-			component.explosionPreFab = this.viewSplashes[0];
-			component.transform.position = this.selfTransform.position;
-			component.ViewSplashAndDestroy();
+			SplashDamage finalSplash = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+			finalSplash.explosionPreFab = this.viewSplashes[0];
+			finalSplash.transform.position = this.selfTransform.position;
+			finalSplash.ViewSplashAndDestroy();
 			this.Death();
 			this.bossLast.BossDead();
 			UIAnimation.MakeCallsDelay(this, delegate
 			{
-				SplashDamage component2 = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-				component2.explosionPreFab = this.viewSplashes[0];
-				component2.transform.position = this.selfTransform.position;
-				component2.ViewSplashAndDestroy();
+				SplashDamage aftershockSplash = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+				aftershockSplash.explosionPreFab = this.viewSplashes[0];
+				aftershockSplash.transform.position = this.selfTransform.position;
+				aftershockSplash.ViewSplashAndDestroy();
 			}, 0.5f, 2f);
-		}, num + num2);
+		}, crashMoveTime + hangTime);
 		// The follow-up boss is created at the moment the crash starts and becomes the level's
 		// boss right away, before the crash ends.
 		this.bossLast = ((GameObject)UnityEngine.Object.Instantiate(vandalBossPrefab.gameObject)).GetComponent<UnitVandalBoss>();
