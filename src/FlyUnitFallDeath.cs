@@ -3,7 +3,7 @@ using UnityEngine;
 public class FlyUnitFallDeath : MonoBehaviour, IDeathView {
 
     private Transform selfTransform;
-    private AnimationCurve[] vector3;
+    private AnimationCurve[] positionCurves;
     private AnimationCurve[] angles3;
 
     private float aniTime;
@@ -31,27 +31,27 @@ public class FlyUnitFallDeath : MonoBehaviour, IDeathView {
     }
 
     public void ShowDeath() {
-        vector3 = new AnimationCurve[3];
+        positionCurves = new AnimationCurve[3];
         angles3 = new AnimationCurve[3];
 
-        vector3[1] = new AnimationCurve();
-        vector3[1].AddKey(0.0f, selfTransform.position.y);
-        vector3[1].AddKey(timeToFall, 0.0f);
+        positionCurves[1] = new AnimationCurve();
+        positionCurves[1].AddKey(0.0f, selfTransform.position.y);
+        positionCurves[1].AddKey(timeToFall, 0.0f);
         // Keys may be added out of time order because the curve sorts them, so this one sits
         // midway. The unit lands at height zero; from y = 50 it is at 35 halfway.
-        vector3[1].AddKey(timeToFall * 0.5f, selfTransform.position.y * 0.7f);
+        positionCurves[1].AddKey(timeToFall * 0.5f, selfTransform.position.y * 0.7f);
 
-        vector3[0] = new AnimationCurve();
-        vector3[0].AddKey(0.0f, selfTransform.position.x);
-        vector3[0].AddKey(timeToFall, selfTransform.position.x + rangeNoise * Random.Range(-1.0f, 1.0f));
+        positionCurves[0] = new AnimationCurve();
+        positionCurves[0].AddKey(0.0f, selfTransform.position.x);
+        positionCurves[0].AddKey(timeToFall, selfTransform.position.x + rangeNoise * Random.Range(-1.0f, 1.0f));
         // Evaluated before the midpoint key exists, so the midpoint takes the two-key curve's
         // value at 30% of the fall and most of the drift happens early.
-        vector3[0].AddKey(timeToFall * 0.5f, vector3[0].Evaluate(timeToFall * 0.3f));
+        positionCurves[0].AddKey(timeToFall * 0.5f, positionCurves[0].Evaluate(timeToFall * 0.3f));
 
-        vector3[2] = new AnimationCurve();
-        vector3[2].AddKey(0.0f, selfTransform.position.z);
-        vector3[2].AddKey(timeToFall, selfTransform.position.z + rangeNoise * Random.Range(-1.0f, 1.0f));
-        vector3[2].AddKey(timeToFall * 0.5f, vector3[2].Evaluate(timeToFall * 0.3f));
+        positionCurves[2] = new AnimationCurve();
+        positionCurves[2].AddKey(0.0f, selfTransform.position.z);
+        positionCurves[2].AddKey(timeToFall, selfTransform.position.z + rangeNoise * Random.Range(-1.0f, 1.0f));
+        positionCurves[2].AddKey(timeToFall * 0.5f, positionCurves[2].Evaluate(timeToFall * 0.3f));
 
         for (int i = 0; i < angles3.Length; i++) {
             angles3[i] = new AnimationCurve();
@@ -76,7 +76,7 @@ public class FlyUnitFallDeath : MonoBehaviour, IDeathView {
 	// Update is called once per frame
 	void Update() {
         if (showDeath) {
-            selfTransform.position = new Vector3(vector3[0].Evaluate(aniTime), vector3[1].Evaluate(aniTime), vector3[2].Evaluate(aniTime));
+            selfTransform.position = new Vector3(positionCurves[0].Evaluate(aniTime), positionCurves[1].Evaluate(aniTime), positionCurves[2].Evaluate(aniTime));
             selfTransform.rotation = Quaternion.Euler(angles3[0].Evaluate(aniTime), angles3[1].Evaluate(aniTime), angles3[2].Evaluate(aniTime));
             aniTime += Time.deltaTime;
         }
