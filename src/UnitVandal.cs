@@ -244,77 +244,77 @@ public class UnitVandal : AiControll
 		// only, ignite; the remaining 20 get the vertical cut ragdoll.
 		if (this.CheckDeath())
 		{
-			int num = UnityEngine.Random.Range(0, 100);
-			int num2 = 16;
-			if (num < num2)
+			int roll = UnityEngine.Random.Range(0, 100);
+			int chance = 16;
+			if (roll < chance)
 			{
 				this.Explosion();
 			}
-			else if (num < num2 * 2)
+			else if (roll < chance * 2)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.legs);
-				gameObject.transform.position = this.selfTransform.position;
-				gameObject.transform.rotation = this.selfTransform.rotation;
-				gameObject.transform.localScale = this.CurrentScale;
+				GameObject legsObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.legs);
+				legsObject.transform.position = this.selfTransform.position;
+				legsObject.transform.rotation = this.selfTransform.rotation;
+				legsObject.transform.localScale = this.CurrentScale;
 				// Legs walk on only if the raider was moving when it died.
-				gameObject.GetComponent<Legs>().Show((this.CurrentSpeed <= 0f) ? false : true);
-				gameObject.GetComponent<Legs>().speed = this.CurrentSpeed;
-				GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body);
-				gameObject2.transform.position = this.selfTransform.TransformPoint(0f, 2f, 0f);
-				gameObject2.transform.rotation = this.selfTransform.rotation;
+				legsObject.GetComponent<Legs>().Show((this.CurrentSpeed <= 0f) ? false : true);
+				legsObject.GetComponent<Legs>().speed = this.CurrentSpeed;
+				GameObject upperBodyObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body);
+				upperBodyObject.transform.position = this.selfTransform.TransformPoint(0f, 2f, 0f);
+				upperBodyObject.transform.rotation = this.selfTransform.rotation;
 				// Detached upper bodies crawl at a quarter of the raider's speed and carry its
 				// damage and ID.
-				gameObject2.GetComponent<UpperBody>().speed = this.speed * 0.25f;
-				gameObject2.GetComponent<UpperBody>().Damage = this.damage;
-				gameObject2.transform.localScale = this.CurrentScale;
-				gameObject2.GetComponent<UpperBody>().IDParent = this.ID;
+				upperBodyObject.GetComponent<UpperBody>().speed = this.speed * 0.25f;
+				upperBodyObject.GetComponent<UpperBody>().Damage = this.damage;
+				upperBodyObject.transform.localScale = this.CurrentScale;
+				upperBodyObject.GetComponent<UpperBody>().IDParent = this.ID;
 				if (OptionsMenuTW.IsAllowBlood)
 				{
 					Activator.CreateObject("blood", base.transform.position);
 				}
 				this.Death();
 			}
-			else if (num < num2 * 3)
+			else if (roll < chance * 3)
 			{
-				GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.legs);
-				gameObject3.transform.position = this.selfTransform.position;
-				gameObject3.transform.rotation = this.selfTransform.rotation;
-				gameObject3.transform.localScale = this.CurrentScale;
-				gameObject3.GetComponent<Legs>().Show((this.CurrentSpeed <= 0f) ? false : true);
-				gameObject3.GetComponent<Legs>().speed = this.CurrentSpeed;
+				GameObject legsOnlyObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.legs);
+				legsOnlyObject.transform.position = this.selfTransform.position;
+				legsOnlyObject.transform.rotation = this.selfTransform.rotation;
+				legsOnlyObject.transform.localScale = this.CurrentScale;
+				legsOnlyObject.GetComponent<Legs>().Show((this.CurrentSpeed <= 0f) ? false : true);
+				legsOnlyObject.GetComponent<Legs>().speed = this.CurrentSpeed;
 				if (OptionsMenuTW.IsAllowBlood)
 				{
 					Activator.CreateObject("blood", base.transform.position);
 				}
 				this.Death();
 			}
-			else if (num < num2 * 4)
+			else if (roll < chance * 4)
 			{
-				GameObject gameObject4 = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body);
-				gameObject4.transform.position = this.selfTransform.TransformPoint(0f, 2f, 0f);
-				gameObject4.transform.rotation = this.selfTransform.rotation;
-				gameObject4.GetComponent<UpperBody>().speed = this.speed * 0.25f;
-				gameObject4.GetComponent<UpperBody>().Damage = this.damage;
-				gameObject4.transform.localScale = this.CurrentScale;
-				gameObject4.GetComponent<UpperBody>().IDParent = this.ID;
+				GameObject upperBodyOnlyObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body);
+				upperBodyOnlyObject.transform.position = this.selfTransform.TransformPoint(0f, 2f, 0f);
+				upperBodyOnlyObject.transform.rotation = this.selfTransform.rotation;
+				upperBodyOnlyObject.GetComponent<UpperBody>().speed = this.speed * 0.25f;
+				upperBodyOnlyObject.GetComponent<UpperBody>().Damage = this.damage;
+				upperBodyOnlyObject.transform.localScale = this.CurrentScale;
+				upperBodyOnlyObject.GetComponent<UpperBody>().IDParent = this.ID;
 				if (OptionsMenuTW.IsAllowBlood)
 				{
 					Activator.CreateObject("blood", base.transform.position);
 				}
 				this.Death();
 			}
-			else if (num < num2 * 5)
+			else if (roll < chance * 5)
 			{
 				this.Ignite();
 			}
 			else
 			{
-				GameObject gameObject5 = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.verticalRaspil);
-				gameObject5.transform.position = this.selfTransform.position;
-				gameObject5.transform.rotation = this.selfTransform.rotation;
-				gameObject5.transform.localScale = this.CurrentScale;
-				gameObject5.GetComponent<RagDollScript>().ShowDeath();
-				gameObject5.GetComponent<RagDollScript>().BeginPhase();
+				GameObject cutRagdollObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.verticalRaspil);
+				cutRagdollObject.transform.position = this.selfTransform.position;
+				cutRagdollObject.transform.rotation = this.selfTransform.rotation;
+				cutRagdollObject.transform.localScale = this.CurrentScale;
+				cutRagdollObject.GetComponent<RagDollScript>().ShowDeath();
+				cutRagdollObject.GetComponent<RagDollScript>().BeginPhase();
 				if (OptionsMenuTW.IsAllowBlood)
 				{
 					Activator.CreateObject("blood", base.transform.position);
@@ -337,10 +337,10 @@ public class UnitVandal : AiControll
 				base.CancelInvoke();
 				this.animations["runFire"].speed = this.aniSpeed + 0.3f;
 				this.animations.Play("runFire");
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.fire);
-				gameObject.transform.position = this.selfTransform.position;
-				gameObject.GetComponent<ParticleScale>().particleScale = ((!TextureSelector.IsWideScreen) ? this.scaleIpad : (this.scaleIphone - 0.2f));
-				gameObject.transform.parent = this.selfTransform;
+				GameObject fireObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.fire);
+				fireObject.transform.position = this.selfTransform.position;
+				fireObject.GetComponent<ParticleScale>().particleScale = ((!TextureSelector.IsWideScreen) ? this.scaleIpad : (this.scaleIphone - 0.2f));
+				fireObject.transform.parent = this.selfTransform;
 				this.state = AiControll.States.RunAway;
 				// Clearing the tag keeps tag-based lookups from selecting the burning unit as a
 				// live target.
@@ -390,40 +390,40 @@ public class UnitVandal : AiControll
 			return;
 		}
 		base.CancelInvoke();
-		float num = Vector3.Distance(this.selfTransform.position, dealer.Position);
+		float blastDistance = Vector3.Distance(this.selfTransform.position, dealer.Position);
 		// The inner 30 % of the blast radius explodes the unit, first spawning an upper body or
 		// legs with two chances in three; the ring up to 50 % kills by animation or ignites;
 		// beyond that the unit either explodes from lost life or is knocked down away from the
 		// blast.
-		if (num < dealer.Radius * 0.3f)
+		if (blastDistance < dealer.Radius * 0.3f)
 		{
-			int num2 = UnityEngine.Random.Range(0, 3);
-			if (num2 == 0)
+			int partRoll = UnityEngine.Random.Range(0, 3);
+			if (partRoll == 0)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body);
-				gameObject.transform.position = this.selfTransform.TransformPoint(0f, 2f, 0f);
-				gameObject.transform.rotation = this.selfTransform.rotation;
-				gameObject.transform.localScale = this.CurrentScale;
-				gameObject.GetComponent<UpperBody>().speed = this.speed * 0.25f;
-				gameObject.GetComponent<UpperBody>().Damage = this.damage;
-				gameObject.GetComponent<UpperBody>().IDParent = this.ID;
+				GameObject upperBodyObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body);
+				upperBodyObject.transform.position = this.selfTransform.TransformPoint(0f, 2f, 0f);
+				upperBodyObject.transform.rotation = this.selfTransform.rotation;
+				upperBodyObject.transform.localScale = this.CurrentScale;
+				upperBodyObject.GetComponent<UpperBody>().speed = this.speed * 0.25f;
+				upperBodyObject.GetComponent<UpperBody>().Damage = this.damage;
+				upperBodyObject.GetComponent<UpperBody>().IDParent = this.ID;
 				// Emptying body after spawning a part keeps Explosion from also scattering the
 				// whole body.
 				this.body = new GameObject[0];
 			}
-			else if (num2 == 1)
+			else if (partRoll == 1)
 			{
-				GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.legs);
-				gameObject2.transform.position = this.selfTransform.position;
-				gameObject2.transform.rotation = this.selfTransform.rotation;
-				gameObject2.transform.localScale = this.CurrentScale;
-				gameObject2.GetComponent<Legs>().Show((this.CurrentSpeed <= 0f) ? false : true);
-				gameObject2.GetComponent<Legs>().speed = this.CurrentSpeed;
+				GameObject legsObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.legs);
+				legsObject.transform.position = this.selfTransform.position;
+				legsObject.transform.rotation = this.selfTransform.rotation;
+				legsObject.transform.localScale = this.CurrentScale;
+				legsObject.GetComponent<Legs>().Show((this.CurrentSpeed <= 0f) ? false : true);
+				legsObject.GetComponent<Legs>().speed = this.CurrentSpeed;
 				this.body = new GameObject[0];
 			}
 			this.Explosion();
 		}
-		else if (num < dealer.Radius * 0.5f)
+		else if (blastDistance < dealer.Radius * 0.5f)
 		{
 			if (UnityEngine.Random.Range(0, 2) == 0)
 			{
@@ -472,10 +472,10 @@ public class UnitVandal : AiControll
 			{
 				this.animations.CrossFade("runFire");
 			}
-			ShadowMy componentInChildren = base.GetComponentInChildren<ShadowMy>();
-			if (componentInChildren != null)
+			ShadowMy shadow = base.GetComponentInChildren<ShadowMy>();
+			if (shadow != null)
 			{
-				componentInChildren.gameObject.SetActive(false);
+				shadow.gameObject.SetActive(false);
 			}
 			this.isAlive = false;
 			this.state = AiControll.States.Dead;
@@ -491,23 +491,23 @@ public class UnitVandal : AiControll
 		// has life.
 		if (Mathf.Abs(this.selfTransform.position.x - dealer.Position.x) < dealer.Radius * 0.9f && Mathf.Abs(this.selfTransform.position.z - dealer.Position.z) < dealer.Radius * 0.35f)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.disolve);
-			gameObject.transform.position = this.selfTransform.position;
-			gameObject.transform.rotation = this.selfTransform.rotation;
-			gameObject.transform.localScale = this.CurrentScale;
-			gameObject.GetComponent<DisolveJointLife>().damage = this.damage;
-			gameObject.GetComponent<DisolveJointLife>().speed = this.speed * 0.25f;
+			GameObject closeDisolveObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.disolve);
+			closeDisolveObject.transform.position = this.selfTransform.position;
+			closeDisolveObject.transform.rotation = this.selfTransform.rotation;
+			closeDisolveObject.transform.localScale = this.CurrentScale;
+			closeDisolveObject.GetComponent<DisolveJointLife>().damage = this.damage;
+			closeDisolveObject.GetComponent<DisolveJointLife>().speed = this.speed * 0.25f;
 			this.Death();
 			return;
 		}
 		if (this.CheckDeath())
 		{
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.disolve);
-			gameObject2.transform.position = this.selfTransform.position;
-			gameObject2.transform.rotation = this.selfTransform.rotation;
-			gameObject2.transform.localScale = this.CurrentScale;
-			gameObject2.GetComponent<DisolveJointLife>().damage = this.damage;
-			gameObject2.GetComponent<DisolveJointLife>().speed = this.speed * 0.25f;
+			GameObject deathDisolveObject = (GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.disolve);
+			deathDisolveObject.transform.position = this.selfTransform.position;
+			deathDisolveObject.transform.rotation = this.selfTransform.rotation;
+			deathDisolveObject.transform.localScale = this.CurrentScale;
+			deathDisolveObject.GetComponent<DisolveJointLife>().damage = this.damage;
+			deathDisolveObject.GetComponent<DisolveJointLife>().speed = this.speed * 0.25f;
 			Debug.Log("Out");
 			this.Death();
 		}
@@ -517,8 +517,8 @@ public class UnitVandal : AiControll
 	{
 		// Clamps the current x into the playing border so a re-search never targets a point
 		// outside the level.
-		float num = (this.selfTransform.position.x <= Level.instance.PlayingBorderLevel.xMax) ? ((this.selfTransform.position.x >= Level.instance.PlayingBorderLevel.xMin) ? this.selfTransform.position.x : Level.instance.PlayingBorderLevel.xMin) : Level.instance.PlayingBorderLevel.xMax;
-		this.target = new Vector3(num, this.selfTransform.position.y, this.target.z);
+		float clampedX = (this.selfTransform.position.x <= Level.instance.PlayingBorderLevel.xMax) ? ((this.selfTransform.position.x >= Level.instance.PlayingBorderLevel.xMin) ? this.selfTransform.position.x : Level.instance.PlayingBorderLevel.xMin) : Level.instance.PlayingBorderLevel.xMax;
+		this.target = new Vector3(clampedX, this.selfTransform.position.y, this.target.z);
 		base.BeginReSearch();
 	}
 
@@ -651,11 +651,11 @@ public class UnitVandal : AiControll
 			this.needStandUp = true;
 		}
 		// Builds names such as fallBack1, fallForward2 from the enum name and a random 1 or 2.
-		string text = (!this.needStandUp) ? "fallBack3" : ("fall" + this.fallType + UnityEngine.Random.Range(1, 3));
-		this.animations[text].speed = this.aniSpeed * ((!this.needStandUp) ? 2f : 1f);
-		this.aniTime = this.animations[text].length / (this.aniSpeed * ((!this.needStandUp) ? 2f : 1f));
+		string fallAnimName = (!this.needStandUp) ? "fallBack3" : ("fall" + this.fallType + UnityEngine.Random.Range(1, 3));
+		this.animations[fallAnimName].speed = this.aniSpeed * ((!this.needStandUp) ? 2f : 1f);
+		this.aniTime = this.animations[fallAnimName].length / (this.aniSpeed * ((!this.needStandUp) ? 2f : 1f));
 		this.fallSpeed = ((!this.needStandUp) ? 100f : this.fallSpeed);
-		this.animations.CrossFade(text);
+		this.animations.CrossFade(fallAnimName);
 	}
 
 	public virtual void Fall()
@@ -759,10 +759,10 @@ public class UnitVandal : AiControll
 			if (this.Life > 0.3f * this.lifeMax)
 			{
 				this.state = AiControll.States.Idle;
-				string text = "standUp" + this.fallType + UnityEngine.Random.Range(1, 3);
-				this.animations[text].speed = this.aniSpeed;
-				this.aniTime = this.animations[text].length / this.aniSpeed;
-				this.animations.CrossFade(text);
+				string standUpAnimName = "standUp" + this.fallType + UnityEngine.Random.Range(1, 3);
+				this.animations[standUpAnimName].speed = this.aniSpeed;
+				this.aniTime = this.animations[standUpAnimName].length / this.aniSpeed;
+				this.animations.CrossFade(standUpAnimName);
 				base.Invoke("BeginReSearch", this.aniTime);
 			}
 			else
