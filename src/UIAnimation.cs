@@ -657,34 +657,34 @@ public static class UIAnimation
 			// Both values are read before any key is added, so they come from the straight line.
 			// For 0 to 100 over 1 s, these are 70 and 95, and the keys become (0.35, 70) and (0.7,
 			// 95): fast at first, then easing in.
-			float[] array = new float[4]
+			float[] keyValues = new float[4]
 			{
 				animationCurve.Evaluate(time * 0.7f),
 				animationCurve.Evaluate(time * 0.95f),
 				0f,
 				0f
 			};
-			animationCurve.AddKey(time * 0.35f, array[0]);
-			animationCurve.AddKey(time * 0.7f, array[1]);
+			animationCurve.AddKey(time * 0.35f, keyValues[0]);
+			animationCurve.AddKey(time * 0.7f, keyValues[1]);
 			break;
 		}
 		case GUIType.Damper:
 		{
 			animationCurve.AddKey(0f, start);
 			animationCurve.AddKey(time, end);
-			float num = 0.6f;
-			float num2 = 0.8f;
-			float num3 = 0.9f;
-			float num4 = 0.05f;
-			float num5 = -0.03f;
-			float num6 = 0.01f;
+			float firstKeyFraction = 0.6f;
+			float secondKeyFraction = 0.8f;
+			float thirdKeyFraction = 0.9f;
+			float firstSwing = 0.05f;
+			float secondSwing = -0.03f;
+			float thirdSwing = 0.01f;
 			// Evaluate(time) is end. Each key swings around end by a fraction of (end - start) /
 			// time, so longer durations overshoot less. For 0 to 100 over 2 s, the keys are (1.2,
 			// 102.5), (1.6, 98.5) and (1.8, 100.5). A time of 0 makes these offsets infinite or
 			// NaN.
-			animationCurve.AddKey(time * num, animationCurve.Evaluate(time) + num4 * (end - start) / time);
-			animationCurve.AddKey(time * num2, animationCurve.Evaluate(time) + num5 * (end - start) / time);
-			animationCurve.AddKey(time * num3, animationCurve.Evaluate(time) + num6 * (end - start) / time);
+			animationCurve.AddKey(time * firstKeyFraction, animationCurve.Evaluate(time) + firstSwing * (end - start) / time);
+			animationCurve.AddKey(time * secondKeyFraction, animationCurve.Evaluate(time) + secondSwing * (end - start) / time);
+			animationCurve.AddKey(time * thirdKeyFraction, animationCurve.Evaluate(time) + thirdSwing * (end - start) / time);
 			break;
 		}
 		case GUIType.Bounce:
@@ -705,14 +705,14 @@ public static class UIAnimation
 			animationCurve.AddKey(time, end);
 			// This is read while only the two end keys exist. For 0 to 1, it is 0.8, and it is
 			// used as the shoulder at 10% and 90% of time.
-			float num12 = animationCurve.Evaluate(time * 0.8f);
-			animationCurve.AddKey(time * 0.1f, num12);
+			float shoulder = animationCurve.Evaluate(time * 0.8f);
+			animationCurve.AddKey(time * 0.1f, shoulder);
 			animationCurve.AddKey(time * 0.15f, end);
 			animationCurve.AddKey(time * 0.25f, end);
 			animationCurve.AddKey(time * 0.5f, end);
 			animationCurve.AddKey(time * 0.75f, end);
 			animationCurve.AddKey(time * 0.85f, end);
-			animationCurve.AddKey(time * 0.9f, num12);
+			animationCurve.AddKey(time * 0.9f, shoulder);
 			// Keys stay sorted by time, so the last one is the key at time holding end. Replacing
 			// it with start makes the curve go out and come back. It holds at end from 15% to 85%
 			// of time.
@@ -724,17 +724,17 @@ public static class UIAnimation
 		{
 			animationCurve.AddKey(0f, start);
 			animationCurve.AddKey(time, end);
-			float num7 = 0.6f;
-			float num8 = 0.8f;
-			float num9 = 0.9f;
-			float num10 = 0.025f;
-			float num11 = -0.015f;
-			float num13 = 0.005f;
+			float slowFirstKeyFraction = 0.6f;
+			float slowSecondKeyFraction = 0.8f;
+			float slowThirdKeyFraction = 0.9f;
+			float slowFirstSwing = 0.025f;
+			float slowSecondSwing = -0.015f;
+			float slowThirdSwing = 0.005f;
 			// This works like Damper with half the swing. For 0 to 100 over 2 s, the keys are
 			// (1.2, 101.25), (1.6, 99.25) and (1.8, 100.25).
-			animationCurve.AddKey(time * num7, animationCurve.Evaluate(time) + num10 * (end - start) / time);
-			animationCurve.AddKey(time * num8, animationCurve.Evaluate(time) + num11 * (end - start) / time);
-			animationCurve.AddKey(time * num9, animationCurve.Evaluate(time) + num13 * (end - start) / time);
+			animationCurve.AddKey(time * slowFirstKeyFraction, animationCurve.Evaluate(time) + slowFirstSwing * (end - start) / time);
+			animationCurve.AddKey(time * slowSecondKeyFraction, animationCurve.Evaluate(time) + slowSecondSwing * (end - start) / time);
+			animationCurve.AddKey(time * slowThirdKeyFraction, animationCurve.Evaluate(time) + slowThirdSwing * (end - start) / time);
 			break;
 		}
 		case GUIType.PingPong:
