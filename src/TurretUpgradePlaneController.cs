@@ -80,21 +80,21 @@ public class TurretUpgradePlaneController
 		backView = GUIPlaneController.Create(new Rect(pos.x, pos.y, (float)backViewTex.width * TextureSelector.ScaleTextureSize.x, (float)backViewTex.height * TextureSelector.ScaleTextureSize.y), backViewTex);
 		backView.Transform3D.parent = attachToTransform;
 		backView.Z = z;
-		float num = (float)helpButtonTex[1].width * TextureSelector.ScaleTextureSize.x;
+		float helpWidth = (float)helpButtonTex[1].width * TextureSelector.ScaleTextureSize.x;
 		// Pixel offsets such as 95 are measured on the background texture and scaled to the
 		// screen; the X1024 texture set halves them.
-		helpButton = UIButtonPressAble.Create(new Rect(backView.ScreenPosition.x - backView.Width * 0.5f + 95f / (float)backViewTex.width * (float)Screen.width * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), backView.ScreenPosition.y, num, (float)helpButtonTex[1].height * TextureSelector.ScaleTextureSize.y), helpButtonTex[0], HelpAction, helpButtonTex[1]);
+		helpButton = UIButtonPressAble.Create(new Rect(backView.ScreenPosition.x - backView.Width * 0.5f + 95f / (float)backViewTex.width * (float)Screen.width * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), backView.ScreenPosition.y, helpWidth, (float)helpButtonTex[1].height * TextureSelector.ScaleTextureSize.y), helpButtonTex[0], HelpAction, helpButtonTex[1]);
 		helpButton.Transform3D.parent = attachToTransform;
 		helpButton.Z = z - 1f;
 		helpButton.SetPlaySoundTouchDown(false);
-		float num2 = (float)plusButtonTex[1].width * TextureSelector.ScaleTextureSize.x;
-		plusButton = UIButtonPressAble.Create(new Rect(backView.ScreenPosition.x + backView.Width * 0.5f - 470f / (float)backViewTex.width * (float)Screen.width * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), backView.ScreenPosition.y - 2.5f / (float)backViewTex.height * (float)Screen.height * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), num2, (float)plusButtonTex[1].height * TextureSelector.ScaleTextureSize.y), plusButtonTex[0], Plus, plusButtonTex[1]);
+		float plusWidth = (float)plusButtonTex[1].width * TextureSelector.ScaleTextureSize.x;
+		plusButton = UIButtonPressAble.Create(new Rect(backView.ScreenPosition.x + backView.Width * 0.5f - 470f / (float)backViewTex.width * (float)Screen.width * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), backView.ScreenPosition.y - 2.5f / (float)backViewTex.height * (float)Screen.height * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), plusWidth, (float)plusButtonTex[1].height * TextureSelector.ScaleTextureSize.y), plusButtonTex[0], Plus, plusButtonTex[1]);
 		plusButton.Transform3D.parent = attachToTransform;
 		plusButton.Z = z - 1f;
 		plusButton.SetPlaySoundTouchDown(false);
 		plusButton.SetPlaySoundTouchUp(false);
-		float num3 = (float)minusButtonTex[1].width * TextureSelector.ScaleTextureSize.x;
-		minusButton = UIButtonPressAble.Create(new Rect(backView.ScreenPosition.x + backView.Width * 0.5f - 685f / (float)backViewTex.width * (float)Screen.width * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), backView.ScreenPosition.y - 2.5f / (float)backViewTex.height * (float)Screen.height * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), num3, (float)minusButtonTex[1].height * TextureSelector.ScaleTextureSize.y), minusButtonTex[0], Minus, minusButtonTex[1]);
+		float minusWidth = (float)minusButtonTex[1].width * TextureSelector.ScaleTextureSize.x;
+		minusButton = UIButtonPressAble.Create(new Rect(backView.ScreenPosition.x + backView.Width * 0.5f - 685f / (float)backViewTex.width * (float)Screen.width * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), backView.ScreenPosition.y - 2.5f / (float)backViewTex.height * (float)Screen.height * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f), minusWidth, (float)minusButtonTex[1].height * TextureSelector.ScaleTextureSize.y), minusButtonTex[0], Minus, minusButtonTex[1]);
 		minusButton.Transform3D.parent = attachToTransform;
 		minusButton.Z = z - 1f;
 		minusButton.SetPlaySoundTouchDown(false);
@@ -110,15 +110,15 @@ public class TurretUpgradePlaneController
 		// The planned level starts at the bought level, so nothing is planned and both prices
 		// start at zero.
 		tempLevel = turretUpgrade.level;
-		float num4 = 0.95f;
+		float flashHeightScale = 0.95f;
 		// The flash planes are drawn one step in front of the potential bar and stay hidden until
 		// Plus fades them out.
-		newStart = GUIPlaneController.Create(new Rect(backView.ScreenPosition.x - backView.Width * 0.5f, backView.ScreenPosition.y, (float)newStartTex.width * TextureSelector.ScaleTextureSize.x, (float)newStartTex.height * TextureSelector.ScaleTextureSize.y * num4), newStartTex);
+		newStart = GUIPlaneController.Create(new Rect(backView.ScreenPosition.x - backView.Width * 0.5f, backView.ScreenPosition.y, (float)newStartTex.width * TextureSelector.ScaleTextureSize.x, (float)newStartTex.height * TextureSelector.ScaleTextureSize.y * flashHeightScale), newStartTex);
 		newStart.Transform3D.parent = attachToTransform;
 		newStart.Z = potentialView.Z - 1f;
 		newStart.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
 		newStart.Visible = false;
-		newEnd = GUIPlaneController.Create(new Rect(backView.ScreenPosition.x - backView.Width * 0.5f, backView.ScreenPosition.y, (float)newEndTex.width * TextureSelector.ScaleTextureSize.x, (float)newEndTex.height * TextureSelector.ScaleTextureSize.y * num4), newEndTex);
+		newEnd = GUIPlaneController.Create(new Rect(backView.ScreenPosition.x - backView.Width * 0.5f, backView.ScreenPosition.y, (float)newEndTex.width * TextureSelector.ScaleTextureSize.x, (float)newEndTex.height * TextureSelector.ScaleTextureSize.y * flashHeightScale), newEndTex);
 		newEnd.Transform3D.parent = attachToTransform;
 		newEnd.Z = potentialView.Z - 1f;
 		newEnd.Mat = UICamera.GetMaterialByType(UICamera.MaterialType.Standrard);
@@ -307,10 +307,10 @@ public class TurretUpgradePlaneController
 
 	private void HelpAction(int idx)
 	{
-		string @string = Localization.GetString("TurretUpgrades", turretUpgrade.upgradeName + "Help");
+		string helpText = Localization.GetString("TurretUpgrades", turretUpgrade.upgradeName + "Help");
 		// The tip size grows with text length in steps of 20 characters: 0 for up to 20, 5 for
 		// over 100; a 65-character text gets size 3.
-		TipMenu.instance.Create((@string.Length > 100) ? 5 : ((@string.Length > 80) ? 4 : ((@string.Length > 60) ? 3 : ((@string.Length > 40) ? 2 : ((@string.Length > 20) ? 1 : 0)))), @string);
+		TipMenu.instance.Create((helpText.Length > 100) ? 5 : ((helpText.Length > 80) ? 4 : ((helpText.Length > 60) ? 3 : ((helpText.Length > 40) ? 2 : ((helpText.Length > 20) ? 1 : 0)))), helpText);
 		TipMenu.instance.HideTipOff(true);
 		// Row buttons are disabled while the tip is open and reactivated by the tip's close
 		// callback.
@@ -324,7 +324,7 @@ public class TurretUpgradePlaneController
 	/// </summary>
 	public void SetForePlanes(float val, float valMax)
 	{
-		float num = val / valMax;
+		float boughtFraction = val / valMax;
 		if (potentialStart.Visible && val > 0f)
 		{
 			potentialStart.Visible = false;
@@ -333,11 +333,11 @@ public class TurretUpgradePlaneController
 		{
 			potentialEnd.Visible = false;
 		}
-		foreView.Width = midW * num + ((turretUpgrade.level <= 0) ? 0f : startW) + ((turretUpgrade.level == turretUpgrade.maxLevel) ? endW : 0f);
+		foreView.Width = midW * boughtFraction + ((turretUpgrade.level <= 0) ? 0f : startW) + ((turretUpgrade.level == turretUpgrade.maxLevel) ? endW : 0f);
 		foreView.ScreenPosition = new Vector2(backView.ScreenPosition.x - backView.Width * 0.5f + 156f / (float)backView.Tex2d.width * (float)Screen.width * ((TextureSelector.TextureSize != TextureSelector.Size.X1024) ? 1f : 0.5f) + foreView.Width * 0.5f, foreView.ScreenPosition.y);
 		// Texture tiling keeps the start cap's share fixed and stretches only the rest, matching
 		// the width computed above.
-		foreView.Tile = new Vector2(num * (1f - startPer) + startPer, 1f);
+		foreView.Tile = new Vector2(boughtFraction * (1f - startPer) + startPer, 1f);
 		foreView.OffSet = new Vector2(0f, 0f);
 		CheckPlusMinus();
 	}
@@ -348,11 +348,11 @@ public class TurretUpgradePlaneController
 	/// </summary>
 	public void SetPotentialPlane(float val, float valMax)
 	{
-		float num = val / valMax;
-		potentialView.Width = midW * num;
+		float plannedFraction = val / valMax;
+		potentialView.Width = midW * plannedFraction;
 		potentialView.ScreenPosition = new Vector2(((turretUpgrade.level == 0) ? startW : 0f) + foreView.ScreenPosition.x + foreView.Width * 0.5f + potentialView.Width * 0.5f, potentialView.ScreenPosition.y);
-		potentialView.Tile = new Vector2(num * (1f - 2f * startPer), 1f);
-		potentialView.OffSet = new Vector2(0.5f * (1f - num * (1f - startPer) + startPer), 0f);
+		potentialView.Tile = new Vector2(plannedFraction * (1f - 2f * startPer), 1f);
+		potentialView.OffSet = new Vector2(0.5f * (1f - plannedFraction * (1f - startPer) + startPer), 0f);
 		CheckPlusMinus();
 	}
 
@@ -373,12 +373,12 @@ public class TurretUpgradePlaneController
 
 	public void DisableButtons()
 	{
-		UIButtonPressAble uIButtonPressAble = helpButton;
-		bool flag = false;
-		minusButton.Enabled = flag;
-		bool flag2 = flag;
-		plusButton.Enabled = flag2;
-		uIButtonPressAble.Enabled = flag2;
+		UIButtonPressAble help = helpButton;
+		bool buttonsEnabled = false;
+		minusButton.Enabled = buttonsEnabled;
+		bool plusAndHelpEnabled = buttonsEnabled;
+		plusButton.Enabled = plusAndHelpEnabled;
+		help.Enabled = plusAndHelpEnabled;
 	}
 
 	/// <summary>
@@ -388,11 +388,11 @@ public class TurretUpgradePlaneController
 	{
 		SetForePlanes(turretUpgrade.level, turretUpgrade.maxLevel);
 		SetPotentialPlane(tempLevel - turretUpgrade.level, turretUpgrade.maxLevel);
-		UIButtonPressAble uIButtonPressAble = helpButton;
-		bool flag = true;
-		minusButton.Enabled = flag;
-		bool flag2 = flag;
-		plusButton.Enabled = flag2;
-		uIButtonPressAble.Enabled = flag2;
+		UIButtonPressAble help = helpButton;
+		bool buttonsEnabled = true;
+		minusButton.Enabled = buttonsEnabled;
+		bool plusAndHelpEnabled = buttonsEnabled;
+		plusButton.Enabled = plusAndHelpEnabled;
+		help.Enabled = plusAndHelpEnabled;
 	}
 }
