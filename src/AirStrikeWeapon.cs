@@ -42,11 +42,11 @@ public class AirStrikeWeapon : SpecialDamageParent
 
   public override void DoDamage()
   {
-    SplashDamage component = ((GameObject) Object.Instantiate((Object) CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-    component.DamageSourceName = this.special.specialName;
-    component.explosionPreFab = this.viewSplash;
-    component.NeedVibro = false;
-    component.DoDamage(this.damage, this.radius, this.selfTransform.position);
+    SplashDamage splash = ((GameObject) Object.Instantiate((Object) CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+    splash.DamageSourceName = this.special.specialName;
+    splash.explosionPreFab = this.viewSplash;
+    splash.NeedVibro = false;
+    splash.DoDamage(this.damage, this.radius, this.selfTransform.position);
     Object.Instantiate((Object) this.airstrike_sparks, this.selfTransform.position, this.airstrike_sparks.transform.rotation);
     // Destroying here means any later ground contact cannot deal damage twice.
     Object.Destroy((Object) this.gameObject);

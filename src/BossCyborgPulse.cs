@@ -33,9 +33,9 @@ public class BossCyborgPulse : UnitBlasterWeapon
             if (this.taker != null)
                 this.MakeDamage(this.taker);
         }
-        SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-        component.NeedMark = false;
-        component.DoDamage(this.damage, this.range, this.selfTransform.position);
+        SplashDamage splash = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+        splash.NeedMark = false;
+        splash.DoDamage(this.damage, this.range, this.selfTransform.position);
         SoundTW.CreateSound(this.clip, false, this.clip.length);
         this.ready = false;
         this.gameObject.SetActive(false);

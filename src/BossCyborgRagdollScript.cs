@@ -16,18 +16,18 @@ public class BossCyborgRagdollScript : RagDollScript
 		fallUnder = true;
 		collider.enabled = false;
 		Collider[] componentsInChildren = GetComponentsInChildren<Collider>();
-		Collider[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		Collider[] childColliders = componentsInChildren;
+		for (int i = 0; i < childColliders.Length; i++)
 		{
-			Collider childCollider = array[i];
+			Collider childCollider = childColliders[i];
 			childCollider.enabled = false;
 		}
 		rigidbody.useGravity = false;
 		Rigidbody[] componentsInChildren2 = GetComponentsInChildren<Rigidbody>();
-		Rigidbody[] array2 = componentsInChildren2;
-		for (int j = 0; j < array2.Length; j++)
+		Rigidbody[] childRigidbodies = componentsInChildren2;
+		for (int j = 0; j < childRigidbodies.Length; j++)
 		{
-			Rigidbody childRigidbody = array2[j];
+			Rigidbody childRigidbody = childRigidbodies[j];
 			childRigidbody.useGravity = false;
 		}
 		UIAnimation.DoCall(this, Die, 3f);

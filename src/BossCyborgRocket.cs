@@ -89,10 +89,10 @@ public class BossCyborgRocket : DamageParent, IDamage, IDamageDealer
             this.aim.StartWork();
             SoundTW.CreateSound(this.audioClips[0], false, (this.audioClips[0].length + 1f));
         }
-        float num = Vector3.Distance(this.selfTransform.position, this.path[toPoint]);
+        float distance = Vector3.Distance(this.selfTransform.position, this.path[toPoint]);
         // Travel time is computed after the slowdown, so the last leg is timed at the reduced
         // speed.
-        this.timeToGet = num / this.speed;
+        this.timeToGet = distance / this.speed;
         UIAnimation.DoCall((MonoBehaviour)this, new Action(this.GetToTarget), this.timeToGet);
     }
     private void GetToTarget() {
@@ -120,9 +120,9 @@ public class BossCyborgRocket : DamageParent, IDamage, IDamageDealer
 
     private void Explosion()
     {
-        SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-        component.NeedMark = false;
-        component.DoDamage(this.Damage, this.Radius, this.selfTransform.position);
+        SplashDamage splash = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+        splash.NeedMark = false;
+        splash.DoDamage(this.Damage, this.Radius, this.selfTransform.position);
         this.aim.StopWork();
         SoundTW.CreateSound(this.audioClips[1], false, (this.audioClips[1].length + 1f));
         Destroy(this.gameObject);

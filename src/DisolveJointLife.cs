@@ -13,21 +13,21 @@ public class DisolveJointLife : MonoBehaviour
 	{
 		// The dissolve plays at double speed, so the swap waits half its length. A 2 s clip swaps
 		// after 1 s.
-		float num = 2f;
-		aniRobot["disolve"].speed = num;
-		float delay = aniRobot["disolve"].length / num;
+		float disolveSpeed = 2f;
+		aniRobot["disolve"].speed = disolveSpeed;
+		float delay = aniRobot["disolve"].length / disolveSpeed;
 		aniRobot.CrossFade("disolve");
 		UIAnimation.DoCall(this, delegate
 		{
-			UpperBody component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body.gameObject)).GetComponent<UpperBody>();
+			UpperBody body = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.body.gameObject)).GetComponent<UpperBody>();
 			// The replacement body is placed at height 1 and keeps this object's rotation, scale,
 			// damage and speed.
-			component.transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
-			component.transform.rotation = transform.rotation;
-			component.redBlood = false;
-			component.transform.localScale = transform.localScale;
-			component.damage = damage;
-			component.speed = speed;
+			body.transform.position = new Vector3(transform.position.x, 1f, transform.position.z);
+			body.transform.rotation = transform.rotation;
+			body.redBlood = false;
+			body.transform.localScale = transform.localScale;
+			body.damage = damage;
+			body.speed = speed;
 			UnityEngine.Object.Destroy(base.gameObject);
 		}, delay);
 	}

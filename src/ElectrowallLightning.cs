@@ -57,10 +57,10 @@ public class ElectrowallLightning : LightningView, IDamage, IChannelDamageDealer
 
   public void CreateSparks()
   {
-    LightningSparksControl component = ((GameObject) Object.Instantiate((Object) WeaponChanger.CurrentSparks.gameObject)).GetComponent<LightningSparksControl>();
-    component.transform.position = this.targetAi.transform.position;
-    component.transform.parent = this.transform;
-    component.ShowHit(true);
+    LightningSparksControl sparks = ((GameObject) Object.Instantiate((Object) WeaponChanger.CurrentSparks.gameObject)).GetComponent<LightningSparksControl>();
+    sparks.transform.position = this.targetAi.transform.position;
+    sparks.transform.parent = this.transform;
+    sparks.ShowHit(true);
   }
 
   public float Damage

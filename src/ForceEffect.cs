@@ -34,10 +34,10 @@ public class ForceEffect : MonoBehaviour
 				gameObject.transform.position = base.transform.position;
 				gameObject.transform.parent = base.transform;
 				gameObject.transform.rotation = Quaternion.Euler(UnityEngine.Random.Range(0, 360), UnityEngine.Random.Range(0, 360), UnityEngine.Random.Range(0, 360));
-				GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(prefab);
-				gameObject2.transform.parent = gameObject.transform;
-				gameObject2.transform.rotation = gameObject.transform.rotation;
-				gameObject2.transform.position = gameObject.transform.TransformPoint(0f, 0f, radius * UnityEngine.Random.Range(1f - random, 1f + random));
+				GameObject prefabInstance = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				prefabInstance.transform.parent = gameObject.transform;
+				prefabInstance.transform.rotation = gameObject.transform.rotation;
+				prefabInstance.transform.position = gameObject.transform.TransformPoint(0f, 0f, radius * UnityEngine.Random.Range(1f - random, 1f + random));
 				objects[index++] = gameObject.transform;
 			}, delay * (float)i);
 		}

@@ -30,12 +30,12 @@ public class Impulse : SpecialDamageParent
 
   public override void DoDamage()
   {
-    SplashDamage component = ((GameObject) Object.Instantiate((Object) CommonResources.instance.GetRandomSplash())).GetComponent<SplashDamage>();
-    component.DamageSourceName = this.special.specialName;
-    component.explosionPreFab = this.viewSplash;
-    component.NeedVibro = false;
+    SplashDamage splash = ((GameObject) Object.Instantiate((Object) CommonResources.instance.GetRandomSplash())).GetComponent<SplashDamage>();
+    splash.DamageSourceName = this.special.specialName;
+    splash.explosionPreFab = this.viewSplash;
+    splash.NeedVibro = false;
     // The blast centre is raised five units above the target point.
-    component.DoDamage(this.damage, this.radius, this.target + new Vector3(0.0f, 5f, 0.0f));
+    splash.DoDamage(this.damage, this.radius, this.target + new Vector3(0.0f, 5f, 0.0f));
     SoundTW.CreateSound(this.audioClips[0], false, this.audioClips[0].length);
     Debug.Log((object) ("radius = " + (object) this.radius + " dam = " + (object) this.damage));
   }
