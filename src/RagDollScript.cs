@@ -137,11 +137,11 @@ public class RagDollScript : MonoBehaviour, IDeathView
 	{
 		if ((bool)detonator)
 		{
-			SplashDamage component = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
-			component.explosionPreFab = detonator;
-			component.SetScale(base.transform.localScale.x);
-			component.NeedVibro = false;
-			component.DoDamage(100f, 100f, (whereDetonator == null) ? base.transform.position : whereDetonator.position);
+			SplashDamage splash = ((GameObject)UnityEngine.Object.Instantiate(CommonResources.instance.GetRandomSplash().gameObject)).GetComponent<SplashDamage>();
+			splash.explosionPreFab = detonator;
+			splash.SetScale(base.transform.localScale.x);
+			splash.NeedVibro = false;
+			splash.DoDamage(100f, 100f, (whereDetonator == null) ? base.transform.position : whereDetonator.position);
 			SoundTW.CreateSound(CommonResources.instance.effectsAudioClips[6], false, CommonResources.instance.effectsAudioClips[6].length);
 		}
 		if (bloodExplosion)

@@ -42,11 +42,11 @@ public class RailgunEffect : MonoBehaviour
 		UnityEngine.Object.Instantiate(splash, base.transform.position, Quaternion.identity);
 		for (int i = 0; i < countOfCircles; i++)
 		{
-			ParticleSystem component = ((GameObject)UnityEngine.Object.Instantiate(circles.gameObject)).GetComponent<ParticleSystem>();
-			component.startDelay = 0.05f * (float)i;
-			component.transform.rotation = base.transform.rotation;
-			component.transform.position = base.transform.TransformPoint(0f, 0f, 700 / countOfCircles * (i + 1));
-			component.Play();
+			ParticleSystem circle = ((GameObject)UnityEngine.Object.Instantiate(circles.gameObject)).GetComponent<ParticleSystem>();
+			circle.startDelay = 0.05f * (float)i;
+			circle.transform.rotation = base.transform.rotation;
+			circle.transform.position = base.transform.TransformPoint(0f, 0f, 700 / countOfCircles * (i + 1));
+			circle.Play();
 		}
 		lr.SetWidth(startW, endW);
 		curStart = startW;
@@ -73,7 +73,7 @@ public class RailgunEffect : MonoBehaviour
 
 	public void CreateHitEffect(Vector3 target)
 	{
-		ParticleSystem component = ((GameObject)UnityEngine.Object.Instantiate(hitEffect.gameObject, target, Quaternion.identity)).GetComponent<ParticleSystem>();
-		component.Play();
+		ParticleSystem hitParticles = ((GameObject)UnityEngine.Object.Instantiate(hitEffect.gameObject, target, Quaternion.identity)).GetComponent<ParticleSystem>();
+		hitParticles.Play();
 	}
 }

@@ -24,10 +24,10 @@ public class SelfDestruction : MonoBehaviour
 		}
 		if (selfTransform.position.x < Level.instance.PlayingBorderLevel.xMin - Level.instance.PlayingBorderLevel.xDif * 0.5f || selfTransform.position.x > Level.instance.PlayingBorderLevel.xMax + Level.instance.PlayingBorderLevel.xDif * 0.5f || selfTransform.position.z < Level.instance.PlayingBorderLevel.zMin || selfTransform.position.z > Level.instance.PlayingBorderLevel.zMax || selfTransform.position.y < TeslaScript.instance.transform.position.y)
 		{
-			AiControll component = GetComponent<AiControll>();
-			if (component != null)
+			AiControll ai = GetComponent<AiControll>();
+			if (ai != null)
 			{
-				Level.instance.AddRunAway(component.SettingsName);
+				Level.instance.AddRunAway(ai.SettingsName);
 			}
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

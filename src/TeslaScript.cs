@@ -569,14 +569,14 @@ public class TeslaScript : LifeParent, ILife, IDamageTaker, IChannelDamageTaker,
 	{
 		dead = true;
 		base.enabled = false;
-		UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(AiControll));
-		if (array != null)
+		UnityEngine.Object[] units = UnityEngine.Object.FindObjectsOfType(typeof(AiControll));
+		if (units != null)
 		{
 			int i = 0;
-			int num = array.Length;
-			while (i < num)
+			int unitCount = units.Length;
+			while (i < unitCount)
 			{
-				AiControll aiControll = (AiControll)array[i];
+				AiControll aiControll = (AiControll)units[i];
 				aiControll.TeslaDieReaction();
 				i++;
 			}

@@ -95,18 +95,18 @@ public class TurretUpgradesBuy : IBuyAble
 			{
 				controllers[i].turretUpgrade.BuyFromLevelToLevel(controllers[i].turretUpgrade.level, controllers[i].TempLevel, moneta);
 			}
-			int num = 0;
+			int totalLevel = 0;
 			// The turret's look depends on the total of all its upgrade levels after the purchase,
 			// in steps of turretViewChangeLevel.
 			for (int j = 0; j < TurretUpgradeMenuTW.instance.currentSlot.turretGrades.Length; j++)
 			{
-				num += TurretUpgradeMenuTW.instance.currentSlot.turretGrades[j].level;
+				totalLevel += TurretUpgradeMenuTW.instance.currentSlot.turretGrades[j].level;
 			}
-			if (num < TurretsLogic.turretViewChangeLevel)
+			if (totalLevel < TurretsLogic.turretViewChangeLevel)
 			{
 				TurretUpgradeMenuTW.instance.currentSlot.cannonScript.SetView(TurretParent.ViewType.One);
 			}
-			else if (num < TurretsLogic.turretViewChangeLevel * 2)
+			else if (totalLevel < TurretsLogic.turretViewChangeLevel * 2)
 			{
 				TurretUpgradeMenuTW.instance.currentSlot.cannonScript.SetView(TurretParent.ViewType.Two);
 			}
