@@ -60,12 +60,12 @@ public class UnitReloader : UnitTech
 
   protected override void ForceExplosion()
   {
-    DetonatorForce component = ((GameObject) Object.Instantiate((Object) CommonResources.instance.detonatorForce.gameObject, this.selfTransform.position, Quaternion.identity)).GetComponent<DetonatorForce>();
-    component.power = this.forceExplosionPower;
-    component.Explode();
+    DetonatorForce forceDetonator = ((GameObject) Object.Instantiate((Object) CommonResources.instance.detonatorForce.gameObject, this.selfTransform.position, Quaternion.identity)).GetComponent<DetonatorForce>();
+    forceDetonator.power = this.forceExplosionPower;
+    forceDetonator.Explode();
     // Explode has already run at this point; clearing explodeOnStart afterwards leaves that
     // explosion as it is.
-    component.GetComponent<Detonator>().explodeOnStart = false;
+    forceDetonator.GetComponent<Detonator>().explodeOnStart = false;
   }
 
   public override void setSettings(string settingsName)

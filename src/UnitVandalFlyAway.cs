@@ -37,11 +37,11 @@ public class UnitVandalFlyAway : MonoBehaviour, IDeathView
 	{
 		base.transform.parent = null;
 		isStart = true;
-		float num = Mathf.Sign(base.transform.position.z - TeslaScript.instance.transform.position.z);
-		base.rigidbody.AddForce(new Vector3(0f, 0f, num) * force, ForceMode.Impulse);
-		int num2 = Random.Range(0, 3);
-		((Renderer)smoke).enabled = (num2 == 0 || num2 == 1);
-		((Renderer)fire).enabled = (num2 == 1 || num2 == 2);
+		float side = Mathf.Sign(base.transform.position.z - TeslaScript.instance.transform.position.z);
+		base.rigidbody.AddForce(new Vector3(0f, 0f, side) * force, ForceMode.Impulse);
+		int effectChoice = Random.Range(0, 3);
+		((Renderer)smoke).enabled = (effectChoice == 0 || effectChoice == 1);
+		((Renderer)fire).enabled = (effectChoice == 1 || effectChoice == 2);
 		SoundTW.CreateSound(CommonResources.instance.effectsAudioClips[3], false, 3f, AiControll.AudioVolume);
 		if (TextureSelector.CurrentDeviceType == TextureSelector.DeviceType.Computer)
 		{
@@ -110,8 +110,8 @@ public class UnitVandalFlyAway : MonoBehaviour, IDeathView
 		emitters = new ParticleEmitter[2];
 		emitters[0] = fire.GetComponent<ParticleEmitter>();
 		emitters[1] = smoke.GetComponent<ParticleEmitter>();
-		ParticleEmitter[] array = emitters;
-		foreach (ParticleEmitter particleEmitter in array)
+		ParticleEmitter[] emittersToScale = emitters;
+		foreach (ParticleEmitter particleEmitter in emittersToScale)
 		{
 			particleEmitter.minSize *= particleScale;
 			particleEmitter.maxSize *= particleScale;

@@ -72,10 +72,10 @@ public class UnitWorker : UnitVandal
   protected override void AttackAni()
   {
     // Range's upper bound is exclusive, so this picks attack1 or attack2.
-    int num = UnityEngine.Random.Range(1, 3);
-    this.animations["attack" + (object) num].speed = this.aniSpeed;
-    this.aniTime = this.animations["attack" + (object) num].length / this.aniSpeed;
-    this.animations.CrossFade("attack" + (object) num);
+    int attackVariant = UnityEngine.Random.Range(1, 3);
+    this.animations["attack" + (object) attackVariant].speed = this.aniSpeed;
+    this.aniTime = this.animations["attack" + (object) attackVariant].length / this.aniSpeed;
+    this.animations.CrossFade("attack" + (object) attackVariant);
     // Building is credited once the clip ends, with the clip's length used as the build amount;
     // the next attack loops after an extra wait.
     this.Invoke("Build", this.aniTime);

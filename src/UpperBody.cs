@@ -116,10 +116,10 @@ public class UpperBody : LifeParent, IDamage, ILife, IDamageDealer, IChannelDama
 	{
 		if (ice != null)
 		{
-			IceExplosion component = ice.GetComponent<IceExplosion>();
-			if (component != null)
+			IceExplosion iceExplosion = ice.GetComponent<IceExplosion>();
+			if (iceExplosion != null)
 			{
-				component.Phase(delegate
+				iceExplosion.Phase(delegate
 				{
 					base.enabled = true;
 					animationSpeed = preAniSpeed;
@@ -242,13 +242,13 @@ public class UpperBody : LifeParent, IDamage, ILife, IDamageDealer, IChannelDama
 
 	private void BeginReSearch()
 	{
-		float num = UnityEngine.Random.Range(0, 100);
-		if (num < crawlPercent)
+		float roll = UnityEngine.Random.Range(0, 100);
+		if (roll < crawlPercent)
 		{
 			Crawl();
 			return;
 		}
-		if (num < crawlPercent + runPercent)
+		if (roll < crawlPercent + runPercent)
 		{
 			Run();
 			return;
