@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -62,16 +61,9 @@ public class BossTests
         using var p = new Player();
         p.Do("wait 3", "type Bob", "tap 512 470", "wait 1");
         p.Until(s => s.Last() == "screen MainMenu", s => p.Do("wait 1"), 300);
-        p.Quit();
         // The profile as it is saved once level 9 is won: the game begun, level 10 next, and the
         // tower's life upgrades bought on the way.
-        Application.persistentDataPath = p.Save;
-        Encryptor.CreateKeysIfNeed();
-        Prefs.SetInt("beginPlay", 1);
-        Prefs.SetInt("playerLevel", 10);
-        Prefs.SetInt("upgradeTeslaMaxLife", 10);
-        Prefs.SetInt("upgradeTeslaLifeRegen", 5);
-        p.Start();
+        p.Saved(("beginPlay", 1), ("playerLevel", 10), ("upgradeTeslaMaxLife", 10), ("upgradeTeslaLifeRegen", 5));
         p.Do("wait 3", "tap 512 387", "wait 3");
         List<string> select = p.Until(s => s.Last() == "screen LevelSelectMenu" && s.Any(l => l.EndsWith("\"10 \"")), s => p.Do("wait 1"), 300);
         Assert.Contains(select, l => l.StartsWith("ui button(off) ") && l.EndsWith("plashka_level_lock"));   // 11 on are locked

@@ -87,6 +87,21 @@ public sealed class Player : IDisposable
     /// <summary>Quits and starts the game again on the same save.</summary>
     public void Restart() { Quit(); Start(); }
 
+    /// <summary>Quits, writes these ints into the save's current profile with the game's own Prefs and
+    /// Encryptor, as the game saves them, and starts the game again. The save path and PlayerPrefs they
+    /// go through are static, shared by the tests that run at once, so one test writes at a time.</summary>
+    public void Saved(params (string key, int value)[] prefs)
+    {
+        Quit();
+        lock (typeof(Player))
+        {
+            UnityEngine.Application.persistentDataPath = Save;
+            Encryptor.CreateKeysIfNeed();
+            foreach (var (key, value) in prefs) Prefs.SetInt(key, value);
+        }
+        Start();
+    }
+
     public void Do(params string[] commands) { foreach (string c in commands) game.StandardInput.WriteLine(c); }
 
     /// <summary>The lines of one `screen`, the last its "screen NAME" line.</summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -231,16 +230,8 @@ public class SpecialTests
         using var p = new Player();
         p.Do("wait 3", "type Bob", "tap 512 470", "wait 1");
         p.Until(x => x.Last() == "screen MainMenu", x => p.Do("wait 1"), 300);
-        p.Quit();
-        // The profile as it is once level 4 is won and the freeze bought, its lesson seen (written by the game's own Prefs).
-        Application.persistentDataPath = p.Save;
-        Encryptor.CreateKeysIfNeed();
-        Prefs.SetInt("beginPlay", 1);
-        Prefs.SetInt("playerLevel", 5);
-        Prefs.SetInt("upgradeFreeze", 1);
-        Prefs.SetInt("tutorialUseSpecialShow", 1);
-        Prefs.SetInt("tutorialUseSpecialHotkeyShow", 1);
-        p.Start();
+        // The profile as it is saved once level 4 is won and the freeze bought, its lesson seen.
+        p.Saved(("beginPlay", 1), ("playerLevel", 5), ("upgradeFreeze", 1), ("tutorialUseSpecialShow", 1), ("tutorialUseSpecialHotkeyShow", 1));
         ToHub(p, "05");
         Func<List<string>, bool> level = x => x.Last() == "screen GameScreen" && Player.Units(x).Count > 0;
         List<string> s = p.Until(level, x => TapIf(p, x, "\"Next \"", "wait 3"));

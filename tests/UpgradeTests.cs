@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -172,12 +171,8 @@ public class UpgradeTests
         using var p = new Player();
         p.NewGame();
         int without = TwoFingers(p);   // the second finger fires nothing
-        p.Quit();
         // The profile as it is saved once the multi-lightning upgrade is bought.
-        Application.persistentDataPath = p.Save;
-        Encryptor.CreateKeysIfNeed();
-        Prefs.SetInt("upgradeMultiLightning", 1);
-        p.Start();
+        p.Saved(("upgradeMultiLightning", 1));
         p.Do("wait 3", "tap 512 387", "wait 3");
         int with = TwoFingers(p);
         Assert.Equal(1, without);
