@@ -338,7 +338,7 @@ public class ProfileMenuTW : MenuParentNew, ITextureLoadable, ILocalized
 						{					
 							ActivateButtons();
 						}, errorCreateString);
-					}, 0.5f);
+					}, 0.25f);
 				}
 				else
 				{
