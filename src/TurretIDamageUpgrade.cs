@@ -12,9 +12,9 @@ public class TurretIDamageUpgrade : TurretUpgrade {
 	{
 		if(slot!=null && slot.cannonScript!=null){
 			if(Check()){
-				// Damage is base times level times Add, not base plus, so level 2 with Add 1.5
-				// gives three times base.
-				slot.cannonScript.damage=XMLTest.GetFloat(slot.cannonScript.turretName,"Damage")*level*addDamage;
+				// Damage is base plus Add for each level, as the description says, so level 2 with
+				// Add 5 gives base plus 10.
+				slot.cannonScript.damage=XMLTest.GetFloat(slot.cannonScript.turretName,"Damage")+level*addDamage;
 			}
 		}
 	}

@@ -14,9 +14,9 @@ public class TurretMaxLifeUpgrade : TurretUpgrade {
 	{
 		if(Check()){
 			if(slot!=null && slot.cannonScript!=null){
-				 // Life max is the product of base, level and Add, so level 1 with Add 1 keeps the
-				 // base value.
-				 slot.cannonScript.lifeMax=XMLTest.GetFloat(slot.cannonScript.turretName,"LifeMax")*level*addMaxLife;
+				 // Life max is base plus Add for each level, as the description says, so level 2
+				 // with Add 40 gives base plus 80.
+				 slot.cannonScript.lifeMax=XMLTest.GetFloat(slot.cannonScript.turretName,"LifeMax")+level*addMaxLife;
 			}
 		}
 	}
