@@ -178,6 +178,8 @@ public class TurretParent : LifeParent, ILife, IDamageTaker, IChannelDamageTaker
 	public virtual void Stop ()
 	{
 		DropTarget ();
+		// A ReSearch that DropTarget scheduled for later must not wake the stopped turret.
+		CancelInvoke ("ReSearch");
 		state = State.Idle;
 	}
 	
