@@ -152,4 +152,24 @@ public class TurretTests
         s = p.Until(x => Is(x, "TurretUpgradeMenu"), x => p.Tap(x, "turretUpgradeBut"));
         Assert.Contains(s, l => l.Contains("\"Damage 0/5 \""));
     }
+
+    [Fact]
+    public void SavedRocketTurretHasItsUpgradedLifeAndHoldsFireOnceTheTowerFalls()
+    {
+        using var p = new Player();
+        p.Until(x => x.Last() == "screen MainMenu", x => p.Do("wait 1"), 300);
+        // The profile as it is saved with level 9 next, a rocket turret in the first slot with two
+        // levels of its max life upgrade, and the tower nearly down.
+        p.Saved(("beginPlay", 1), ("playerLevel", 9), ("cannonSlot1", 3), ("cannonSlot1LevelLife", 200), ("upgradeTurretMaxLife1", 2), ("teslaLife", 1));
+        p.Do("wait 3", "tap 512 387", "wait 3", "tap 687 480", "wait 3");
+        List<string> s = p.Until(x => Is(x, "GameScreen") && x.Any(l => l.StartsWith("turret ")), x => p.Tap(x, "Next"));
+        Assert.Contains(s, l => Regex.IsMatch(l, "^turret turretRocket at .* life 200/280 "));   // 200 and 40 a level
+        // Reloaded each time it runs dry, it fights on until the tower falls.
+        p.Until(x => x.Any(l => Regex.IsMatch(l, "^tower at .* life -")), x => x.Any(l => l.StartsWith("turret ") && l.EndsWith(" WaitReload")) && p.Tap(x, "reload1"));
+        for (int i = 0; i < 8; i++)
+        {
+            p.Do("wait 0.5");
+            Assert.Contains(p.Screen(), l => l.StartsWith("turret turretRocket ") && l.EndsWith(" Idle"));
+        }
+    }
 }
