@@ -19,13 +19,18 @@ public class TW2FaceBook : MonoBehaviour, ILocalized {
     public static List<FacebookProfile> friends;
 
     private static bool isInit = false;
+
+    /// <summary>
+    /// Counts the /me request and every retry since the last login, so at most 10 requests are made.
+    /// </summary>
+    private static int triesToGetMe = 0;
+    private static int triesToGetMeMax = 10;
     void Awake()
     {
     	instance = this;
     }
     /// <summary>
-    /// Posts only on Android or iOS while logged in; MeProfile.Id stays "0" until the /me request
-    /// has answered.
+    /// Posts only on Android or iOS while logged in, under the id that the login gave.
     /// </summary>
     public static void SetScore(int level) {
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
@@ -114,11 +119,13 @@ public class TW2FaceBook : MonoBehaviour, ILocalized {
         else if (Application.platform == RuntimePlatform.IPhonePlayer ||
             Application.platform == RuntimePlatform.Android) {
             // Name, id and up to 100 friends come back together in OnLoggedInCallback.
+            triesToGetMe = 1;
             FB.API("/me?fields=id,name,friends.limit(100).fields(name,id)", Facebook.HttpMethod.GET, OnLoggedInCallback);
 
+            // The picture and score are asked for under the id the login gave, since the /me answer
+            // may not have arrived yet.
+            meProfile.Id = FB.UserId;
             meProfile.PictureLoad();
-            // The score is requested with the current id, which is still "0" if the /me answer has
-            // not yet arrived.
             meProfile.GetScore();
             
             Debug.Log("OnLogged = " + FB.UserId);
@@ -129,8 +136,11 @@ public class TW2FaceBook : MonoBehaviour, ILocalized {
     private static void OnLoggedInCallback(FBResult result) {
         if (result.Error != null) {
             Debug.Log(result.Error);
-            // Failures are retried without any limit or delay.
-            FB.API("/me?fields=id,name,friends.limit(100).fields(name,id)", Facebook.HttpMethod.GET, OnLoggedInCallback);
+            // Failures are retried at once, up to triesToGetMeMax requests in all.
+            if (triesToGetMe < triesToGetMeMax) {
+                triesToGetMe++;
+                FB.API("/me?fields=id,name,friends.limit(100).fields(name,id)", Facebook.HttpMethod.GET, OnLoggedInCallback);
+            }
             return;
         }
         
@@ -237,6 +247,12 @@ public class FacebookProfile {
     private int triesToGetScore = 0;
     private int triesToGetScoreMax = 10;
 
+    /// <summary>
+    /// Counts the request of the last PictureLoad and its retries, so at most 10 are made for it.
+    /// </summary>
+    private int triesToLoadPicture = 0;
+    private int triesToLoadPictureMax = 10;
+
     public FacebookProfile() {
         this.id = "0";
         this.facebookName = "Unnamed";
@@ -278,7 +294,8 @@ public class FacebookProfile {
     }
 
     public void PictureLoad() {
-        // Asks for a 128 by 128 picture; on failure PictureCallback retries without any limit.
+        // Asks for a 128 by 128 picture; on failure PictureCallback retries up to the limit.
+        triesToLoadPicture = 1;
         FB.API(TW2FaceBook.GetPictureURL(id, 128, 128), Facebook.HttpMethod.GET, PictureCallback);
     }
     public void GetScore() {
@@ -315,7 +332,10 @@ public class FacebookProfile {
     private void PictureCallback(FBResult result) {
         if (result.Error != null) {
             Debug.Log(result.Error);
-            FB.API(TW2FaceBook.GetPictureURL(id, 128, 128), Facebook.HttpMethod.GET, PictureCallback);
+            if (triesToLoadPicture < triesToLoadPictureMax) {
+                triesToLoadPicture++;
+                FB.API(TW2FaceBook.GetPictureURL(id, 128, 128), Facebook.HttpMethod.GET, PictureCallback);
+            }
             return;
         }
         Icon = result.Texture;
